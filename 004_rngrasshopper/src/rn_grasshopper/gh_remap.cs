@@ -1,0 +1,230 @@
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
+using Rhino.Geometry;
+using RhinoKernel.NestingInput;
+using RhinoNestKernel.List;
+using RhinoNestKernel.Tools;
+using System;
+
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace rn_grasshopper
+{
+    /// <summary>
+    /// Remap 
+    /// </summary>
+    public class Gh_remap : GH_Component
+    {
+        private const string GeometryParamName = "Geometry";
+        private const string TextTypeParamName = "TextType";
+        private const string ListInsideParamName = "ListInside";
+        private const string PrefixParamName = "prefix";
+        private const string TextSizeParamName = "TextSize";
+
+        private CancellationTokenSource cancellationSource;
+
+        Progress<int> progress;
+
+        RemapCompletedHandler completedHandler;
+
+        private List<GH_GeometryGroup> resultGroups;
+
+        private delegate void RemapCompletedHandler();
+
+        /// <summary>
+        /// Gets the unique ID for this component. Do not change this ID after release.
+        /// </summary>
+        public override Guid ComponentGuid
+        {
+            get
+            {
+                return new Guid("f7558d5b-bf63-4256-a7ea-1b81a04565bd");
+            }
+        }
+
+        /// <summary>
+        /// Provides an Icon for every component that will be visible in the User Interface.
+        /// Icons need to be 24x24 pixels.
+        /// </summary>
+        protected override System.Drawing.Bitmap Icon
+        {
+            get
+            {
+                return RhinoNestHelpers.ImageResources.ICO_RN_remap;
+            }
+        }
+
+        protected override void BeforeSolveInstance()
+        {
+            base.BeforeSolveInstance(); 
+            
+        }
+
+        /// <summary>
+        /// Expires every recipient of every output, so the results set after the awaits reach
+        /// downstream components.
+        /// </summary>
+        protected override void ExpireDownStreamObjects()
+        {   
+            foreach (var item in base.Params.Output)
+            {
+                foreach (var item2 in item.Recipients)
+                {
+                    item2.ExpireSolution(true);
+                }
+            }
+        }
+        protected override void RegisterInputParams(GH_InputParamManager pManager)
+        {
+            pManager.AddGeometryParameter(GeometryParamName, "geom", "Geometry to remap", GH_ParamAccess.list);
+            int num = pManager.AddBooleanParameter(ListInsideParamName, "list", "Enable list options", GH_ParamAccess.item, true);
+            // An empty default gives names made of the running number alone.
+            int index = pManager.AddTextParameter(PrefixParamName, "tag", "Text prefix for list", GH_ParamAccess.item, string.Empty);
+            int num2 = pManager.AddNumberParameter(TextSizeParamName, "TS", "Text size", GH_ParamAccess.item, 10.0);
+            Gh_param_ListTextOptions gh_param_ListTextOptions = new Gh_param_ListTextOptions();
+            
+            int num3 = pManager.AddParameter(gh_param_ListTextOptions, TextTypeParamName, gh_param_ListTextOptions.NickName, gh_param_ListTextOptions.Description, GH_ParamAccess.item);
+            
+        }
+
+        protected override void RegisterOutputParams(GH_OutputParamManager pManager)
+        {
+            
+            int index = pManager.AddGroupParameter("out", "out", "Remaped items with annotations", GH_ParamAccess.list);
+        }
+
+        /// <summary>
+        /// This is the method that actually does the work.
+        /// </summary>
+        /// <param name="DA">The DA object can be used to retrieve data from input parameters and 
+        /// to store data in output parameters.</param>
+        protected override async void SolveInstance(IGH_DataAccess DA)
+        {
+            // A run already in flight is cancelled first, because SolveInstance is async void and
+            // a new solve can start before the previous awaits finish.
+            if (cancellationSource != null)
+            {
+                this.cancellationSource.Cancel();
+            }
+            ClearRuntimeMessages();
+            if (RhinoNestHelpers.NestingHelpers.ValidateLicense(this))
+            {
+                // A fresh list per solve, so groups from an earlier run never reach the output;
+                // AddRemapItemGroup appends to whatever list this field holds at that moment.
+                resultGroups = new List<GH_GeometryGroup>();
+                var gooList = new List<object>();
+                DA.GetDataList(GeometryParamName, gooList);
+                var inputItems = ToInputItems(gooList);
+                // With no Brep or Mesh inputs the output is left unset and the completion handler
+                // is not invoked.
+                if (inputItems.Count > 0)
+                {
+                    var remap = new Remap();
+                    cancellationSource = new System.Threading.CancellationTokenSource();
+                    await remap.SetInput(inputItems, cancellationSource.Token, progress);
+                    await remap.SortItemsToRemap(cancellationSource.Token, progress);
+                    // This step alone passes no progress reporter; the others pass the progress
+                    // field.
+                    await remap.ComputeItemsTransform(RhinoNestKernel.Remap.MinimizeCriterion.Length, cancellationSource.Token, null);
+                    await remap.c1399203a745368fd63d6124054238b59(cancellationSource.Token, progress);
+
+                    int num3 = 0;
+                    bool data2 = DA.GetData(TextTypeParamName, ref num3);
+                    // A text type of 0 skips naming and list annotations entirely; any other value
+                    // is cast to ListType.
+                    if (num3 != 0)
+                    {
+                        int num4 = 0;
+                        string text = string.Empty;
+                        bool data3 = DA.GetData(PrefixParamName, ref text);
+                        // Names run from 0 in RemapItems order, so with prefix "P" and three items
+                        // they become P0, P1 and P2.
+                        remap.RemapItems.ForEach(delegate (RhinoNestKernel.Tools.RemapItem item)
+                        {
+                            item.Name = string.Format("{0}{1}", text, num4++);
+                        });
+                        bool flag2 = false;
+                        DA.GetData(ListInsideParamName, ref flag2);
+                        foreach (RemapItem remapItem in remap.RemapItems)
+                        {
+                            // Annotations are built only after every item is named, because each
+                            // one takes the item's Name.
+                            remapItem.ListInfo = RhinoNestHelpers.ListInfoBuilder.BuildListInfo(remapItem.InputObject, (ListType)num3, remapItem.Name, flag2, 20.0, 1.0, 0.1, new Transform?(remapItem.TransformToCenter));
+                        }
+                    }
+                    remap.RemapItems.ForEach(AddRemapItemGroup);
+                    DA.SetDataList(0, resultGroups);
+                    // Cleared so that the next solve finds no source left to cancel once this run
+                    // has finished.
+                    cancellationSource = null;
+                    // Invoked through the document editor so that the handler runs on the UI
+                    // thread and not on the thread that resumed after the awaits.
+                    Grasshopper.Instances.DocumentEditor.Invoke(completedHandler);
+                }
+
+                
+            }
+        }
+
+        /// <summary>
+        /// A goo that is neither GH_Brep nor GH_Mesh is dropped without a warning, so the result
+        /// can be shorter than the input list.
+        /// </summary>
+        private List<InputItem> ToInputItems(List<object> items)
+        {
+            List<InputItem> list = new List<InputItem>();
+            List<object>.Enumerator enumerator = items.GetEnumerator();
+            {
+                while (enumerator.MoveNext())
+                {
+                    object current = enumerator.Current;
+                    var brep = (current as GH_Brep);
+                    if (brep != null)
+                        list.Add(new InputItem
+                        {
+                            Id = brep.ReferenceID,
+                            Geometry = brep.Value,
+                        });
+                    var mesh = (current as GH_Mesh);
+                    if (mesh != null)
+                        list.Add(new InputItem
+                        {
+                            Id = mesh.ReferenceID,
+                            Geometry = mesh.Value
+                        });
+                }
+                return list;
+            }
+        }
+
+        /// <summary>
+        /// Each item becomes one group of duplicates, moved by its EndTransform; the input geometry
+        /// is left untransformed. Geometry of any type other than Brep or Mesh is left out of the
+        /// group.
+        /// </summary>
+        private void AddRemapItemGroup(RhinoNestKernel.Tools.RemapItem remapItem)
+        {
+            GH_GeometryGroup consolidated = new GH_GeometryGroup();
+            remapItem.InputObject.ContainedGeometry.ForEach(delegate (Rhino.Geometry.GeometryBase geometry)
+            {
+                var geomDuplicate = geometry.Duplicate();
+                geomDuplicate.Transform(remapItem.EndTransform);
+                bool flag4 = geomDuplicate is Brep;
+                if (flag4)
+                {
+                    consolidated.Objects.Add(new GH_Brep(geomDuplicate as Brep));
+                }
+                bool flag5 = geomDuplicate is Mesh;
+                if (flag5)
+                {
+                    consolidated.Objects.Add(new GH_Mesh(geomDuplicate as Mesh));
+                }
+            });
+            resultGroups.Add(consolidated);
+        }
+    }
+}
