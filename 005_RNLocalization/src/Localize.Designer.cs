@@ -627,6 +627,33 @@ namespace RNLocalization {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Compute completed !!.
+        /// </summary>
+        public static string sCompute_Completed__ {
+            get {
+                return ResourceManager.GetString("sCompute_Completed__", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Compute is canceled !!.
+        /// </summary>
+        public static string sComputeIsCanceled__ {
+            get {
+                return ResourceManager.GetString("sComputeIsCanceled__", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Construction Wireframe.
+        /// </summary>
+        public static string sConstruction_Wireframe {
+            get {
+                return ResourceManager.GetString("sConstruction_Wireframe", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Connecting to the server ...
         /// </summary>
         public static string sConnecting_to_IXVANOR_Solutions_Server___ {

@@ -72,12 +72,12 @@ namespace IXVANOR.Analytics
             // upload.
             using (var sr = new StreamReader(path))
             {
-                // The file must hold a serialized RequestParser<IxvanorAnalytics>; its version and
+                // The file must hold a serialized RequestParser<DataAnalyticsRequest>; its version and
                 // data are re-serialized through Parse so the posted body takes the same form as
                 // SendAnalytics.
-                var serJson = new DataContractJsonSerializer(typeof(RequestParser<IxvanorAnalytics>));
-                var parser = (RequestParser<IxvanorAnalytics>) serJson.ReadObject(sr.BaseStream);
-                var strJson = RequestParser<IxvanorAnalytics>.Parse(parser.Version, parser.Data);
+                var serJson = new DataContractJsonSerializer(typeof(RequestParser<DataAnalyticsRequest>));
+                var parser = (RequestParser<DataAnalyticsRequest>) serJson.ReadObject(sr.BaseStream);
+                var strJson = RequestParser<DataAnalyticsRequest>.Parse(parser.Version, parser.Data);
                 content.Add(new StringContent(strJson), "data");
             }
 

@@ -119,8 +119,8 @@ namespace IXVANOR.Product
 
         public static bool operator >(IxvanorProduct productA, IxvanorProduct productB)
         {
-            // A>B => !(A<B)
-            return !(productA < productB);
+            // A>B => B<A
+            return productB < productA;
         }
 
         public static bool operator ==(IxvanorProduct productA, IxvanorProduct productB)

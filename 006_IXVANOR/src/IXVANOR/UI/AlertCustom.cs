@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 using IXVANOR.Product;
-using IXVANORLocalization;
+using RNLocalization;
 
 namespace IXVANOR.UI
 {
@@ -24,8 +24,8 @@ namespace IXVANOR.UI
         {
             InitializeComponent();
             this.iconImage.BackgroundImage = iconImage;
-            this.LabelX2.Text = string.Format(IXVANORLocalization.Localize.sANewVersionOfIsAvailable, product.Name);
-            labelX1.Text = IXVANORLocalization.Localize.sUpdateNow;
+            this.LabelX2.Text = string.Format(Localize.sA_new_version_of_RhinoNest_is_available_, product.Name);
+            labelX1.Text = Localize.sUpdate_now___;
             this.url = url;
             // Anchors the pop-up 10 pixels in from the right edge and flush with the bottom of the
             // primary screen's working area, above the taskbar.
@@ -54,7 +54,7 @@ namespace IXVANOR.UI
             }
             catch (Exception)
             {
-                LabelX2.Text = IXVANORLocalization.Localize.sError_updating_contact_support;
+                LabelX2.Text = Localize.sNot_available;
                 labelX1.Text = string.Empty;
                 // Only takes effect if the timer still runs, and it restarts the countdown, so the
                 // error text stays up for 15 seconds instead of 5.
