@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
-using DevComponents.DotNetBar.Rendering;
 
 namespace Extension_Library
 {

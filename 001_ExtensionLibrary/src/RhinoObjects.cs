@@ -876,6 +876,24 @@ namespace Extension_Library
         }
 
         /// <summary>
+        /// Meshes one geometry: a mesh comes back as it is, anything with a brep form is meshed into
+        /// one mesh, and anything else gives null.
+        /// </summary>
+        public static Mesh ToMesh(this GeometryBase geometry, MeshingParameters parameters)
+        {
+            if (geometry is Mesh mesh)
+                return mesh;
+            var brep = Brep.TryConvertBrep(geometry);
+            var meshes = brep == null ? null : Mesh.CreateFromBrep(brep, parameters);
+            if (meshes == null)
+                return null;
+            var joined = new Mesh();
+            foreach (var part in meshes)
+                joined.Append(part);
+            return joined;
+        }
+
+        /// <summary>
         /// (Checkout) Converts an input enumerable of mesh objects to a List of Mesh geometry objects and checks for null values
         /// </summary>
         /// <param name="inputGeometry"></param>

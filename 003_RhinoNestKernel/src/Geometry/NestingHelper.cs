@@ -103,7 +103,7 @@ namespace Geometry
                 // and a label was created.
                 if (plane != Plane.Unset && listInfo != null)
                 {
-                    listInfo.ApplyTransform(Transform.PlaneToPlane(Plane.WorldXY, plane));
+                    listInfo.Transform(Transform.PlaneToPlane(Plane.WorldXY, plane));
                 }
             }
 

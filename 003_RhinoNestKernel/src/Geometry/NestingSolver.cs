@@ -367,7 +367,7 @@ namespace Geometry
 				index++;
 			}
 			
-			RhinoNestKernel.Kernel.Nesting.Optimization.Optimize (true, objects, nestingValues);
+			RhinoNestKernel.Kernel.Nesting.Optimization.RegisterItems(true, objects, nestingValues);
 			
 			if (nestingValues.CancelToken.IsCancellationRequested)
 				return false;
@@ -389,7 +389,7 @@ namespace Geometry
 		}
 		
 		static bool OptimizeObjects (List<RhinoNestKernel.Kernel.MObject> objects, RhinoNestKernel.Kernel.Nesting.RhinoNestNestingValues nestingValues) {
-			RhinoNestKernel.Kernel.Nesting.Optimization.Optimize (false, objects, nestingValues);
+			RhinoNestKernel.Kernel.Nesting.Optimization.RegisterItems(false, objects, nestingValues);
 			
 			if (nestingValues.CancelToken.IsCancellationRequested)
 				return false;
@@ -659,7 +659,7 @@ namespace Geometry
 				// 2 that adds 3.
 				packing.PlacedNestCount += item.Quantity / item.SheetIndex;
 			}
-			nestingValues.ControlState.LoadSheetState (ref packing.FirstIndex, ref packing.LastIndex, ref packing.Score, ref packing.Offset, ref packing.Strips, ref packing.Evaluations);
+			nestingValues.ControlState.ExportAll (ref packing.FirstIndex, ref packing.LastIndex, ref packing.Score, ref packing.Offset, ref packing.Strips, ref packing.Evaluations);
 			
 			packing.ActiveCount = 0;
 			while (packing.ActiveCount < packing.PlacedNestCount) {

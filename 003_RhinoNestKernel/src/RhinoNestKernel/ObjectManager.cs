@@ -1,5 +1,4 @@
 using Rhino;
-using Rhino.FileIO;
 using RhinoNestKernel.Kernel.Items;
 using RhinoNestKernel.Nesting;
 using System;

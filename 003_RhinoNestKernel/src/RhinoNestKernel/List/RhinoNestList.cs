@@ -5,7 +5,6 @@ using System.Threading;
 
 using Rhino.Geometry;
 using Rhino.DocObjects;
-using Rhino.FileIO;
 using Geometry;
 
 namespace RhinoNestKernel.List {
@@ -220,10 +219,10 @@ namespace RhinoNestKernel.List {
             // Validation
             if (InputCurves == null || !InputCurves.Any()) {
                 // OutPut is left as it was before this call when there are no curves. The
-                // ListType.Empty case below clears it instead.
+                // ListType.None case below clears it instead.
                 return;
             }
-            if (ListType == ListType.Empty) {
+            if (ListType == ListType.None) {
                 OutPut = null;
                 return;
             }
@@ -338,7 +337,7 @@ namespace RhinoNestKernel.List {
             // Set the curves and the points from the input geometry
             SetCurves();
             // Validation
-            if (InputCurves == null || !InputCurves.Any() || ListType == ListType.Empty) {
+            if (InputCurves == null || !InputCurves.Any() || ListType == ListType.None) {
                 // Unlike the other overload, an empty ListType and missing curves are treated the
                 // same here: OutPut becomes null.
                 OutPut = null;

@@ -2,12 +2,8 @@
 
 using System;
 using System.Collections.Generic;
-using RhinoNestKernel.Kernel.Floatings;
 using RhinoNestKernel.Kernel.Items;
-using RhinoNestKernel.Kernel.Mircellaneous;
 using RhinoNestKernel.Kernel.Nesting;
-using RhinoNestKernel.Kernel.Natives;
-using RhinoNestKernel.Kernel.Plotter;
 using RhinoNestKernel.Kernel.Sheet;
 
 

@@ -237,8 +237,8 @@ namespace RhinoNestKernel.Kernel.Items
 
             dd = double.MaxValue;
 
-            d = Optimization.ProfiloPolarita(p, 0.0, Math.PI, parameters);
-            s1 = Optimization.ScoreValori(d, 4, 0.0, 0.0, 0.0, ref dd, ref dy, null, null, ref dx1, parameters, true) * (Math.PI / 180.0);
+            d = Optimization.ComputeRotationTable(p, 0.0, Math.PI, parameters);
+            s1 = Optimization.FindBestRotation(d, 4, 0.0, 0.0, 0.0, ref dd, ref dy, null, null, ref dx1, parameters, true) * (Math.PI / 180.0);
 
             // Folds the angle into [-pi/2, pi/2]. For example, 100 degrees becomes about 1.745 rad
             // and then 1.745 - pi = -1.396 rad.
@@ -262,7 +262,7 @@ namespace RhinoNestKernel.Kernel.Items
             // the origin line exactly.
             int aligned = AlignToOrigin(pp, parameters.OffsetY + 0.00001f);
 
-            d = Optimization.ProfiloPolarita(pp, 0.0, Math.PI, parameters);
+            d = Optimization.ComputeRotationTable(pp, 0.0, Math.PI, parameters);
 
 
 
@@ -278,8 +278,8 @@ namespace RhinoNestKernel.Kernel.Items
 
             Evaluate.BuildProfile(ref1, 0);
 
-            parameters.Packing.sFeasibleStripAttuali = (3 * ref1.Width) + 3;
-            parameters.Packing.sFeasibleStripFinali = (int)((3 * ref1.Weight) + (parameters.OffsetX * 1.5 / parameters.GridY) + 24);
+            parameters.Packing.LastIndex = (3 * ref1.Width) + 3;
+            parameters.Packing.FirstIndex = (int)((3 * ref1.Weight) + (parameters.OffsetX * 1.5 / parameters.GridY) + 24);
             double sx = (ref1.Rotation / ref1.Width) / ref1.Weight;
             double sy = ref1.Width * parameters.GridX / (ref1.Weight * parameters.GridY);
 
@@ -317,7 +317,7 @@ namespace RhinoNestKernel.Kernel.Items
                 p.Criterion = 14;
             }
               
-            StripBox.BuildStripList(parameters.Packing.sFeasibleStripAttuali, parameters.Packing.sFeasibleStripFinali, parameters.Packing);
+            StripBox.BuildStripList(parameters.Packing.LastIndex, parameters.Packing.FirstIndex, parameters.Packing);
 
             CopyStateTo(ref1, ref2, parameters.GridX, parameters.GridY);
 
@@ -341,9 +341,9 @@ namespace RhinoNestKernel.Kernel.Items
                     // la percorro
                     for (; u != null; u = u.Next)
                     {
-                        int cspace = Optimization.ScoreValori(1, 10, (t - (tmax)) * parameters.GridX, (u.Span[0] - j) * parameters.GridY, (u.Span[1] - j) * parameters.GridY, ref dd, ref dy, u.Next, v, ref D2, parameters, true);
+                        int cspace = Optimization.FindBestRotation(1, 10, (t - (tmax)) * parameters.GridX, (u.Span[0] - j) * parameters.GridY, (u.Span[1] - j) * parameters.GridY, ref dd, ref dy, u.Next, v, ref D2, parameters, true);
                        
-                        int tmin = Optimization.ScoreValori(d, 12, (t - (tmax)) * parameters.GridX, (u.Span[0] - j) * parameters.GridY, (u.Span[1] - j) * parameters.GridY, ref dd2, ref dx, u.Next, v, ref dir, parameters, true);
+                        int tmin = Optimization.FindBestRotation(d, 12, (t - (tmax)) * parameters.GridX, (u.Span[0] - j) * parameters.GridY, (u.Span[1] - j) * parameters.GridY, ref dd2, ref dx, u.Next, v, ref dir, parameters, true);
                         // d1 is set once a span scores well for both criteria. After the loop, dir
                         // decides whether 10 or 12 applies, and d1 picks between them.
                         if (dir != 0 && D2 != 0 && tmin >= 0 && cspace >= 0)
@@ -374,8 +374,8 @@ namespace RhinoNestKernel.Kernel.Items
                 }
             }
 
-            parameters.Packing.slave = null;
-            parameters.Packing.next = null; 
+            parameters.Packing.Strips = null;
+            parameters.Packing.Evaluations = null;
             StripBox.FlattenStrips(parameters.Packing);
             ref2.Strips = null;
             ref1.Strips = null;

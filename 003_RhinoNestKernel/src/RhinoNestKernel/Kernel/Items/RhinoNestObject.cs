@@ -103,6 +103,22 @@ namespace RhinoNestKernel.Kernel.Items
             _id = id;
         }
 
+        /// <summary>
+        /// Copies a part; its geometry is duplicated, so changing the copy leaves the original alone.
+        /// </summary>
+        public RhinoNestObject(RhinoNestObject other)
+        {
+            _id = other._id;
+            _externalCurve = other._externalCurve?.DuplicateCurve();
+            ContainedGeometry = other.ContainedGeometry?.Select(geometry => geometry.Duplicate()).ToList() ?? new List<GeometryBase>();
+            Parameters = new RhinoNestObjectParameters(other.Parameters);
+            ResultOfHoles = other.ResultOfHoles;
+            ConvertedNestingObject = other.ConvertedNestingObject;
+            IsGroup = other.IsGroup;
+            _minZ = other._minZ;
+            _realArea = other._realArea;
+        }
+
         #endregion
         #region P
 
@@ -375,7 +391,7 @@ namespace RhinoNestKernel.Kernel.Items
             if (Math.Abs(distanceSheetItem - distanceItemItem) > 1e-08)
             {
                 double offset = distanceSheetItem - distanceItemItem;
-                curve = CurveGrouper.OffsetCurve(offset, curve);
+                curve = CurveGrouper.OffsetCurve(curve, offset);
                 if (curve == null)
                 {
                     curve = ExternalCurve.DuplicateCurve();
@@ -565,7 +581,7 @@ namespace RhinoNestKernel.Kernel.Items
             // The count is reset after the conversion, so this one-off test does not leave extra
             // placed nests in the shared values.
             nestingValues.PlacedNestCount = 0;
-            if (!Optimization.ProcedureIfObjectCanBeFitToTheRest(nestingObject, 1, ref singleNest, nestingValues, true))
+            if (!Optimization.PrepareItems(nestingObject, 1, ref singleNest, nestingValues, true))
                 return false;
 
             // BestCount is reset only when the fit succeeds; after a failed fit it keeps whatever
@@ -652,7 +668,7 @@ namespace RhinoNestKernel.Kernel.Items
             NestingObject nestingObject = NestingObject.FromClosedPolyline(externalCurve, _id, Parameters, IsDegenerate,
                 ref nestingValues.PlacedNestCount, false);
             var singleNest = new List<MObject>();
-            bool canFit = Optimization.ProcedureIfObjectCanBeFitToTheRest(nestingObject, 1, ref singleNest,
+            bool canFit = Optimization.PrepareItems(nestingObject, 1, ref singleNest,
                 nestingValues, false);
 
             if (!canFit) return false;
@@ -738,7 +754,7 @@ namespace RhinoNestKernel.Kernel.Items
 
             ConvertedNestingObject = new List<MObject>();
             var singleNest = new List<MObject>();
-            if (Optimization.ProcedureIfObjectCanBeFitToTheRest(content, 1, ref singleNest, nestingValues, false))
+            if (Optimization.PrepareItems(content, 1, ref singleNest, nestingValues, false))
             {
                 for (int i = 0; i < singleNest.Count; i++)
                 {

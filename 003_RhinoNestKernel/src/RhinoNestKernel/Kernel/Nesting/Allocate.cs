@@ -126,7 +126,7 @@ namespace RhinoNestKernel.Kernel.Nesting
                 nestingValues.Resolution = distanceTolerance;
                 nestingValues.ConvergenceThreshold = polylineTolerance;
             }
-            Optimization.InitializeDistances(itemToItemDistance, itemToSheetDistance, nestingValues);
+            Optimization.SetMargins(itemToItemDistance, itemToSheetDistance, nestingValues);
         }
 
         public static void SetCriterion(RhinoNestNestingValues nestingValues, int criterion)

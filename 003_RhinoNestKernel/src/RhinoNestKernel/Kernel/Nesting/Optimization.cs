@@ -398,13 +398,13 @@ namespace RhinoNestKernel.Kernel.Nesting
             {
                 // The saved grid is restored before the fit test, because FindPairPlacement
                 // overwrites the packing sizes and strip list.
-                values.ControlState.RestoreGrid(
-                    ref values.Packing.RowCount,
-                    ref values.Packing.ColumnCount,
-                    ref values.Packing.FirstFree,
-                    ref values.Packing.LastFree,
-                    ref values.Packing.StripList);
-                var num4 = values.Packing.ColumnCount + 3;
+                values.ControlState.ExportStrips(
+                    ref values.Packing.FirstIndex,
+                    ref values.Packing.LastIndex,
+                    ref values.Packing.Score,
+                    ref values.Packing.Offset,
+                    ref values.Packing.Strips);
+                var num4 = values.Packing.LastIndex + 3;
                 for (var i = 0; i < list.Count; i++)
                 {
                     var mobject2 = list[i];
@@ -485,14 +485,14 @@ namespace RhinoNestKernel.Kernel.Nesting
             Evaluate.BuildProfile(profile, 0);
             // The grid is three profiles wide plus a border, which leaves room for the partner on
             // every side of the fixed copy.
-            values.Packing.ColumnCount = (profile.Width*
+            values.Packing.LastIndex = (profile.Width*
                                                                                                                        3) + 3;
-            values.Packing.RowCount =
+            values.Packing.FirstIndex =
                 (int)
                 (((profile.Weight*3) +
                   ((values.OffsetX*1.5)/values.GridY)) + 0x18);
-            StripBox.BuildStripList(values.Packing.ColumnCount,
-                values.Packing.RowCount, values.Packing);
+            StripBox.BuildStripList(values.Packing.LastIndex,
+                values.Packing.FirstIndex, values.Packing);
             // The mirrored pair rules place a half-turned copy against the fixed profile; the
             // others place an identical copy.
             if (((criterion == 7) || (criterion == 8)) || ((criterion == 13) || (criterion == 14)))
@@ -561,7 +561,7 @@ namespace RhinoNestKernel.Kernel.Nesting
                 }
                 i++;
             }
-            values.Packing.StripList = null;
+            values.Packing.Strips = null;
             if (MObject.AreEquivalent(target, flipped))
             {
                 target.Strips = null;

@@ -182,11 +182,11 @@ namespace RhinoNestKernel.Kernel.Nesting
         {
             public Candidate(double Coordinate = 0, int Кol = 0)
             {
-                this.Coordinate = Coordinate;
-                раскладывание_более_одной_детали = Кol;
+                Key = Coordinate;
+                NestIndex = Кol;
             }
-            internal int раскладывание_более_одной_детали;
-            internal double Coordinate;
+            internal int NestIndex;
+            internal double Key;
         }
     }
 }

@@ -44,8 +44,8 @@ namespace RhinoNestKernel.Kernel.Sheet
                     // A negative j fails the test, so the piece cannot be placed when its
                     // evaluations start before the row's first entry.
                     int j = i + position - 2;
-                    if (j >= 0 && ((values.Evaluations[j]).Lower >= (piece.Evaluations[i]).Lower)
-                        && ((values.Evaluations[j]).Upper >= (piece.Evaluations[i]).Upper))
+                    if (j >= 0 && ((values.Evaluations[j]).Max >= (piece.Evaluations[i]).Max)
+                        && ((values.Evaluations[j]).Sum >= (piece.Evaluations[i]).Sum))
                     {
                         continue;
                     }
@@ -108,8 +108,8 @@ namespace RhinoNestKernel.Kernel.Sheet
                         int j = i + position - 2;
                         // Unlike CanPlaceStrip, this also fails when j runs past the row's
                         // evaluations, and it skips the check when the piece has none.
-                        if (j >= 0 && (j < values.Evaluations.Count) && ((values.Evaluations[j]).Lower >= (piece.Evaluations[i]).Lower)
-                            && ((values.Evaluations[j]).Upper >= (piece.Evaluations[i]).Upper))
+                        if (j >= 0 && (j < values.Evaluations.Count) && ((values.Evaluations[j]).Max >= (piece.Evaluations[i]).Max)
+                            && ((values.Evaluations[j]).Sum >= (piece.Evaluations[i]).Sum))
                         {
                             continue;
                         }

@@ -26,7 +26,7 @@ namespace RhinoNestKernel.Kernel.Sheet
                     // successor. Strips[i] ends on the last node of that row.
                     while (next != null)
                     {
-                        packing.Results.FreeCells += packing.Strips[i].Bounds[1] - packing.Strips[i].Bounds[0] + 1;
+                        packing.Results.Fill += packing.Strips[i].Bounds[1] - packing.Strips[i].Bounds[0] + 1;
                         packing.Strips[i] = next;
                         next = packing.Strips[i].Next;
                     }
@@ -43,7 +43,7 @@ namespace RhinoNestKernel.Kernel.Sheet
             StripBox.ReserveSpans(position[0], position[1], source, limit, -1, margin, packing);
             List<int> path = target.Path;
             path[0] = path[0] - target.SheetIndex;
-            packing.Results.Score = packing.Results.Score + target.Rotation - target.PartCount - target.Slot;
+            packing.Results.Penalty = packing.Results.Penalty + target.Rotation - target.PartCount - target.Slot;
         }
         internal static bool TryInitializeStrips(double minX, double minY, double maxX, double maxY, RhinoNestNestingValues values)
         {
@@ -229,17 +229,17 @@ namespace RhinoNestKernel.Kernel.Sheet
             // The upper end, last, is exclusive. Evaluations[k] describes Strips[k + 2].
             while (first < last && first < count)
             {
-                packing.Evaluations[first].MaxSpan = 0;
-                packing.Evaluations[first].TotalSpan = 0;
+                packing.Evaluations[first].Max = 0;
+                packing.Evaluations[first].Sum = 0;
                 for (strip = packing.Strips[first + 2]; strip != null && strip.Group < limit; strip = strip.Next)
                 {
                     // Bounds are inclusive, so a span from 3 to 7 counts 5 cells.
                     int num = strip.Bounds[1] - strip.Bounds[0] + 1;
-                    if (packing.Evaluations[first].MaxSpan < num)
+                    if (packing.Evaluations[first].Max < num)
                     {
-                        packing.Evaluations[first].MaxSpan = num;
+                        packing.Evaluations[first].Max = num;
                     }
-                    packing.Evaluations[first].TotalSpan += num;
+                    packing.Evaluations[first].Sum += num;
                 }
                 ++first;
             }

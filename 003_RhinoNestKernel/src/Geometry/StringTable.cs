@@ -1,0 +1,10 @@
+namespace Geometry
+{
+    /// <summary>
+    /// The kernel's texts stand in the common string table.
+    /// </summary>
+    internal static class StringTable
+    {
+        internal static string ReadString(int index) => Core.StringTable.Decode(index);
+    }
+}
