@@ -1044,11 +1044,16 @@ namespace Rhino.Geometry
         // Grows the box by the amount on every side; an invalid box stays as it is.
         public void Inflate(double amount)
         {
+            Inflate(amount, amount, amount);
+        }
+
+        public void Inflate(double xAmount, double yAmount, double zAmount)
+        {
             if (!IsValid)
             {
                 return;
             }
-            Vector3d d = new Vector3d(amount, amount, amount);
+            Vector3d d = new Vector3d(xAmount, yAmount, zAmount);
             _min = _min - d;
             _max = _max + d;
         }

@@ -497,5 +497,515 @@ namespace Geometry
         {
             return OffsetPolyline(ToPolyline(curve), distance);
         }
+        /// <summary>
+        /// The host's zero tolerance (2^-32). Lengths, cross products and offset distances below it
+        /// count as zero.
+        /// </summary>
+        internal const double ZeroTolerance = 2.3283064365386963e-10;
+        /// <summary>
+        /// Upper end of a segment parameter window: 1 plus the 1e-6 slack that the lower end allows
+        /// below 0.
+        /// </summary>
+        internal const double ScaleEpsilon = 1.000001;
+        /// <summary>
+        /// True when X and Y each differ by less than 1e-9.
+        /// </summary>
+        internal static bool AlmostEqual2D(Point2d first, Point2d second)
+        {
+            return Math.Abs(first.X - second.X) < 1e-9 && Math.Abs(first.Y - second.Y) < 1e-9;
+        }
+        /// <summary>
+        /// Z of the cross product: positive when second turns counterclockwise from first, 0 when
+        /// they are parallel.
+        /// </summary>
+        internal static double Cross2D(Vector2d first, Vector2d second)
+        {
+            return first.X * second.Y - first.Y * second.X;
+        }
+        /// <summary>
+        /// Solves a * x + b * y = e and c * x + d * y = f by Cramer's rule and returns { x, y }. A
+        /// singular system gives { NaN, NaN }, which fails every range test of the callers.
+        /// </summary>
+        internal static double[] SolveLinear2x2(double a, double b, double c, double d, double e, double f)
+        {
+            var determinant = a * d - b * c;
+            if (determinant == 0)
+            {
+                return new double[] { double.NaN, double.NaN };
+            }
+            return new double[]
+            {
+                (e * d - b * f) / determinant,
+                (a * f - e * c) / determinant
+            };
+        }
+        /// <summary>
+        /// value modulo modulus in 0 .. modulus - 1, also for negative values: -1 gives modulus - 1.
+        /// </summary>
+        internal static int PositiveModulo(int value, int modulus)
+        {
+            var remainder = value % modulus;
+            return remainder < 0 ? remainder + modulus : remainder;
+        }
+        /// <summary>
+        /// Reverses the polyline when it runs clockwise in the XY plane (negative shoelace area).
+        /// The reversed points go into a new polyline, so the instance the caller passed in is not
+        /// changed. A polyline without area is left as it is.
+        /// </summary>
+        internal static void EnsureCounterClockwise(ref Polyline polyline)
+        {
+            if (polyline == null || polyline.Count < 3)
+            {
+                return;
+            }
+            // Measured from the first point to keep large coordinates from swamping the sum.
+            var origin = polyline[0];
+            var twiceArea = 0.0;
+            for (var i = 0; i < polyline.Count; i++)
+            {
+                var a = polyline[i];
+                var b = polyline[(i + 1) % polyline.Count];
+                twiceArea += (a.X - origin.X) * (b.Y - origin.Y) - (b.X - origin.X) * (a.Y - origin.Y);
+            }
+            if (twiceArea >= 0)
+            {
+                return;
+            }
+            var reversed = new List<Point3d>(polyline.Count);
+            for (var i = polyline.Count - 1; i >= 0; i--)
+            {
+                reversed.Add(polyline[i]);
+            }
+            polyline = new Polyline(reversed);
+        }
+        /// <summary>
+        /// Indices of the events in the order they are met along the curve: by the smaller of
+        /// the two parameters, then by the larger one, then by index.
+        /// </summary>
+        internal static List<int> GetIncreasingIntersections(CurveIntersections intersections)
+        {
+            var order = new List<int>();
+            if (intersections == null)
+            {
+                return order;
+            }
+            for (var i = 0; i < intersections.Count; i++)
+            {
+                order.Add(i);
+            }
+            order.Sort((x, y) =>
+            {
+                var first = intersections[x];
+                var second = intersections[y];
+                var compare = Math.Min(first.ParameterA, first.ParameterB)
+                    .CompareTo(Math.Min(second.ParameterA, second.ParameterB));
+                if (compare == 0)
+                {
+                    compare = Math.Max(first.ParameterA, first.ParameterB)
+                        .CompareTo(Math.Max(second.ParameterA, second.ParameterB));
+                }
+                return compare != 0 ? compare : x.CompareTo(y);
+            });
+            return order;
+        }
+        /// <summary>
+        /// Unit bisector of the corner in the XY plane, on the right of the way from previous over
+        /// corner to next, so outward at every vertex of a counterclockwise outline. It is the sum
+        /// of the right normals of the two edges: a zero-length edge leaves the other edge's
+        /// normal, a turn straight back gives the incoming direction, no edge at all gives zero.
+        /// </summary>
+        internal static Vector3d GetBisector(Point3d corner, Point3d previous, Point3d next)
+        {
+            var incoming = new Vector3d(corner.X - previous.X, corner.Y - previous.Y, 0.0);
+            var outgoing = new Vector3d(next.X - corner.X, next.Y - corner.Y, 0.0);
+            if (!incoming.Unitize())
+            {
+                incoming = Vector3d.Zero;
+            }
+            if (!outgoing.Unitize())
+            {
+                outgoing = Vector3d.Zero;
+            }
+            // The right normal of (x, y) is (y, -x).
+            var bisector = new Vector3d(incoming.Y + outgoing.Y, -(incoming.X + outgoing.X), 0.0);
+            if (bisector.Length > 1e-9 && bisector.Unitize())
+            {
+                return bisector;
+            }
+            // The normals cancel: the outline turns straight back, the tip lies straight ahead.
+            return incoming;
+        }
+        /// <summary>
+        /// Cuts the curve at the points closest to start and to end and returns { rest, bridge }.
+        /// The stretch from the start cut on to the end cut is dropped; the rest runs from the end
+        /// cut on to the start cut (across the seam of a closed curve). The bridge runs from the
+        /// start cut to the end cut, leaving along startDirection and arriving along endDirection:
+        /// a quadratic curve whose middle control point is where the two tangent lines meet, or a
+        /// straight line when they do not meet ahead of the start and behind the end. When the
+        /// dropped stretch lies inside an open curve, the bridge is joined between the two pieces
+        /// left and the second item is null; it is also null when the cuts coincide.
+        /// </summary>
+        internal static List<Curve> SplitAndBridge(Point3d start, Point3d end, Vector3d startDirection,
+            Vector3d endDirection, Curve curve)
+        {
+            if (curve == null)
+            {
+                return new List<Curve> { null, null };
+            }
+            double startParameter, endParameter;
+            if (!curve.ClosestPoint(start, out startParameter) || !curve.ClosestPoint(end, out endParameter))
+            {
+                return new List<Curve> { curve.DuplicateCurve(), null };
+            }
+            var domain = curve.Domain;
+            var closed = curve.IsClosed;
+            if (closed)
+            {
+                // The seam has two parameters; the domain start stands for both.
+                if (startParameter >= domain.Max)
+                {
+                    startParameter = domain.Min;
+                }
+                if (endParameter >= domain.Max)
+                {
+                    endParameter = domain.Min;
+                }
+            }
+            var from = curve.PointAt(startParameter);
+            var to = curve.PointAt(endParameter);
+            if (from.DistanceTo(to) <= ZeroTolerance)
+            {
+                return new List<Curve> { curve.DuplicateCurve(), null };
+            }
+            Curve bridge = new LineCurve(from, to);
+            var startLine = new Line(from, startDirection);
+            var endLine = new Line(to, endDirection);
+            double a, b;
+            if (startDirection.Length > ZeroTolerance && endDirection.Length > ZeroTolerance
+                && Intersection.LineLine(startLine, endLine, out a, out b) && a > 0 && b < 0)
+            {
+                var control = startLine.PointAt(a);
+                // The tangent lines must really meet, not pass each other out of plane.
+                if (control.DistanceTo(endLine.PointAt(b)) <= 1e-6 * Math.Max(1.0, from.DistanceTo(to)))
+                {
+                    bridge = Curve.CreateControlPointCurve(new Point3d[] { from, control, to }, 2) ?? bridge;
+                }
+            }
+            if (closed || endParameter < startParameter)
+            {
+                // Trim with a decreasing interval gives the piece across the seam of a closed curve.
+                var rest = curve.Trim(endParameter, startParameter);
+                return new List<Curve> { rest, bridge };
+            }
+            // The dropped stretch lies inside the open curve: the pieces before and after it are
+            // joined through the bridge.
+            var pieces = new List<Curve>();
+            if (startParameter > domain.Min)
+            {
+                pieces.Add(curve.Trim(domain.Min, startParameter));
+            }
+            pieces.Add(bridge);
+            if (endParameter < domain.Max)
+            {
+                pieces.Add(curve.Trim(endParameter, domain.Max));
+            }
+            var joined = Curve.JoinCurves(pieces);
+            if (joined.Length != 1)
+            {
+                return new List<Curve> { curve.DuplicateCurve(), null };
+            }
+            return new List<Curve> { joined[0], null };
+        }
+        /// <summary>
+        /// Walks from startA toward endA and from startB toward endB by the same length until the
+        /// two points are thickness apart, and returns { point on A, point on B }. distance is the
+        /// present gap between startA and startB. With no gap to widen the start points come back,
+        /// and a walk that would pass the end of its segment stops exactly on that end.
+        /// </summary>
+        internal static List<Point3d> ComputeMiterPoints(Point3d startA, Point3d endA, Point3d startB, Point3d endB,
+            double thickness, double distance)
+        {
+            var dirA = endA - startA;
+            var lengthA = dirA.Length;
+            if (!dirA.Unitize())
+            {
+                dirA = Vector3d.Zero;
+            }
+            var dirB = endB - startB;
+            var lengthB = dirB.Length;
+            if (!dirB.Unitize())
+            {
+                dirB = Vector3d.Zero;
+            }
+            var walk = 0.0;
+            if (thickness > distance)
+            {
+                // |gap + walk * spread| = thickness with gap = startA - startB and spread = dirA - dirB,
+                // where |gap| = distance. The positive root is taken; parallel walks never widen.
+                var gap = startA - startB;
+                var spread = dirA + (-dirB);
+                var squared = spread * spread;
+                var half = gap * spread;
+                var rest = distance * distance - thickness * thickness;
+                walk = squared < 1e-18
+                    ? double.PositiveInfinity
+                    : (-half + Math.Sqrt(half * half - squared * rest)) / squared;
+            }
+            var pointA = walk >= lengthA ? endA : startA + walk * dirA;
+            var pointB = walk >= lengthB ? endB : startB + walk * dirB;
+            return new List<Point3d> { pointA, pointB };
+        }
+        /// <summary>
+        /// True when the area fills the curve's XY bounding box, within tolerance as a fraction of
+        /// the box area: the outline is an axis-aligned rectangle. A negative area is computed from
+        /// the curve. A null or open curve, or a box without area, gives false.
+        /// </summary>
+        internal static bool IsBoundingBoxArea(Curve curve, double area, double tolerance)
+        {
+            if (curve == null)
+            {
+                return false;
+            }
+            if (area < 0)
+            {
+                var properties = curve.IsClosed ? AreaMassProperties.Compute(curve) : null;
+                if (properties == null)
+                {
+                    return false;
+                }
+                area = Math.Abs(properties.Area);
+            }
+            var box = curve.GetBoundingBox(true);
+            var boxArea = (box.Max.X - box.Min.X) * (box.Max.Y - box.Min.Y);
+            return boxArea > 0 && Math.Abs(boxArea - area) <= tolerance * boxArea;
+        }
+        /// <summary>
+        /// As the curve overload; a negative area is the polyline's shoelace area in XY, taken as
+        /// closed whether or not the last point repeats the first.
+        /// </summary>
+        internal static bool IsBoundingBoxArea(Polyline polyline, double area, double tolerance)
+        {
+            if (polyline == null || polyline.Count < 3)
+            {
+                return false;
+            }
+            var origin = polyline[0];
+            var minX = double.MaxValue;
+            var minY = double.MaxValue;
+            var maxX = double.MinValue;
+            var maxY = double.MinValue;
+            var twiceArea = 0.0;
+            for (var i = 0; i < polyline.Count; i++)
+            {
+                var a = polyline[i];
+                var b = polyline[(i + 1) % polyline.Count];
+                twiceArea += (a.X - origin.X) * (b.Y - origin.Y) - (b.X - origin.X) * (a.Y - origin.Y);
+                minX = Math.Min(minX, a.X);
+                minY = Math.Min(minY, a.Y);
+                maxX = Math.Max(maxX, a.X);
+                maxY = Math.Max(maxY, a.Y);
+            }
+            if (area < 0)
+            {
+                area = Math.Abs(twiceArea) / 2.0;
+            }
+            var boxArea = (maxX - minX) * (maxY - minY);
+            return boxArea > 0 && Math.Abs(boxArea - area) <= tolerance * boxArea;
+        }
+        /// <summary>
+        /// Convex hull of the points in the XY plane (monotone chain), as a closed counterclockwise
+        /// polyline curve at the points' mean Z. A hull corner within tolerance of the line through
+        /// its neighbours is left out, so 0 drops only exactly collinear ones. Null when fewer than
+        /// three corners remain.
+        /// </summary>
+        internal static Curve ConvexHull(IEnumerable<Point3d> points, double tolerance)
+        {
+            if (points == null)
+            {
+                return null;
+            }
+            var sorted = new List<Point3d>(points);
+            var count = sorted.Count;
+            if (count < 3)
+            {
+                return null;
+            }
+            var z = 0.0;
+            foreach (var point in sorted)
+            {
+                z += point.Z;
+            }
+            z /= count;
+            sorted.Sort((p, q) => p.X != q.X ? p.X.CompareTo(q.X) : p.Y.CompareTo(q.Y));
+            // True when middle lies more than tolerance to the left of the line from first to last.
+            bool TurnsLeft(Point3d first, Point3d middle, Point3d last)
+            {
+                var cross = (middle.X - first.X) * (last.Y - first.Y) - (middle.Y - first.Y) * (last.X - first.X);
+                var span = Math.Sqrt((last.X - first.X) * (last.X - first.X) + (last.Y - first.Y) * (last.Y - first.Y));
+                return cross > tolerance * span;
+            }
+            var hull = new List<Point3d>(2 * count);
+            // The lower chain left to right, then the upper chain right to left.
+            for (var i = 0; i < count; i++)
+            {
+                while (hull.Count >= 2 && !TurnsLeft(hull[hull.Count - 2], hull[hull.Count - 1], sorted[i]))
+                {
+                    hull.RemoveAt(hull.Count - 1);
+                }
+                hull.Add(sorted[i]);
+            }
+            var lowerCount = hull.Count + 1;
+            for (var i = count - 2; i >= 0; i--)
+            {
+                while (hull.Count >= lowerCount && !TurnsLeft(hull[hull.Count - 2], hull[hull.Count - 1], sorted[i]))
+                {
+                    hull.RemoveAt(hull.Count - 1);
+                }
+                hull.Add(sorted[i]);
+            }
+            // The upper chain ends on the first point again.
+            hull.RemoveAt(hull.Count - 1);
+            if (hull.Count < 3)
+            {
+                return null;
+            }
+            var corners = new List<Point3d>(hull.Count + 1);
+            foreach (var point in hull)
+            {
+                corners.Add(new Point3d(point.X, point.Y, z));
+            }
+            corners.Add(corners[0]);
+            return new PolylineCurve(corners);
+        }
+        /// <summary>
+        /// Smallest distance between the two curves, in 3D. Every segment pair of their polylines
+        /// is measured (crossing segments give 0), then the closest point found is projected back
+        /// and forth onto the curves themselves while that shortens the gap. False when a curve is
+        /// missing or has no points.
+        /// </summary>
+        internal static bool ClosestDistance(Curve first, Curve second, out double distance)
+        {
+            distance = double.MaxValue;
+            if (first == null || second == null)
+            {
+                return false;
+            }
+            var polylineA = ToPolyline(first);
+            var polylineB = ToPolyline(second);
+            if (polylineA == null || polylineB == null || polylineA.Count == 0 || polylineB.Count == 0)
+            {
+                return false;
+            }
+            // Closest points of two segments, clamped to both (Ericson, Real-Time Collision
+            // Detection 5.1.9).
+            double SegmentGap(Point3d startA, Point3d endA, Point3d startB, Point3d endB, out Point3d onA)
+            {
+                var dirA = endA - startA;
+                var dirB = endB - startB;
+                var between = startA - startB;
+                var lengthA = dirA * dirA;
+                var lengthB = dirB * dirB;
+                var alongB = dirB * between;
+                double s, t;
+                if (lengthA <= 0 && lengthB <= 0)
+                {
+                    s = 0;
+                    t = 0;
+                }
+                else if (lengthA <= 0)
+                {
+                    s = 0;
+                    t = Math.Max(0, Math.Min(1, alongB / lengthB));
+                }
+                else
+                {
+                    var alongA = dirA * between;
+                    if (lengthB <= 0)
+                    {
+                        t = 0;
+                        s = Math.Max(0, Math.Min(1, -alongA / lengthA));
+                    }
+                    else
+                    {
+                        var dot = dirA * dirB;
+                        var denominator = lengthA * lengthB - dot * dot;
+                        s = denominator > 0 ? Math.Max(0, Math.Min(1, (dot * alongB - alongA * lengthB) / denominator)) : 0;
+                        t = (dot * s + alongB) / lengthB;
+                        if (t < 0)
+                        {
+                            t = 0;
+                            s = Math.Max(0, Math.Min(1, -alongA / lengthA));
+                        }
+                        else if (t > 1)
+                        {
+                            t = 1;
+                            s = Math.Max(0, Math.Min(1, (dot - alongA) / lengthA));
+                        }
+                    }
+                }
+                onA = startA + s * dirA;
+                return onA.DistanceTo(startB + t * dirB);
+            }
+            var best = double.MaxValue;
+            var closest = polylineA[0];
+            var lastA = Math.Max(1, polylineA.Count - 1);
+            var lastB = Math.Max(1, polylineB.Count - 1);
+            for (var i = 0; i < lastA; i++)
+            {
+                var startA = polylineA[i];
+                var endA = polylineA[Math.Min(i + 1, polylineA.Count - 1)];
+                for (var j = 0; j < lastB; j++)
+                {
+                    var startB = polylineB[j];
+                    var endB = polylineB[Math.Min(j + 1, polylineB.Count - 1)];
+                    // Skips pairs whose boxes already lie farther apart than the best gap.
+                    var dx = Math.Max(0, Math.Max(Math.Min(startB.X, endB.X) - Math.Max(startA.X, endA.X), Math.Min(startA.X, endA.X) - Math.Max(startB.X, endB.X)));
+                    var dy = Math.Max(0, Math.Max(Math.Min(startB.Y, endB.Y) - Math.Max(startA.Y, endA.Y), Math.Min(startA.Y, endA.Y) - Math.Max(startB.Y, endB.Y)));
+                    var dz = Math.Max(0, Math.Max(Math.Min(startB.Z, endB.Z) - Math.Max(startA.Z, endA.Z), Math.Min(startA.Z, endA.Z) - Math.Max(startB.Z, endB.Z)));
+                    if (dx * dx + dy * dy + dz * dz >= best * best)
+                    {
+                        continue;
+                    }
+                    Point3d onA;
+                    var gap = SegmentGap(startA, endA, startB, endB, out onA);
+                    if (gap < best)
+                    {
+                        best = gap;
+                        closest = onA;
+                    }
+                }
+            }
+            // The polylines cut the corners of smooth curves, so the gap is measured again between
+            // points on the curves; each projection can only shorten it.
+            double parameter;
+            if (first.ClosestPoint(closest, out parameter))
+            {
+                var onFirst = first.PointAt(parameter);
+                for (var k = 0; k < 32; k++)
+                {
+                    if (!second.ClosestPoint(onFirst, out parameter))
+                    {
+                        break;
+                    }
+                    var onSecond = second.PointAt(parameter);
+                    var gap = onFirst.DistanceTo(onSecond);
+                    if (gap >= distance)
+                    {
+                        break;
+                    }
+                    distance = gap;
+                    if (!first.ClosestPoint(onSecond, out parameter))
+                    {
+                        break;
+                    }
+                    onFirst = first.PointAt(parameter);
+                }
+            }
+            if (distance == double.MaxValue)
+            {
+                distance = best;
+            }
+            return distance < double.MaxValue;
+        }
     }
 }

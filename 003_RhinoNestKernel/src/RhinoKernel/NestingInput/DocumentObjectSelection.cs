@@ -360,9 +360,10 @@ namespace RhinoKernel.NestingInput
                         break;
                     default:
                         var boundingBox = item.Geometry.GetBoundingBox(true);
-                        // Other geometry is shrunk by the tolerance so that something only
-                        // touching a part's edge does not get attached.
-                        boundingBox.Inflate(-TOLERANCE);
+                        // Other geometry is shrunk by the tolerance in the plane, so that something
+                        // only touching a part's edge does not get attached while flat geometry
+                        // keeps a valid box.
+                        boundingBox.Inflate(-TOLERANCE, -TOLERANCE, 0);
                         rtree.Insert(boundingBox, index);
                         break;
                 }
