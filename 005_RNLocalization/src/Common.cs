@@ -20,6 +20,8 @@ namespace RNLocalization
         public const string comRhinoNestOffset = "RhinoNestOffset";
         public const string comRhinoNestRemap = "RhinoNestRemap";
         public const string comRhinoNestSlice3D = "RhinoNestSlice3D";
+        public const string comRhinoNestTabsByCurves = "RhinoNestTabsByCurves";
+        public const string comRhinoNestRaster2Vector = "RhinoNestRaster2Vector";
 
         /// <summary>Zooms every viewport to the selected objects.</summary>
         public const string comRhinoNestZoomSelAll = "_-Zoom _All _Selected";

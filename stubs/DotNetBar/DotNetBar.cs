@@ -192,9 +192,23 @@ namespace DevComponents.DotNetBar
         public ElementStyle StyleMouseOver { get; } = new ElementStyle();
     }
 
+    /// <summary>A panel that shows its Text centred, as a title bar.</summary>
     public class PanelEx : Panel
     {
         public ItemStyle Style { get; } = new ItemStyle();
+
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            Invalidate();
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, ForeColor,
+                TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+        }
     }
 
     /// <summary>Tabs: each SuperTabControlPanel is a page.</summary>
@@ -311,11 +325,20 @@ namespace DevComponents.DotNetBar
 
     public class ContextMenuStrip : System.Windows.Forms.ContextMenuStrip { }
 
+    /// <summary>A wizard page; a change of its button states shows at once while it is the selected page.</summary>
     public class WizardPage : PanelControl
     {
-        public eWizardButtonState BackButtonEnabled { get; set; }
-        public eWizardButtonState FinishButtonEnabled { get; set; }
-        public eWizardButtonState NextButtonVisible { get; set; }
+        private eWizardButtonState _back, _finish, _next;
+        internal Wizard Owner;
+
+        public eWizardButtonState BackButtonEnabled { get => _back; set { _back = value; UpdateOwnerButtons(); } }
+        public eWizardButtonState FinishButtonEnabled { get => _finish; set { _finish = value; UpdateOwnerButtons(); } }
+        public eWizardButtonState NextButtonVisible { get => _next; set { _next = value; UpdateOwnerButtons(); } }
+
+        private void UpdateOwnerButtons()
+        {
+            if (Owner != null && Owner.SelectedPage == this) Owner.UpdateButtons();
+        }
     }
 
     public class WizardPageChangeEventArgs : EventArgs
@@ -411,6 +434,7 @@ namespace DevComponents.DotNetBar
 
         internal void PageAdded(WizardPage page)
         {
+            page.Owner = this;
             page.Dock = DockStyle.Fill;
             page.Visible = false;
             _pageArea.Controls.Add(page);
@@ -451,6 +475,17 @@ namespace DevComponents.DotNetBar.Controls
     public class ComboBoxEx : ComboBox
     {
         public eDotNetBarStyle Style { get; set; }
+
+        // Draws each item's text (the designers set DrawMode.OwnerDrawFixed).
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            e.DrawBackground();
+            if (e.Index >= 0)
+                TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, e.ForeColor,
+                    TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+            e.DrawFocusRectangle();
+            base.OnDrawItem(e);
+        }
     }
 
     public class DataGridViewLabelXColumn : DataGridViewTextBoxColumn { }
@@ -481,6 +516,13 @@ namespace DevComponents.DotNetBar.Controls
 
     public class Slider : TrackBar
     {
+        // DotNetBar's slider runs 0..100 unless told otherwise.
+        public Slider()
+        {
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+            Maximum = 100;
+        }
+
         public ElementStyle BackgroundStyle { get; } = new ElementStyle();
         public bool FocusCuesEnabled { get; set; }
         public eSliderLabelPosition LabelPosition { get; set; }

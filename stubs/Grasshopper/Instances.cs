@@ -18,10 +18,10 @@ namespace Grasshopper
         {
         }
 
-        // Runs the delegate (no arguments) here and now; a null delegate does nothing.
+        // Runs the delegate (no arguments) here and now; a null delegate throws, as the host's does.
         public object Invoke(Delegate method)
         {
-            return method?.DynamicInvoke();
+            return method.DynamicInvoke();
         }
     }
 }

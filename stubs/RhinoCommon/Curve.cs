@@ -50,6 +50,10 @@ namespace Rhino.Geometry
     {
         internal List<Point3d> Points = new List<Point3d>();
         Interval _domain = new Interval(0, 1);
+        // The parameter of each vertex where they are not spread evenly over the domain (after a
+        // seam change, which keeps every point's parameter as the host does); null otherwise, and
+        // ignored once the vertex count has changed.
+        internal double[] Knots;
 
         internal Curve(IEnumerable<Point3d> points)
         {
@@ -60,6 +64,7 @@ namespace Rhino.Geometry
         // Default domain: [0, vertex count - 1], so integer parameters fall on the vertices.
         internal virtual void ResetDomain()
         {
+            Knots = null;
             _domain = new Interval(0, Math.Max(1, Points.Count - 1));
         }
 
@@ -77,6 +82,7 @@ namespace Rhino.Geometry
         {
             base.DeepCopy();
             Points = new List<Point3d>(Points);
+            Knots = (double[])Knots?.Clone();
         }
 
         public Interval Domain
@@ -86,6 +92,10 @@ namespace Rhino.Geometry
             {
                 if (value.T0 < value.T1)
                 {
+                    for (int i = 0; Knots != null && i < Knots.Length; i++)
+                    {
+                        Knots[i] = value.T0 + (Knots[i] - _domain.T0) / _domain.Length * value.Length;
+                    }
                     _domain = value;
                 }
             }
@@ -133,6 +143,27 @@ namespace Rhino.Geometry
             {
                 return 0;
             }
+            if (Knots != null && Knots.Length == n)
+            {
+                int lo = 0, hi = n - 1;
+                if (t <= Knots[lo] || t >= Knots[hi])
+                {
+                    return t <= Knots[lo] ? lo : hi;
+                }
+                while (hi - lo > 1)
+                {
+                    int mid = (lo + hi) / 2;
+                    if (Knots[mid] <= t)
+                    {
+                        lo = mid;
+                    }
+                    else
+                    {
+                        hi = mid;
+                    }
+                }
+                return lo + (t - Knots[lo]) / (Knots[hi] - Knots[lo]);
+            }
             double len = _domain.T1 - _domain.T0;
             double s = len == 0 ? 0 : (t - _domain.T0) / len * (n - 1);
             return Math.Max(0, Math.Min(n - 1, s));
@@ -141,6 +172,11 @@ namespace Rhino.Geometry
         internal double ParamAt(double index)
         {
             int n = Points.Count;
+            if (n >= 2 && Knots != null && Knots.Length == n)
+            {
+                Locate(index, n, out int seg, out double f);
+                return Knots[seg] + f * (Knots[seg + 1] - Knots[seg]);
+            }
             return n < 2 ? _domain.T0 : _domain.T0 + index / (n - 1) * (_domain.T1 - _domain.T0);
         }
 
@@ -586,6 +622,7 @@ namespace Rhino.Geometry
         public bool Reverse()
         {
             Points.Reverse();
+            Knots = Knots == null ? null : Enumerable.Reverse(Knots).Select(k => -k).ToArray();
             _domain = new Interval(-_domain.T1, -_domain.T0);
             return true;
         }
@@ -664,19 +701,26 @@ namespace Rhino.Geometry
                 return false;
             }
             int m = Points.Count - 1;
-            double s = IndexAt(t);
+            // As the host does: t counts modulo the domain's length, the new domain is
+            // [t, t + length] and every point keeps its parameter (plus the length past the seam).
+            double period = _domain.Length;
+            double u = _domain.T0 + ((t - _domain.T0) % period + period) % period;
+            double s = IndexAt(u);
             if (s >= m - 1e-12)
             {
                 s = 0;
+                u = _domain.T0;
             }
             Point3d seam = PointAtIndex(s);
             var pts = new List<Point3d> { seam };
+            var knots = new List<double> { u };
             // The vertices after the new seam, then those before it (vertex m is vertex 0).
             for (int k = 0; k < m; k++)
             {
                 if (k > s + 1e-12)
                 {
                     pts.Add(Points[k]);
+                    knots.Add(ParamAt(k));
                 }
             }
             for (int k = 0; k < m; k++)
@@ -684,11 +728,14 @@ namespace Rhino.Geometry
                 if (k < s - 1e-12)
                 {
                     pts.Add(Points[k]);
+                    knots.Add(ParamAt(k) + period);
                 }
             }
             pts.Add(seam);
+            knots.Add(u + period);
             Points = pts;
-            _domain = new Interval(t, t + _domain.Length);
+            Knots = knots.Select(k => k + t - u).ToArray();
+            _domain = new Interval(t, t + period);
             return true;
         }
 
@@ -904,6 +951,7 @@ namespace Rhino.Geometry
         {
             var c = new NurbsCurve(Points);
             c._domain = _domain;
+            c.Knots = (double[])Knots?.Clone();
             return c;
         }
 

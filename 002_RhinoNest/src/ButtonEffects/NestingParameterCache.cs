@@ -39,7 +39,7 @@ namespace ButtonEffects
             // object.
             if (!parametersByPath.ContainsKey(filePath))
             {
-                ParameterFileWriter.ReadParameters(filePath, out var parameters);
+                Geometry.NestingXmlStore.TryLoadParameters(filePath, out var parameters);
                 parametersByPath.Add(filePath, parameters);
             }
             return parametersByPath[filePath];

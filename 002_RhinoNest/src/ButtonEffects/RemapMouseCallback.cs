@@ -37,7 +37,7 @@ namespace ButtonEffects
                     _remapFiller.RemapItems[HoveredIndex].Flip = !_remapFiller.RemapItems[HoveredIndex].Flip;
 
                     // The layout is recomputed without cancellation or progress reporting.
-                    var t = _remapFiller.Execute(CancellationToken.None, null);
+                    var t = _remapFiller.PositionItems(CancellationToken.None, null);
                 }
             }
         }

@@ -138,7 +138,7 @@ namespace Geometry
             if (removeSelfIntersections)
             {
                 // Simplify curve to remove redundant peaks
-                result = SimplifyCurve(result, 0.1);
+                result = SimplifyCurve(result, tolerance);
                 // Simplify can return null, so the unsimplified curve is kept in that case.
                 var simplified = result.Simplify(CurveSimplifyOptions.All, ZeroTolerance, ZeroTolerance) ?? result;
 

@@ -180,9 +180,8 @@ namespace Geometry
             plane.Origin = center;
 
             List<Curve> list;
-            // The text is built at the centre's plane but is still translated by the centre vector
-            // afterwards, so the final transform is applied on top of that placement.
-            if (!GeometryHelpers.CreateTextCurves(text, plane, height, out list, true))
+            // The text is built at the origin; the transform below moves it onto the part.
+            if (!GeometryHelpers.CreateTextCurves(text, Plane.WorldXY, height, out list, true))
             {
                 return null;
             }

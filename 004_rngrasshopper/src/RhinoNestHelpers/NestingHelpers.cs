@@ -84,7 +84,7 @@ namespace RhinoNestHelpers
                         }
                     }
 
-                    var __tempObjs = RhinoNestKernel.Kernel.Items.RhinoNestObject.TryCreateNestObject(__geometry);
+                    var __tempObjs = RhinoNestKernel.Kernel.Items.RhinoNestObject.CreateFromGeometry(__geometry);
 
                     // A group that yields no nest object is skipped without any message.
                     if (__tempObjs != null)

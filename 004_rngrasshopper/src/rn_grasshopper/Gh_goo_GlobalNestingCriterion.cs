@@ -2,7 +2,6 @@ using System;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using RhinoNestKernel.Nesting;
-using RhinoNestKernel.Transform;
 
 namespace rn_grasshopper
 {

@@ -4,7 +4,6 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Parameters;
 using Grasshopper.Kernel.Types;
 using RhinoNestKernel.Kernel.Sheet;
-using RhinoNestKernel.Nesting.Hull;
 using Rhino.Geometry;
 using RhinoNestKernel.Nesting;
 using RhinoNestHelpers;

@@ -12,15 +12,11 @@ using Grasshopper.Kernel.Parameters;
 using Rhino.Geometry;
 
 using RhinoNestKernel;
-using RhinoNestKernel.Kernel.DataGeneration;
-using RhinoNestKernel.Kernel.Part;
 using RhinoNestKernel.Kernel.Items;
 using RhinoNestKernel.Kernel.Nesting;
 using RhinoNestKernel.Kernel.Sheet;
-using RhinoNestKernel.Localization;
 using RhinoNestKernel.Nesting;
 using RNLocalization;
-using IXVANORTools;
 using RhinoNestHelpers;
 
 namespace rn_grasshopper
@@ -43,9 +39,20 @@ namespace rn_grasshopper
         delegate void UiUpdateDelegate();
         UiUpdateDelegate m_del;
 
+        /// <summary>
+        /// Set when a finished run's results wait for the solve that m_del starts to output them.
+        /// </summary>
+        bool ready;
+
         List<GH_GeometryGroup> res = new List<GH_GeometryGroup>();
 
         List<GH_Curve> nonNest = new List<GH_Curve>();
+
+        public gh_nesting()
+          : base("Nesting", "Nest", "", "RhinoNest", "Nesting")
+        {
+            m_del = () => ExpireSolution(true);
+        }
 
         public override Guid ComponentGuid { get { return new Guid("99CCA49D-E876-4BFE-93CC-8C769F273E6A"); } }
 
@@ -92,12 +99,22 @@ namespace rn_grasshopper
         }
 
         /// <summary>
-        /// async void: Grasshopper sees this method finish at the first await, and outputs are set
-        /// later on the continuation.
+        /// async void: Grasshopper sees this method finish at the first await; the continuation
+        /// keeps the results and expires the solution, and the solve that follows outputs them.
         /// </summary>
         protected override async void SolveInstance(IGH_DataAccess DA)
         {
             ClearRuntimeMessages();
+
+            if (ready)
+            {
+                ready = false;
+                if (res.Count == 0)
+                    AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Empty result");
+                DA.SetDataList(0, res);
+                DA.SetDataList(1, nonNest);
+                return;
+            }
 
             res = new List<GH_GeometryGroup>();
 
@@ -135,7 +152,7 @@ namespace rn_grasshopper
             cts = new CancellationTokenSource();
             // The returned count is unused; results are gathered only through
             // OnNestingPartialResult.
-            int nesting = await tokenSource.Full_NestingAsync(comp, new List<RhinoNestSheet>() { sheet }, parameters.Value, cts.Token, null);
+            int nesting = await tokenSource.NestAsync(comp, new List<RhinoNestSheet>() { sheet }, parameters.Value, cts.Token, null);
 
             // Unsubscribe before reading parts so a stale run cannot append to the next run's
             // list.
@@ -170,7 +187,7 @@ namespace rn_grasshopper
                         {
                             // Sheet translation is applied after the item's own placement
                             // transform, which places each part on its shifted sheet.
-                            Transform traFinal = tra * res_2.Transformation();
+                            Transform traFinal = tra * res_2.ToTransform();
 
                             List<GeometryBase> geos = new List<GeometryBase>();
                             // Geometry is duplicated before transforming so the input objects stay
@@ -192,7 +209,6 @@ namespace rn_grasshopper
                         res.Add(group);
 
                     });
-                    DA.SetDataList(0, res);                 
                 }
 
                 nonNest = new List<GH_Curve>();
@@ -210,11 +226,7 @@ namespace rn_grasshopper
                     }
 
                 }
-                // NonNested is set only when something failed to fit, so a full fit leaves that
-                // output empty.
-                if (nonNest.Count > 0)
-                    DA.SetDataList(1, nonNest);
-
+                ready = true;
                 // Runs m_del on the editor's UI thread through Invoke.
                 Grasshopper.Instances.DocumentEditor.Invoke(m_del);
             }

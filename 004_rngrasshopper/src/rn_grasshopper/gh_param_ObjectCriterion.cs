@@ -8,13 +8,13 @@ using Grasshopper.Kernel.Types;
 namespace rn_grasshopper
 {
     /// <summary>
-    /// Wraps an ObjectCriterion value; a new instance starts at None.
+    /// Wraps an ObjectCriterion value; a new instance starts at GivenOrientationAsBasicOne.
     /// </summary>
     public sealed class gh_goo_ObjectCriterion : GH_Goo<RhinoNestKernel.Nesting.ObjectCriterion>
     {
         public gh_goo_ObjectCriterion()
         {
-            this.Value = RhinoNestKernel.Nesting.ObjectCriterion.None;
+            this.Value = RhinoNestKernel.Nesting.ObjectCriterion.GivenOrientationAsBasicOne;
         }
         public gh_goo_ObjectCriterion(RhinoNestKernel.Nesting.ObjectCriterion value)
         {

@@ -9,13 +9,13 @@ using Grasshopper.Kernel.Types;
 namespace rn_grasshopper
 {
     /// <summary>
-    /// Wraps an ObjectOrientation value; a new instance starts at _0_90.
+    /// Wraps an ObjectOrientation value; a new instance starts at Angle90.
     /// </summary>
     public sealed class gh_goo_ObjectOrientation : GH_Goo<RhinoNestKernel.Nesting.ObjectOrientation>
     {
         public gh_goo_ObjectOrientation()
         {
-            this.Value = RhinoNestKernel.Nesting.ObjectOrientation._0_90;
+            this.Value = RhinoNestKernel.Nesting.ObjectOrientation.Angle90;
         }
         public gh_goo_ObjectOrientation(RhinoNestKernel.Nesting.ObjectOrientation value)
         {
@@ -74,7 +74,7 @@ namespace rn_grasshopper
                 this.AddNamedValue(ename, eval);
             }
                 // The persistent default is integer 0, which is not necessarily the same member as
-                // the goo's _0_90 default.
+                // the goo's Angle90 default.
                 SetPersistentData(new GH_Integer(0));
         }
 

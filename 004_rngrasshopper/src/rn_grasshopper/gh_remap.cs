@@ -33,7 +33,19 @@ namespace rn_grasshopper
 
         private List<GH_GeometryGroup> resultGroups;
 
+        /// <summary>
+        /// Set when a finished run's groups wait for the solve that completedHandler starts to
+        /// output them.
+        /// </summary>
+        private bool resultsReady;
+
         private delegate void RemapCompletedHandler();
+
+        public Gh_remap()
+          : base("Remap", "Remap", "", "RhinoNest", "Tools")
+        {
+            completedHandler = () => ExpireSolution(true);
+        }
 
         /// <summary>
         /// Gets the unique ID for this component. Do not change this ID after release.
@@ -65,8 +77,8 @@ namespace rn_grasshopper
         }
 
         /// <summary>
-        /// Expires every recipient of every output, so the results set after the awaits reach
-        /// downstream components.
+        /// Expires every recipient of every output, so downstream components take the groups that
+        /// the solve after a run outputs.
         /// </summary>
         protected override void ExpireDownStreamObjects()
         {   
@@ -104,6 +116,12 @@ namespace rn_grasshopper
         /// to store data in output parameters.</param>
         protected override async void SolveInstance(IGH_DataAccess DA)
         {
+            if (resultsReady)
+            {
+                resultsReady = false;
+                DA.SetDataList(0, resultGroups);
+                return;
+            }
             // A run already in flight is cancelled first, because SolveInstance is async void and
             // a new solve can start before the previous awaits finish.
             if (cancellationSource != null)
@@ -129,8 +147,8 @@ namespace rn_grasshopper
                     await remap.SortItemsToRemap(cancellationSource.Token, progress);
                     // This step alone passes no progress reporter; the others pass the progress
                     // field.
-                    await remap.ComputeItemsTransform(RhinoNestKernel.Remap.MinimizeCriterion.Length, cancellationSource.Token, null);
-                    await remap.c1399203a745368fd63d6124054238b59(cancellationSource.Token, progress);
+                    await remap.ComputeItemsTransform(RhinoNestKernel.Remap.MinimizeCriterion.X, cancellationSource.Token, null);
+                    await remap.PositionItems(cancellationSource.Token, progress);
 
                     int num3 = 0;
                     bool data2 = DA.GetData(TextTypeParamName, ref num3);
@@ -153,11 +171,11 @@ namespace rn_grasshopper
                         {
                             // Annotations are built only after every item is named, because each
                             // one takes the item's Name.
-                            remapItem.ListInfo = RhinoNestHelpers.ListInfoBuilder.BuildListInfo(remapItem.InputObject, (ListType)num3, remapItem.Name, flag2, 20.0, 1.0, 0.1, new Transform?(remapItem.TransformToCenter));
+                            remapItem.ListInfo = Geometry.NestingHelper.CreateListInfo(remapItem.InputObject, (ListType)num3, remapItem.Name, flag2, 20.0, 1.0, 0.1, new Transform?(remapItem.TransformToCenter));
                         }
                     }
                     remap.RemapItems.ForEach(AddRemapItemGroup);
-                    DA.SetDataList(0, resultGroups);
+                    resultsReady = true;
                     // Cleared so that the next solve finds no source left to cancel once this run
                     // has finished.
                     cancellationSource = null;

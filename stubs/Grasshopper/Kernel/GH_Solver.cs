@@ -50,6 +50,7 @@ namespace Grasshopper.Kernel
         List<List<object>> m_inputs = new List<List<object>>();
         List<List<object>> m_outputs = new List<List<object>>();
         bool m_solving;
+        bool m_again;
 
         internal GH_SolverRun(GH_Component component, IEnumerable<object>[] inputs)
         {
@@ -64,55 +65,67 @@ namespace Grasshopper.Kernel
 
         // A solution: messages cleared, each input's items converted (or its default data taken),
         // nothing run when a required input has no data, else BeforeSolveInstance and one
-        // SolveInstance per item of the longest item input.
+        // SolveInstance per item of the longest item input. A solution asked for while one runs
+        // (an expiry from an async continuation) follows it, as the host's next solution.
         internal void Solve()
         {
             if (m_solving)
             {
+                m_again = true;
                 return;
             }
             m_solving = true;
             try
             {
-                List<IGH_Param> inputs = InputParams;
-                m_component.ClearRuntimeMessages();
-                m_outputs = OutputParams.Select(p => new List<object>()).ToList();
-                m_inputs = new List<List<object>>();
-                for (int i = 0; i < inputs.Count; i++)
+                do
                 {
-                    m_inputs.Add(Collect(inputs[i], i < m_given.Count ? m_given[i] : new List<object>()));
+                    m_again = false;
+                    SolveOnce();
                 }
-                bool missing = false;
-                for (int i = 0; i < inputs.Count; i++)
-                {
-                    if (m_inputs[i].Count == 0 && !inputs[i].Optional)
-                    {
-                        m_component.AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Input parameter " + inputs[i].NickName + " failed to collect data");
-                        missing = true;
-                    }
-                }
-                if (missing)
-                {
-                    return;
-                }
-                int iterations = 1;
-                for (int i = 0; i < inputs.Count; i++)
-                {
-                    if (inputs[i].Access == GH_ParamAccess.item)
-                    {
-                        iterations = Math.Max(iterations, m_inputs[i].Count);
-                    }
-                }
-                new GH_SolverContext().Run(m_component.CallBeforeSolveInstance, Report);
-                for (int k = 0; k < iterations; k++)
-                {
-                    var access = new GH_DataAccess(this, k);
-                    new GH_SolverContext().Run(() => m_component.CallSolveInstance(access), Report);
-                }
+                while (m_again);
             }
             finally
             {
                 m_solving = false;
+            }
+        }
+
+        void SolveOnce()
+        {
+            List<IGH_Param> inputs = InputParams;
+            m_component.ClearRuntimeMessages();
+            m_outputs = OutputParams.Select(p => new List<object>()).ToList();
+            m_inputs = new List<List<object>>();
+            for (int i = 0; i < inputs.Count; i++)
+            {
+                m_inputs.Add(Collect(inputs[i], i < m_given.Count ? m_given[i] : new List<object>()));
+            }
+            bool missing = false;
+            for (int i = 0; i < inputs.Count; i++)
+            {
+                if (m_inputs[i].Count == 0 && !inputs[i].Optional)
+                {
+                    m_component.AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Input parameter " + inputs[i].NickName + " failed to collect data");
+                    missing = true;
+                }
+            }
+            if (missing)
+            {
+                return;
+            }
+            int iterations = 1;
+            for (int i = 0; i < inputs.Count; i++)
+            {
+                if (inputs[i].Access == GH_ParamAccess.item)
+                {
+                    iterations = Math.Max(iterations, m_inputs[i].Count);
+                }
+            }
+            new GH_SolverContext().Run(m_component.CallBeforeSolveInstance, Report);
+            for (int k = 0; k < iterations; k++)
+            {
+                var access = new GH_DataAccess(this, k);
+                new GH_SolverContext().Run(() => m_component.CallSolveInstance(access), Report);
             }
         }
 

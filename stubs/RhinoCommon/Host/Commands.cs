@@ -81,6 +81,15 @@ namespace Rhino.Commands
             }
         }
 
+        // Host-facing: the English names of the commands registered for a plug-in, in order.
+        public static IReadOnlyList<string> GetEnglishNames(PlugIn plugIn)
+        {
+            lock (Registry)
+            {
+                return Registry.Where(c => c.PlugIn == plugIn).Select(c => c.EnglishName).ToArray();
+            }
+        }
+
         internal static Command Find(string englishName)
         {
             lock (Registry)

@@ -38,6 +38,7 @@ namespace Rhino.DocObjects
         internal List<int> Groups = new List<int>();
 
         public int LayerIndex { get; set; }
+        public string Name { get; set; } = string.Empty;
         public Color ObjectColor { get; set; } = Color.Black;
         public ObjectColorSource ColorSource { get; set; } = ObjectColorSource.ColorFromLayer;
 
@@ -103,6 +104,8 @@ namespace Rhino.DocObjects
             : base(doc, geometry, attributes)
         {
         }
+
+        public InstanceDefinition InstanceDefinition { get; internal set; }
     }
 
     public class InstanceDefinition
@@ -110,6 +113,8 @@ namespace Rhino.DocObjects
         internal InstanceDefinition()
         {
         }
+
+        public string Name { get; internal set; } = string.Empty;
 
         public RhinoObject[] GetObjects()
         {

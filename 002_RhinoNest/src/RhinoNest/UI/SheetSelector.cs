@@ -4,6 +4,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using ButtonEffects;
 using DevComponents.DotNetBar;
+using Extension_Library;
+using Extension = Extension_Library.Controls;
 using Rhino;
 using Rhino.UI;
 using RhinoNest.Commands;

@@ -201,6 +201,8 @@ namespace RhinoNestKernel.Remap
                     var subResult = subgeometriesBbox[i].Transform(subgeometriesTranslation[i]);
                 }
 
+                // The stored transform takes the Z drop too, as the flipped chain below does.
+                totalTransformation = translation1 * totalTransformation;
                 if (this.Flip[result])
                 {
                     var transformationFlip1 = Transform.Rotation(Math.PI, Vector3d.XAxis, bbox.Center);

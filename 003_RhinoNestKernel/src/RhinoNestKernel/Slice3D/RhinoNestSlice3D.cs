@@ -860,7 +860,7 @@ namespace RhinoNestKernel.Slice3D
                         Plane plane = new Plane(contour.PointAtStart, Parameters.Direction);
                         // An inward offset by the wall thickness gives the inner boundary of the
                         // hollow plate.
-                        Curve result_curve = CurveGrouper.Offset(to_offset_curve, -thickness, plane, 0.01, true, true);
+                        Curve result_curve = CurveGrouper.Offset(to_offset_curve, thickness, plane, 0.01, true, true);
                         if (result_curve == null)
                         {
                             continue;

@@ -62,7 +62,7 @@ namespace RhinoNest.Commands.CheckCurves
             // from ObjectsToNest is treated as unusable.
             var ods = new DocumentObjectSelection(RhinoDoc.ActiveDoc);
             ods.AddObjects(rhinoObjectsList);
-            var selectedObjectsIds = ods.ObjectsToNest.ToHashSet();
+            var selectedObjectsIds = ods.ObjectsToNest.GetObjectIds(false).ToHashSet();
 
             // If nothing selected is nestable, no colours change and nothing is reported.
             if (selectedObjectsIds.Count > 0)

@@ -82,7 +82,7 @@ namespace RhinoNest.Commands.CheckCurves
                 return Result.Failure;
             }
 
-            if (CurveCloser.CurveJoinTwoCurves(cSource1, cSource2, out Curve joinedCurve))
+            if (Geometry.GeometryHelpers.TryCloseCurvePair(cSource1, cSource2, out Curve joinedCurve))
             {
                 // The joined curve takes the first curve's attributes, such as its layer and
                 // colour. The originals are deleted only after the new curve is added.

@@ -31,7 +31,9 @@ namespace RhinoNest.Commands.Connect
         #endregion //#region User translation constants
         private const string
             // Default values and constants
-            ConnectThickness = "ConnectThickness";
+            ConnectThickness = "ConnectThickness",
+            // The plug-in's registry subkey, where the last values are kept.
+            registrySubkey_NumberSpace = "RhinoNest4";
 
         #endregion //#region private constants
 
@@ -144,7 +146,7 @@ namespace RhinoNest.Commands.Connect
             if (getRc == GetResult.Cancel) { return Result.Cancel; }
 
             // Only slots 0 and 2 of the last preview are passed to the blend.
-            Curve path = CurveCloser.BlendCurves(curve0, curve1, _picArray[0], _picArray[2]);
+            Curve path = Geometry.GeometryHelpers.JoinEndpointCurves(curve0, curve1, _picArray[0], _picArray[2]);
 
             //Draw
             if (path == null)
@@ -222,9 +224,9 @@ namespace RhinoNest.Commands.Connect
                 return false;
             }
 
-            CurveCloser.CurveSegmentInfo curveInfo;
+            Geometry.GeometryHelpers.ValidationResult curveInfo;
             // The tabs command passes true to this check.
-            return CurveCloser.TryGetCurveInfo(obj.Geometry as Curve, out curveInfo, false);
+            return Geometry.GeometryHelpers.ValidateClosedCurve(obj.Geometry as Curve, out curveInfo, false);
         }
 
         #region GetPoint Events for Dynamic Previewing
@@ -232,7 +234,7 @@ namespace RhinoNest.Commands.Connect
         {
             // Thickness is clamped to at least the model absolute tolerance. It reads the active
             // document, not the doc passed to RunCommand.
-            bool b = CurveCloser.UpdateBlendCurves(curve0, curve1, e.Point, Rhino.RhinoMath.Clamp(_thicknessOption.CurrentValue, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, double.MaxValue), out _picArray);
+            bool b = Geometry.GeometryHelpers.TryBuildSplitCurves(curve0, curve1, e.Point, Rhino.RhinoMath.Clamp(_thicknessOption.CurrentValue, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, double.MaxValue), out _picArray);
         }
 
         void GetPointOnDynamicDraw_Event(Object sender, GetPointDrawEventArgs e)

@@ -63,7 +63,7 @@ namespace RhinoNest.Commands.IO
 			
 			// The writer receives the selected object references themselves rather than copied
 			// curves.
-			if (SvgWriter.MakeSvgFromCurves(objs.ToList(), filePath))
+			if (Geometry.SvgExporter.ExportCurves(objs.ToList(), filePath))
 			{
 				var diag = MessageBox.Show(RNLocalization.Localize.sThe_file_has_been_created_sucessful_,
 				                           RNLocalization.Localize.AplicationTitle,

@@ -78,7 +78,7 @@ namespace RhinoNest.Commands.IO
 			}
 			
 			// The writer's result alone decides both the message shown and the command result.
-			if(HpglWriter.MakeHPGLFromCurves(filePath, curves.ToArray(), 0.1f))
+			if(Geometry.HpglWriter.WriteHpglFile(filePath, curves.ToArray(), 0.1f))
 			{
 				var diag = MessageBox.Show(RNLocalization.Localize.sThe_file_has_been_created_sucessful_,
 						   RNLocalization.Localize.AplicationTitle,

@@ -9,8 +9,6 @@ using Rhino.UI;
 using Rhino;
 
 using IXVANORRhino;
-using RhinoNest.GridView;
-using RhinoNest.SerialConnection;
 
 namespace RhinoNest.Commands.List
 {

@@ -30,7 +30,9 @@ namespace RhinoNest.Commands.NestUtils
         #endregion //#region User translation constants
 
         private const string
-        _DYNAMICTABS = "DYNAMICTABS"
+        _DYNAMICTABS = "DYNAMICTABS",
+        // The plug-in's registry subkey, where the last values are kept.
+        registrySubkey_NumberSpace = "RhinoNest4"
         ;
         #endregion //#region private constants
 
@@ -88,9 +90,9 @@ namespace RhinoNest.Commands.NestUtils
             {
                 return Result.Failure;
             }
-            CurveCloser.CurveSegmentInfo curveInfo;
+            Geometry.GeometryHelpers.ValidationResult curveInfo;
             // The connect command calls the same check but passes false.
-            if (!CurveCloser.TryGetCurveInfo(curve, out curveInfo, true))
+            if (!Geometry.GeometryHelpers.ValidateClosedCurve(curve, out curveInfo, true))
             {
                 return Result.Failure;
             }
@@ -221,7 +223,7 @@ namespace RhinoNest.Commands.NestUtils
         void GetPointOnMouseMove_Event(object sender, GetPointMouseEventArgs e)
         {
             // Replaces _picArray on every move; the result flag is ignored.
-            bool b = CurveCloser.UpdateOffsetCurves(_curve, e.Point, _thickOption.CurrentValue, out _picArray);
+            bool b = Geometry.GeometryHelpers.TrySplitAroundPoint(_curve, e.Point, _thickOption.CurrentValue, out _picArray);
         }
 
         void GetPointOnDynamicDraw_Event(Object sender, GetPointDrawEventArgs e)

@@ -43,8 +43,8 @@ namespace RhinoNest.Commands.Offset
             outsideCurves = new List<Curve>();
             insideCurves = new List<Curve>();
             
-            outsideColor = RhinoDoc.ActiveDoc.Layers[RhinoDoc.ActiveDoc.Layers.ActiveCount].Color;
-            insideColor = RhinoDoc.ActiveDoc.Layers[RhinoDoc.ActiveDoc.Layers.ActiveCount].Color;
+            outsideColor = RhinoDoc.ActiveDoc.Layers[RhinoDoc.ActiveDoc.Layers.ActiveCount - 1].Color;
+            insideColor = RhinoDoc.ActiveDoc.Layers[RhinoDoc.ActiveDoc.Layers.ActiveCount - 1].Color;
 
             outsideColorPicker.SelectedColor = outsideColor;
             insideColorPicker.SelectedColor = insideColor;    
@@ -186,7 +186,7 @@ namespace RhinoNest.Commands.Offset
             foreach (Curve crv in sourceCurves)
             {
                 Curve[] outside, inside;
-                CurveCloser.OffsetBothSides(crv, outsideDistance, insideDistance, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, cornerStyle, out outside, out inside);
+                Geometry.GeometryHelpers.TryOffsetCurve(crv, outsideDistance, insideDistance, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, cornerStyle, out outside, out inside);
 
                 // A null result means that side gave no offset for this curve. The other side is
                 // still kept.
@@ -347,7 +347,7 @@ namespace RhinoNest.Commands.Offset
             this.parametersGroupPanel.Controls.Add(this.styleTableLayoutPanel);
             this.parametersGroupPanel.Controls.Add(this.insideTableLayoutPanel);
             this.parametersGroupPanel.Controls.Add(this.outsideTableLayoutPanel);
-            this.parametersGroupPanel.Controls.Add(this.styleComboBox);
+            this.insideTableLayoutPanel.Controls.Add(this.insideDistanceUpDown, 0, 0);
             this.parametersGroupPanel.DisabledBackColor = System.Drawing.Color.Empty;
             this.parametersGroupPanel.Dock = System.Windows.Forms.DockStyle.Top;
             this.parametersGroupPanel.Location = new System.Drawing.Point(0, 92);
@@ -379,7 +379,7 @@ namespace RhinoNest.Commands.Offset
             this.styleTableLayoutPanel.ColumnCount = 2;
             this.styleTableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
             this.styleTableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
-            this.styleTableLayoutPanel.Controls.Add(this.insideDistanceUpDown, 0, 0);
+            this.styleTableLayoutPanel.Controls.Add(this.styleComboBox, 0, 0);
             this.styleTableLayoutPanel.Controls.Add(this.styleLabel, 0, 0);
             this.styleTableLayoutPanel.Dock = System.Windows.Forms.DockStyle.Top;
             this.styleTableLayoutPanel.Location = new System.Drawing.Point(0, 80);

@@ -14,6 +14,7 @@ using Rhino.Display;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.UI;
+using RhinoNestKernel.Raster2Vector;
 using ToolTip = System.Windows.Forms.ToolTip;
 
 namespace RhinoNest.Commands.Raster2Vector

@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using RhinoKernel.NestingInput;
 using RhinoKernelRemap = RhinoNestKernel.Tools.Remap;
+using ListTools = RhinoNestKernel.List.ListTools;
 
 namespace RhinoNest.Commands.Remap
 {
@@ -27,7 +28,7 @@ namespace RhinoNest.Commands.Remap
 
             await this.remapTool.SortItemsToRemap(cancelSource.Token, progressReporter);
 
-            await this.remapTool.ComputeItemsTransform(transformSettings, progress: null, token: cancelSource.Token);
+            await this.remapTool.ComputeItemsTransform(transformSettings, progress: null, cancelToken: cancelSource.Token);
 
             // Runs after ComputeItemsTransform so each item already has its transform, and before
             // RemapItemsOnDoc so the document gets the adjusted result.
@@ -35,7 +36,7 @@ namespace RhinoNest.Commands.Remap
 
             DisplayMessage(RNLocalization.Localize.sClick_to_cancel_Remaping__ + "...");
 
-            await this.remapTool.RemapItemsOnDoc(cancelSource.Token, progressReporter);
+            await this.remapTool.PositionItems(cancelSource.Token, progressReporter);
 
             ListTools.GetItemsNames(oneByOneMode, this.remapTool, filterTextBox.Text, isOneByOne);
 

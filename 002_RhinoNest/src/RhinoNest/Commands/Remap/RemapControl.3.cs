@@ -15,19 +15,19 @@ namespace RhinoNest.Commands.Remap
     		Refresh
     	}
 
-    	private async void CbZNegative_ValueChanged(object sender, EventArgs e)
+    	private async void switchCustom_ValueChanged(object sender, EventArgs e)
     	{
     		// While isLocked is set, value changes are ignored and nothing is recomputed.
     		if (isLocked) return;
     		
-    		zNegative = CbZNegative.Value;
+    		zNegative = switchCustom.Value;
     		
     		// Every item gets the new Z flag before Execute, so the layout is recomputed with it.
     		remapTool.RemapItems.ForEach(SetItemZNegative);
     		
     		cancelSource = new CancellationTokenSource();
     		
-    		await remapTool.Execute(cancelSource.Token, progressReporter);
+    		await remapTool.PositionItems(cancelSource.Token, progressReporter);
 
     		// The progress reset runs on this control's thread, and the redraw runs on Rhino's
     		// main window thread.
@@ -36,13 +36,13 @@ namespace RhinoNest.Commands.Remap
     		RhinoApp.MainApplicationWindow.Invoke((Action)(() => RhinoDoc.ActiveDoc.Views.Redraw()));
     	}
 
-    	private async void CbAnglesInput_ValueChanged(object sender, EventArgs e)
+    	private async void switchRotateMold_ValueChanged(object sender, EventArgs e)
     	{
     		if (isLocked) return;
     		
-    		// Trigger and up-left can be changed only while angle input is on.
-    		CbTrigger.Enabled = CbAnglesInput.Value;
-    		CbUpLeft.Enabled = CbAnglesInput.Value;
+    		// The angle inputs can be changed only while angle input is on.
+    		numericAngle.Enabled = switchRotateMold.Value;
+    		numericRotateGridY.Enabled = switchRotateMold.Value;
     		
     		await UpdateFieldAngles(RemapMode.Refresh);
     		

@@ -265,7 +265,7 @@ namespace RhinoNest.Commands.Remap
             this.buttonFlipBack.Size = new System.Drawing.Size(25, 29);
             this.buttonFlipBack.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
             this.buttonFlipBack.TabIndex = 85;
-            this.buttonFlipBack.Click += new System.EventHandler(this.buttonFlipHor_Click);
+            this.buttonFlipBack.Click += new System.EventHandler(this.buttonFlipBack_Click);
             // 
             // buttonFlipVert
             // 
@@ -291,7 +291,7 @@ namespace RhinoNest.Commands.Remap
             this.buttonFlipHor.Size = new System.Drawing.Size(25, 29);
             this.buttonFlipHor.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
             this.buttonFlipHor.TabIndex = 83;
-            this.buttonFlipHor.Click += new System.EventHandler(this.buttonFlipBack_Click);
+            this.buttonFlipHor.Click += new System.EventHandler(this.buttonFlipHor_Click);
             // 
             // groupMapping
             // 

@@ -9,7 +9,6 @@ using DevComponents.DotNetBar.Controls;
 using Rhino;
 using Rhino.Geometry;
 using RhinoNest.UI.Panels;
-using RhinoNest.UI.Tab1;
 using RhinoNestKernel;
 using RhinoNestKernel.Remap;
 using RhinoNestKernel.Tools;
@@ -66,19 +65,19 @@ namespace RhinoNest.Commands.Remap
 
         #region Events
 
-        private async void labelItem1_Click(object sender, EventArgs e)
+        private async void buttonLast_Click(object sender, EventArgs e)
         {
             if (isLocked) return;
             var button = sender as ButtonX;
             if (button == null) return;
-            // The four orientation buttons act as a single choice: all are cleared, then only the
+            // The four label type buttons act as a single choice: all are cleared, then only the
             // clicked one is checked.
-            btnPositive.Checked = false;
-            btnNegative.Checked = false;
-            btnCenter.Checked = false;
-            btnEnd.Checked = false;
+            buttonFirst.Checked = false;
+            buttonPrevious.Checked = false;
+            buttonNext.Checked = false;
+            buttonLast.Checked = false;
             button.Checked = true;
-            // Tag must hold a ListType on every orientation button, or this cast throws.
+            // Tag must hold a ListType on every label type button, or this cast throws.
             _rotateTo = (ListType) button.Tag;
             await CleanListing(RemapMode.Refresh);
             RhinoDoc.ActiveDoc.Views.Redraw();
@@ -88,11 +87,11 @@ namespace RhinoNest.Commands.Remap
 
         #region ComboBox Events
 
-        private async void cmbType_SelectedIndexChanged(object sender, EventArgs e)
+        private async void comboType_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (isLocked) return;
             // An index outside 0–4 keeps the previous mode but still triggers a refresh.
-            switch (cmbType.SelectedIndex)
+            switch (comboType.SelectedIndex)
             {
                 case 0:
                     oneByOneMode = ListTools.OneByOneType.Order;
@@ -116,12 +115,12 @@ namespace RhinoNest.Commands.Remap
             isOneByOne = oneByOneMode == ListTools.OneByOneType.OneByOne ? true : isOneByOne = false;
         }
 
-        private async void cmbMinimize_SelectedIndexChanged(object sender, EventArgs e)
+        private async void comboLocalizedError_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (isLocked) return;
             // The combo item order must match the MinimizeCriterion enum order, because the index
             // is cast directly; an index of -1 (no selection) becomes an undefined enum value.
-            transformSettings = (MinimizeCriterion) cmbMinimize.SelectedIndex;
+            transformSettings = (MinimizeCriterion) comboAnchor.SelectedIndex;
             await CleanListing(RemapMode.Standard).ConfigureAwait(false);
         }
 

@@ -12,6 +12,7 @@ using RhinoNest.UI.InputBox;
 using RhinoNestKernel.Kernel.Sheet;
 using RhinoNestKernel.Nesting;
 using RNLocalization;
+using Extension = Extension_Library.Controls;
 using ButtonEffects;
 
 using DevComponents.DotNetBar;
@@ -55,7 +56,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
                         return;
                     }
                 }
-                ParameterFileWriter.XMLSaveTo(nestingParametersPath, nestingParameters);
+                Geometry.NestingXmlStore.SaveParameters(nestingParametersPath, nestingParameters);
 
                 // Reloads the preset list so a new or overwritten preset appears.
                 LoadPresets();
@@ -264,7 +265,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
                 return;
             }
 
-            var image = CurveImageRenderer.DrawCurvePolyline(currentSheet.OriginalCurvePolyline, 100, 100, currentSheet.Color, 1f);
+            var image = Geometry.PolylineRenderer.RenderPolyline(currentSheet.OriginalCurvePolyline, 100, 100, currentSheet.Color, 1f);
 
             item.ImageList.Images.Add(image);
 
@@ -499,7 +500,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
             LoadPresets();
             selectedSheetIndices = new List<int>();
             // The overlay handler is added each time this method runs.
-            DisplayPipeline.DrawOverlay += OnDrawOverlay;
+            DisplayPipeline.DrawOverlay += DisplayPipeline_DrawOverlay;
             ShowObjectSettings(false);
             UpdateSelectedObjects();
             wizard.WizardPages[1].FinishButtonEnabled = eWizardButtonState.True;

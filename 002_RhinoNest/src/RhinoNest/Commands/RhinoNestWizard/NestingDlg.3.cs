@@ -264,7 +264,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
 
                 // The selected sheet is rebuilt from its curve with an offset of 0 and becomes the
                 // one drawn in the viewport.
-                currentSheet = RhinoNestSheet.UpdateCurveToSheetAndOffset(((RhinoNestSheet)sheetItem.Tag).GetSheetFromCurve(), 0);
+                currentSheet = RhinoNestSheet.ScaleSheet(((RhinoNestSheet)sheetItem.Tag).Duplicate(), 0);
                 RhinoDoc.ActiveDoc.Views.Redraw();
                 isRunning = true;
             }
@@ -356,7 +356,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
                 RhinoNestNestingParameters recurse;
                 // The tag names the preset to read. If reading fails, the current parameters and
                 // form values stay unchanged.
-                if (ParameterFileWriter.TryRead(parametersListView.SelectedItems[0].Tag.ToString(), out recurse))
+                if (Geometry.NestingXmlStore.TryLoadParameters(parametersListView.SelectedItems[0].Tag.ToString(), out recurse))
                 {
                     nestingParameters = recurse;
                     ApplyParametersToForm();
@@ -474,7 +474,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
                 }
 
                 // The thumbnail is drawn at 100 x 100 pixels in the sheet's colour.
-                Image img = CurveImageRenderer.RenderPolyline(sheetToShow.OriginalCurvePolyline, 100, 100, sheetToShow.Color, 1f);
+                Image img = Geometry.PolylineRenderer.RenderPolyline(sheetToShow.OriginalCurvePolyline, 100, 100, sheetToShow.Color, 1f);
 
                 sheetImageList.Images.Add(img);
                 imageIndex = sheetImageList.Images.Count - 1;

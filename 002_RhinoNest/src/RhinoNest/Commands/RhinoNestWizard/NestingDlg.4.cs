@@ -14,14 +14,11 @@ using Rhino.Commands;
 using Rhino.DocObjects;
 
 using RhinoNest.Commands;
-using RhinoNest.Forms;
 using RhinoNestKernel;
 using RhinoNestKernel.Kernel.Items;
 using RhinoNestKernel.Kernel.Sheet;
 using RhinoNestKernel.Nesting;
-using RhinoNestKernel.Nesting.NestingNew;
 using RhinoNestKernel.Report;
-using RhinoNestKernel.Serialization;
 using RhinoNestKernel.Tools;
 using RNLocalization;
 
@@ -64,19 +61,19 @@ namespace RhinoNest.Commands.RhinoNestWizard
             var reportTarget = new ReportTarget();
 
             if (report3dmCheck.Checked)
-                reportTarget |= ReportTarget.To3DM;
+                reportTarget |= ReportTarget.Rhino;
             if (reportSvgCheck.Checked)
-                reportTarget |= ReportTarget.ToSVG;
+                reportTarget |= ReportTarget.SVG;
             if (reportHpglCheck.Checked)
-                reportTarget |= ReportTarget.ToHPGL;
+                reportTarget |= ReportTarget.HPGL;
             if (reportDxfCheck.Checked)
-                reportTarget |= ReportTarget.ToDXF;
+                reportTarget |= ReportTarget.DXF;
             if (reportPdfCheck.Checked)
-                reportTarget |= ReportTarget.ToPDF;
+                reportTarget |= ReportTarget.PDF;
             if (reportDwgCheck.Checked)
-                reportTarget |= ReportTarget.ToDWG;
+                reportTarget |= ReportTarget.DWG;
             if (reportJpgCheck.Checked)
-                reportTarget |= ReportTarget.ToJPG;
+                reportTarget |= ReportTarget.JPG;
 
             return reportTarget;
         }
@@ -95,7 +92,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
             nestingParameters.SheetPerRow = RhinoNestPlugin.ThePlugin.Settings.GetInteger("NestingOpt_SheetPerRow", 5);
             nestingParameters.TimeOut = RhinoNestPlugin.ThePlugin.Settings.GetInteger("NestingOpt_TimeOut", 5);
             nestingParameters.LimitVariants = RhinoNestPlugin.ThePlugin.Settings.GetInteger("NestingOpt_LimitVariants", 5);
-            nestingParameters.Criterion = RhinoNestPlugin.ThePlugin.Settings.GetEnumValue("NestingOpt_Criterion", GlobalNestingCriterion.HighEfficiency);
+            nestingParameters.Criterion = RhinoNestPlugin.ThePlugin.Settings.GetEnumValue("NestingOpt_Criterion", GlobalNestingCriterion.MinX);
             nestingParameters.AutomaticNesting = RhinoNestPlugin.ThePlugin.Settings.GetBool("NestingOpt_AutomaticNesting", false);
             nestingParameters.RectangularShape = RhinoNestPlugin.ThePlugin.Settings.GetBool("NestingOpt_RectShape", false);
             nestingParameters.DeleteOriginal = RhinoNestPlugin.ThePlugin.Settings.GetBool("NestingOpt_DeleteOrigin", false);
@@ -110,13 +107,13 @@ namespace RhinoNest.Commands.RhinoNestWizard
                 RhinoNestPlugin.ThePlugin.Settings.GetDouble("NestingOpt_PolylineDistanceTolerance", 0.00001);
 
             // Report formats are stored as one flags value and applied straight to the checkboxes.
-            _SetReportCheckboxes(RhinoNestPlugin.ThePlugin.Settings.GetEnumValue("NestingOpt_Reports", ReportTarget.None));
+            _SetReportCheckboxes(RhinoNestPlugin.ThePlugin.Settings.GetEnumValue("NestingOpt_Reports", ReportTarget.Unset));
         }
 
         private void LoadSheetPreviews()
         {
             List<RhinoNestSheet> progressSheets;
-            var found = ParameterFileWriter.LoadSheetList(RhinoNestPlugin.ThePlugin.UserFolder + @"savedSheet.snl", out progressSheets);
+            var found = Geometry.NestingXmlStore.TryLoadSheets(RhinoNestPlugin.ThePlugin.UserFolder + @"savedSheet.snl", out progressSheets);
 
             var n = 1;
             sheetListView.Items.Clear();
@@ -137,7 +134,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
                 {
                     if (sheet == null || !sheet.IsValid)
                         continue;
-                    var image = CurveImageRenderer.SheetToBitMap(sheet.OriginalCurvePolyline, 100, 100, sheet.Color, 1f);
+                    var image = Geometry.PolylineRenderer.RenderPolyline(sheet.OriginalCurvePolyline, 100, 100, sheet.Color, 1f);
                     sheetImageList.Images.Add(image);
                     imageIndex = n;
                     n++;
@@ -207,13 +204,13 @@ namespace RhinoNest.Commands.RhinoNestWizard
             helpLabel.Visible = false;
             countLabel.Visible = false;
 
-            var reportGenerator = new ReportGenerator(path, reportTarget, RhinoDoc.ActiveDoc, objectManager, nestingResults)
+            var reportGenerator = new Geometry.SheetReportWriter(path, reportTarget, RhinoDoc.ActiveDoc, objectManager, nestingResults)
             {
-                Logo = LogoStore.Logo
+                Preview = LogoStore.Logo
             };
             // Report geometry is placed relative to the minimum corner of sourceSheet.
-            reportGenerator.SetOrigin(sourceSheet.Min);
-            var result = reportGenerator.Generate();
+            reportGenerator.SetOffset(sourceSheet.Min);
+            var result = reportGenerator.WriteReport();
 
             sortLabel.Visible = true;
             countLabel.Visible = true;
@@ -228,19 +225,19 @@ namespace RhinoNest.Commands.RhinoNestWizard
             countLabel.Visible = true;
 
             // Each flag is checked on its own, so every failed format shows its own message.
-            if (result.HasFlag(ReportResult.SVGError))
+            if (result.HasFlag(ReportResult.SVG))
                 MessageBox.Show(Localize.sError_on_SVG, Localize.sRhinoNest, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            if (result.HasFlag(ReportResult.Rhino3dmError))
+            if (result.HasFlag(ReportResult.Rhino))
                 MessageBox.Show(Localize.sError_on_3DM, Localize.sRhinoNest, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            if (result.HasFlag(ReportResult.HPGLError))
+            if (result.HasFlag(ReportResult.HPGL))
                 MessageBox.Show(Localize.sError_on_HPGL, Localize.sRhinoNest, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            if (result.HasFlag(ReportResult.DXFError))
+            if (result.HasFlag(ReportResult.DXF))
                 MessageBox.Show(Localize.sError_on_DXF, Localize.sRhinoNest, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            if (result.HasFlag(ReportResult.JPGError))
+            if (result.HasFlag(ReportResult.JPG))
                 MessageBox.Show(Localize.sError_on_JPG, Localize.sRhinoNest, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            if (result.HasFlag(ReportResult.DWGError))
+            if (result.HasFlag(ReportResult.DWG))
                 MessageBox.Show(Localize.sError_on_DWG, Localize.sRhinoNest, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            if (result.HasFlag(ReportResult.PDFError))
+            if (result.HasFlag(ReportResult.PDF))
                 MessageBox.Show(Localize.sError_on_PDF, Localize.sRhinoNest, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             if (result.HasFlag(ReportResult.Success))
                 MessageBox.Show(Localize.sReport_done, Localize.sRhinoNest, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -269,7 +266,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
                 sessionObjects.Add(sessionObject);
             }
 
-            _LoadItems(sessionObjects.ToArray());
+            StartPreview(sessionObjects);
         }
 
         private void UpdateObjectCountLabels(bool force = false)
@@ -277,7 +274,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
             // unique counts distinct entries and count adds up their copies. For example, entries
             // with counts 2, 1 and 4 give 3 unique and 7 in total.
             var unique = objectManager.Objects.Count;
-            var count = objectManager.Objects.Values.Sum(item => item.Count);
+            var count = objectManager.Objects.Values.Sum(item => item.Parameters.Copies);
 
             countLabel.Text = string.Format(Localize.sUnique_Objects_0_, unique);
             helpLabel.Text = string.Format(Localize.sUnique_with_copies_0_, count);
@@ -291,15 +288,15 @@ namespace RhinoNest.Commands.RhinoNestWizard
 
         private void CalculateTotals()
         {
-            var item = objectManager.Objects.Values.Sum(i => i.Count);
-            var sheet = nestingResults.Sum(s => s.Items.Count);
+            var item = objectManager.Objects.Values.Sum(i => i.Parameters.Copies);
+            var sheet = nestingResults.Sum(s => s.ObjectResults.Count);
             // Invoke runs the update on the UI thread, so this can be called from a non-UI thread.
             // The label reads as "<item copies> of <items placed on sheets>".
             Invoke(new Action(() =>
             {
-                _progressInfoText.Text = $@"{item} of {sheet}";
-                _resultProgressBar.Value = item;
-                _resultProgressBar.Maximum = sheet;
+                progressBar.Text = $@"{item} of {sheet}";
+                progressBar.Value = item;
+                progressBar.Maximum = sheet;
             }));
         }
 
@@ -328,7 +325,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
             // The combo is assigned here but read back in ReadParametersFromForm through the Tag
             // of a selected ComboBoxItem. That line needs a selected item whose Tag is a
             // GlobalNestingCriterion.
-            sheetCombo.SelectedItem = nestingSetting.Criterion;
+            sheetCombo.SelectedIndex = FindComboIndex(sheetCombo, nestingSetting.Criterion);
             AutomaticNesting.Checked = nestingSetting.AutomaticNesting;
             UseRectangularShape.Checked = nestingSetting.RectangularShape;
             DeleteOriginal.Checked = nestingSetting.DeleteOriginal;
@@ -349,6 +346,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
             OptimizePolylines.Checked = nestingSetting.OptimizePolylines;
         }
 
+#if false // the fuller StartNestingAsync is in NestingDlg.6.cs
         private async void StartNestingAsync()
         {
             // Progress<int> captures the current synchronization context, so ReportProgress
@@ -361,6 +359,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
 
             UpdateResultSheet();
         }
+#endif
 
         private void DeleteSelectedFiles()
         {

@@ -17,12 +17,10 @@ using Rhino.Geometry;
 using Rhino.Input;
 using Rhino.Input.Custom;
 using RhinoNest.Commands;
-using RhinoNestKernel.Forms;
-using RhinoNestKernel.Forms.Tags;
 using RhinoNestKernel.Kernel.Sheet;
 using RhinoNestKernel.Nesting;
-using RhinoNestKernel.Scripting;
 using RNLocalization;
+using Extension = Extension_Library.Controls;
 using RhinoNestKernel.Kernel.Items;
 
 namespace RhinoNest.Commands.RhinoNestWizard
@@ -121,7 +119,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
 
                     progressBar.ProgressType = eProgressItemType.Marquee;
                     wizard.WizardPages[1].FinishButtonEnabled = eWizardButtonState.Auto;
-                    await RunNestingAsync();
+                    await StartNestingAsync();
 
                     // After a cancel, totals are skipped and this method leaves the controls as
                     // the cancel branch set them.
@@ -188,7 +186,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
 
             // Objects are added off the UI thread. The selection is cleared only after adding has
             // finished.
-            await Task.Run(() => AddSelectedObjects(selectedObjects));
+            await Task.Run(() => StartPreview(selectedObjects));
             RhinoDoc.ActiveDoc.Objects.UnselectAll();
         }
 

@@ -17,7 +17,9 @@ using RhinoNestKernel.Kernel.Items;
 using RhinoNestKernel.Kernel.Nesting;
 using RhinoNestKernel.Kernel.Sheet;
 using RhinoNestKernel.Nesting;
+using NestingResults = Geometry.SheetLayout;
 using RNLocalization;
+using Extension = Extension_Library.Controls;
 
 namespace RhinoNest.Commands.RhinoNestWizard
 {
@@ -177,7 +179,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
                 var scope = new ResultObjectDrawScope
                 {
                     Parent = this,
-                    Transform = Result.SheetTransform * resultKernel.GetObjectTransform()
+                    Transform = Result.SheetTransform * resultKernel.ToTransform()
                 };
                 // Results whose item ident is missing from the plugin's object table are not
                 // drawn.
@@ -229,7 +231,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
 
             await Task.Run(() =>
             {
-                var parameters = objectManager.GetExcludedIds();
+                var parameters = objectManager.GetInternalRootIds();
                 var objToNest = new DocumentObjectSelection(RhinoDoc.ActiveDoc);
                 // Objects whose ids are in the excluded set are filtered out before being joined
                 // for nesting.
@@ -238,7 +240,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
                 objToNest.AddObjects(paramListObj);
                 objectManager.Join(objToNest.ObjectsToNest);
             });
-            StartNestingAsync();
+            StartEvaluation();
         }
 
         private async Task StartNestingAsync()
@@ -261,11 +263,11 @@ namespace RhinoNest.Commands.RhinoNestWizard
             progressBar.Value = 0;
             progressBar.Maximum = 100;
             nestingEngine.OnNestingPartialResult +=
-                NestingEngine_OnNestingPartialResult;
+                NestingOnNestingPartialResult;
             progressReporter.ProgressChanged +=
-                ProgressValueProgressChanged;
+                NestingProgress_ProgressChanged;
             int result =
-                await nestingEngine.DoNestWithParamAndStop_Async(
+                await nestingEngine.NestAsync(
                     RhinoNestPlugin.ThePlugin.Objects, new List<RhinoNestSheet> { currentSheet },
                     nestingParameters, cancelSource.Token, progressReporter);
 

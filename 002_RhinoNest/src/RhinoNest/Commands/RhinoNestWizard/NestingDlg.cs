@@ -8,6 +8,7 @@ using ButtonEffects;
 using RhinoNest.UI;
 using RhinoNestKernel.Kernel.Sheet;
 using RhinoNestKernel.Nesting;
+using NestingResults = Geometry.SheetLayout;
 
 namespace RhinoNest.Commands.RhinoNestWizard
 {
@@ -365,11 +366,10 @@ namespace RhinoNest.Commands.RhinoNestWizard
 
 				// Adding the sheets sits inside one undo record, so a single undo removes the
 				// whole addition; BeginUndoRecord and EndUndoRecord must stay paired.
-				if (undoRecordCheck.Checked)
 				{
 					var commandUndoRecord =
 						Rhino.RhinoDoc.ActiveDoc.BeginUndoRecord(StringTable.GetString(8540));
-					var sheetsMovedToObjectWithResult = nestingResults.AddSheetsToLayout(Rhino.RhinoDoc.ActiveDoc, objectManager);
+					var sheetsMovedToObjectWithResult = nestingResults.ExportToDocument(Rhino.RhinoDoc.ActiveDoc, objectManager);
 					Rhino.RhinoDoc.ActiveDoc.EndUndoRecord(commandUndoRecord);
 				}
 
@@ -378,7 +378,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
 				{
 					// The originals are removed only after the report and the sheet addition have
 					// finished.
-					var guidDeleteObjects = objectManager.GetNestingObjectGuids(true);
+					var guidDeleteObjects = objectManager.GetObjectIds(true);
 					// The second argument is RhinoCommon's quiet flag for the delete call.
 					var countDeleted = Rhino.RhinoDoc.ActiveDoc.Objects.Delete(guidDeleteObjects, true);
 					Rhino.RhinoDoc.ActiveDoc.Objects.UnselectAll();

@@ -8,9 +8,6 @@ using Rhino.Input.Custom;
 using Rhino.Collections;
 using System;
 using System.Runtime.InteropServices;
-using IXVANOR.Documents;
-using IXVANOR.Manager;
-using IXVANOR.Material;
 
 namespace RhinoNest.Commands.Slice3D
 {

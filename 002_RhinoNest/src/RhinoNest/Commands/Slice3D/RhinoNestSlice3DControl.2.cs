@@ -71,7 +71,7 @@ namespace RhinoNest.Commands.Slice3D
                                  var count = 1;
                                  for (int slc = 0; slc < cut.Slices.Length; slc++)
                                  {
-                                    var s = createSolidSwitch.Value ? cut.Slices[slc].SliceGeometry : cut.Slices[slc].SliceTranform;
+                                    var s = createSolidSwitch.Value ? cut.Slices[slc].SliceGeometry : cut.Slices[slc].Curve;
                                     // Add Slice Geometry
                                     var glist = RhinoDoc.ActiveDoc.Objects.Add(s);
                                     newObjectGuidList.Add(glist);
@@ -92,9 +92,9 @@ namespace RhinoNest.Commands.Slice3D
                                                     if (slicer.OutputSlices[i][j].Slices.Length == 0)
                                                         continue;
                                                 var slice1 = slicer.OutputSlices[i][j].Slices[slc];
-                                                if (slice1.BoundaryEdges != null)
+                                                if (slice1.Curves != null)
                                                 {
-                                                    foreach (var e in slice1.BoundaryEdges)
+                                                    foreach (var e in slice1.Curves)
                                                     {
                                                         var iges = RhinoDoc.ActiveDoc.Objects.Add(e);
                                                         // With remap on, these edges still go into the
@@ -239,7 +239,7 @@ namespace RhinoNest.Commands.Slice3D
                 ListType = GetListType(),
                 Remap = halfProgressSwitch.Value,
                 TextSize = (double)spacingInput.Value,
-                TextPosition = TextPosition.TextAlignedCenter,
+                TextPosition = TextPosition.Mid,
                 Prefix = prefixBox.Text,
                 Criterion = (MinimizeCriterion)listTypeCombo.SelectedIndex
             };
@@ -301,7 +301,7 @@ namespace RhinoNest.Commands.Slice3D
                                 {
                                     foreach (var slice in sublist.Slices)
                                     {
-                                        GeometryPreview.CalculateBounds(slice.BoundaryEdges, e);
+                                        GeometryPreview.CalculateBounds(slice.Curves, e);
                                     }
                                 }
 
@@ -394,7 +394,7 @@ namespace RhinoNest.Commands.Slice3D
                                             {
                                                 foreach (var slice in subList.Slices)
                                                 {
-                                                    GeometryPreview.DrawGeometry(slice.BoundaryEdges, e, Color.WhiteSmoke, whiteMaterial,
+                                                    GeometryPreview.DrawGeometry(slice.Curves, e, Color.WhiteSmoke, whiteMaterial,
                                                         whiteMaterial,
                                                         whiteMaterial, whiteMaterial, Transform.Identity);
                                                 }
@@ -453,14 +453,14 @@ namespace RhinoNest.Commands.Slice3D
         private ListType GetListType()
         {
             // The checks run in priority order. When none of these three is checked (sliceButton
-            // mode), ZOrientation is the fallback.
+            // mode), None (no labels) is the fallback.
             if (listDotsButton.Checked)
-                return ListType.HorizontalOrientation;
+                return ListType.TextDot;
             if (cancelButton2.Checked)
-                return ListType.XYOrientation;
+                return ListType.Curve;
             if (exportButton.Checked)
-                return ListType.YZOrientation;
-            return ListType.ZOrientation;
+                return ListType.Text;
+            return ListType.None;
         }
 
         #endregion

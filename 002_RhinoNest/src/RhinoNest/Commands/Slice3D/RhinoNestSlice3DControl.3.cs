@@ -40,11 +40,11 @@ namespace RhinoNest.Commands.Slice3D {
                         baseCurves.Add(slice.Curve.DuplicateCurve());
                         var rObj = new RhinoNestObject(slice.Curve.DuplicateCurve());
                         // ContainedGeometry is set only when the slice holds at least one curve.
-                        if (slice.Geometry != null)
-                            if (slice.Geometry.Count > 0) {
+                        if (slice.Curves != null)
+                            if (slice.Curves.Count > 0) {
                                 rObj.ContainedGeometry = new List<GeometryBase>();
                                 List<Curve> duplicateGeometry = new List<Curve>();
-                                foreach (var geometryBase in slice.Geometry)
+                                foreach (var geometryBase in slice.Curves)
                                     duplicateGeometry.Add(geometryBase.DuplicateCurve());
                                 rObj.ContainedGeometry.AddRange(duplicateGeometry);
                             }
@@ -139,16 +139,16 @@ namespace RhinoNest.Commands.Slice3D {
                         var t = g.Transform(transforms[intT]);
 
                         var newSlice = new SliceLevel.Slice(c, g);
-                        if (slice.Geometry != null) {
+                        if (slice.Curves != null) {
                             var newGeom = new List<Curve>();
-                            foreach (var geo in slice.Geometry) {
+                            foreach (var geo in slice.Curves) {
                                 var no = geo.DuplicateCurve();
                                 var r = no.Transform(transforms[intT]);
 
                                 newGeom.Add(no);
                             }
 
-                            newSlice.Geometry = newGeom;
+                            newSlice.Curves = newGeom;
                         }
 
                         temp.Slices[i] = newSlice;

@@ -1,0 +1,188 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
+using Rhino.Geometry;
+using RhinoKernel.NestingInput;
+using RhinoNestKernel;
+using RhinoNestKernel.Kernel.Sheet;
+using RhinoNestKernel.List;
+using RhinoNestKernel.Nesting;
+using rn_grasshopper;
+using Xunit;
+using static Tests.NestingTests;
+
+namespace Tests
+{
+    // Each job through its component as the host solves it (GH_Solver). Nesting, Slice3d and Remap
+    // stop at the licence check, which always refuses; their work is tried behind it by making the
+    // calls the component makes after the check.
+    public class GrasshopperTests
+    {
+        // The add-on loads rn_grasshopper.gha by its path; so do the tests (from the build folder:
+        // the runner runs a shadow copy).
+        static GrasshopperTests()
+        {
+            string gha = Path.Combine(Path.GetDirectoryName(new Uri(typeof(GrasshopperTests).Assembly.CodeBase).LocalPath), "rn_grasshopper.gha");
+            AppDomain.CurrentDomain.AssemblyResolve += (s, e) => new AssemblyName(e.Name).Name == "rn_grasshopper" ? Assembly.LoadFrom(gha) : null;
+        }
+
+        static List<object> Goo(params GeometryBase[] geometry) => geometry.Select(g => g is Curve c ? (object)new GH_Curve(c) : new GH_Brep((Brep)g)).ToList();
+
+        static IReadOnlyList<IReadOnlyList<object>> Solve(GH_Component component, params object[] inputs) =>
+            GH_Solver.Solve(component, inputs.Select(i => i == null ? null : i as IEnumerable<object> ?? new[] { i }).ToArray());
+
+        static Brep Box(double x0, double y0, double z0, double x1, double y1, double z1) => Brep.CreateFromBox(new BoundingBox(new Point3d(x0, y0, z0), new Point3d(x1, y1, z1)));
+
+        static BoundingBox Bounds(GeometryBase g) => g.GetBoundingBox(true);
+
+        static void AssertStopsAtTheLicence(GH_Component component, params object[] inputs)
+        {
+            Assert.All(Solve(component, inputs), output => Assert.Empty(output));
+            Assert.Contains(RNLocalization.Localize.sRhinoNest_Invalid_License, component.RuntimeMessages(GH_RuntimeMessageLevel.Error));
+        }
+
+        [Fact]
+        public void CreatorGivesEachPartItsCopiesPriorityCriterionAndOrientation()
+        {
+            Func<object[], List<RhinoNestObjectParameters>> create = inputs =>
+                Solve(new gh_RhinoNestObjecCreator(), inputs)[0].Cast<gh_goo_RhinoNestObject>().Select(g => g.Value.Parameters).ToList();
+            var given = create(new object[] { Goo(Rect(0, 0, 20, 20), Rect(30, 0, 40, 15)), 3, 2, "MinimizeArea", "Angle90" });
+            Assert.Equal(2, given.Count);
+            Assert.NotSame(given[0], given[1]);
+            Assert.All(given, p => Assert.Equal(new object[] { 3, 3, 2, ObjectCriterion.MinimizeArea, ObjectOrientation.Angle90 },
+                new object[] { p.Copies, p.RemainingCopies, p.Priority, p.Criterion, p.Orientation }));
+            var defaults = create(new object[] { Goo(Rect(0, 0, 20, 20)) }).Single();
+            Assert.Equal(new object[] { 1, 1, ObjectCriterion.GivenOrientationAsBasicOne, ObjectOrientation.Fixed },
+                new object[] { defaults.Copies, defaults.Priority, defaults.Criterion, defaults.Orientation });
+            // An open curve makes no part, and the component gives nothing.
+            Assert.Empty(create(new object[] { Goo(new PolylineCurve(new[] { Point3d.Origin, new Point3d(10, 0, 0) })) }));
+        }
+
+        [Fact]
+        public void NestingParametersGivesTheValuesGivenOrTheDefaults()
+        {
+            Func<object[], RhinoNestNestingParameters> parameters = inputs =>
+                ((gh_goo_nesting_parameters)Solve(new gh_nesting_parameters(), inputs)[0].Single()).Value;
+            var given = parameters(new object[] { "MinX", 2.0, 1.5, 7, 3, true });
+            Assert.Equal(new object[] { GlobalNestingCriterion.MinX, 2.0, 1.5, 7, 3, true },
+                new object[] { given.Criterion, given.DistanceItemToItem, given.DistanceItemToSheet, given.TimeOut, given.LimitVariants, given.RectangularShape });
+            var defaults = parameters(new object[0]);
+            Assert.Equal(new object[] { GlobalNestingCriterion.MaxFreeSpace, 0.0, 0.0, 100, 10, false },
+                new object[] { defaults.Criterion, defaults.DistanceItemToItem, defaults.DistanceItemToSheet, defaults.TimeOut, defaults.LimitVariants, defaults.RectangularShape });
+        }
+
+        [Fact]
+        public async Task NestingStopsAtTheLicenceAndItsRunNestsTheItemsOnTheSheet()
+        {
+            var items = Solve(new gh_RhinoNestObjecCreator(), Goo(Rect(0, 0, 20, 20)), 4)[0].Concat(Goo(Rect(0, 0, 200, 10))).ToList();
+            Curve sheet = Rect(0, 0, 50, 50);
+            AssertStopsAtTheLicence(new gh_nesting(), items, new GH_Curve(sheet));
+
+            Assert.True(RhinoNestHelpers.NestingHelpers.CollectNestingObjects(items, out ObjectManager objects));
+            var parts = new List<PartialResult>();
+            var run = new RhinoNestNestingFull();
+            run.OnNestingPartialResult += (s, e) => parts.Add(e);
+            await run.NestAsync(objects, new List<RhinoNestSheet> { new RhinoNestSheet(sheet, Rhino.UnitSystem.None, true) }, new gh_goo_nesting_parameters().Value, CancellationToken.None, null);
+            // As the component groups them: the moved sheet outline, then each copy moved by the
+            // sheet's translation after its own placement.
+            var groups = parts.Select(p =>
+            {
+                var move = Transform.Translation(p.Sheet.Translation);
+                var outline = p.Sheet.OriginalCurve.DuplicateCurve();
+                outline.Transform(move);
+                return new[] { outline }.Concat(p.Panel.Select(k =>
+                {
+                    var copy = objects.Objects[k.ItemIdent].ExternalCurve.DuplicateCurve();
+                    copy.Transform(move * k.ToTransform());
+                    return copy;
+                })).ToList();
+            }).ToList();
+            Assert.Equal(5, groups.Single().Count);
+            Assert.All(groups[0].Skip(1), copy => Assert.Equal(PointContainment.Inside, groups[0][0].Contains(Bounds(copy).Center, Plane.WorldXY)));
+            // What is left over is the bar longer than the sheet.
+            Assert.Equal(new[] { 0, 1 }, objects.Objects.Values.Select(o => o.Parameters.RemainingCopies));
+        }
+
+        [Fact]
+        public void Slice3dStopsAtTheLicenceAndItsRunSlicesTheSolid()
+        {
+            Brep solid = Box(0, 0, 5, 30, 20, 15);
+            AssertStopsAtTheLicence(new Gh_Slice3d(), Goo(solid), 1.5, 0.0, 4, true, false, new Vector3d(1, 0, 0));
+
+            Func<bool, List<BoundingBox>> slice = remap =>
+            {
+                var slice3d = new RhinoNestKernel.Slice3D.RhinoNestSlice3D { Parameters = RhinoNestKernel.Slice3D.Slice3DParameters.Default };
+                slice3d.Parameters.CreateSolid = true;
+                slice3d.Parameters.Direction = new Vector3d(1, 0, 0);
+                slice3d.Parameters.Distance = 1.5;
+                slice3d.Parameters.Divisions = 4;
+                slice3d.Parameters.Thickness = 0;
+                slice3d.AddGeometry(new[] { solid });
+                slice3d.ComputeInitialSlicePoint();
+                slice3d.Compute();
+                var slices = slice3d.OutputSlices.SelectMany(o => o.SelectMany(l => l.Slices.Select(s => s.SliceGeometry))).ToList();
+                if (!remap)
+                    return slices.Select(Bounds).ToList();
+                var remap3d = new RhinoNestKernel.Remap.RhinoNestRemap();
+                remap3d.SetObjects(slices);
+                remap3d.Compute();
+                return remap3d.GetTransformedGeometry().Select(Bounds).ToList();
+            };
+            // Four slices 1.5 thick, a step of 30 / 4 apart across X, each the solid's full section.
+            var standing = slice(false);
+            Assert.Equal(new[] { 3.0, 10.5, 18.0, 25.5 }, standing.Select(b => Math.Round(b.Min.X, 6)));
+            Assert.All(standing, b => Assert.Equal(new[] { 1.5, 20, 10 }, new[] { b.Max.X - b.Min.X, b.Max.Y - b.Min.Y, b.Max.Z - b.Min.Z }.Select(v => Math.Round(v, 6))));
+            // Remapped, they lie flat on the XY plane, side by side.
+            var flat = slice(true);
+            Assert.All(flat, b => Assert.Equal(new[] { 0, 1.5 }, new[] { Math.Round(b.Min.Z, 6), Math.Round(b.Max.Z, 6) }));
+            Assert.True(flat.Zip(flat.Skip(1), (a, b) => b.Min.X >= a.Max.X).All(x => x));
+        }
+
+        [Fact]
+        public async Task RemapStopsAtTheLicenceAndItsRunLaysTheSolidsFlatWithTheirListTexts()
+        {
+            var solids = new[] { Box(0, 0, 5, 30, 20, 15), Box(50, 0, 0, 60, 40, 25) };
+            AssertStopsAtTheLicence(new Gh_remap(), Goo(solids), true, "P", 10.0, (int)ListType.Text);
+
+            var remap = new RhinoNestKernel.Tools.Remap();
+            await remap.SetInput(solids.Select(s => new InputItem { Id = Guid.NewGuid(), Geometry = s }), CancellationToken.None);
+            await remap.SortItemsToRemap(CancellationToken.None);
+            await remap.ComputeItemsTransform(RhinoNestKernel.Remap.MinimizeCriterion.X, CancellationToken.None, null);
+            await remap.PositionItems(CancellationToken.None);
+            int number = 0;
+            remap.RemapItems.ForEach(item => item.Name = string.Format("{0}{1}", "P", number++));
+            remap.RemapItems.ForEach(item => item.ListInfo = Geometry.NestingHelper.CreateListInfo(item.InputObject, ListType.Text, item.Name, true, 20.0, 1.0, 0.1, new Transform?(item.TransformToCenter)));
+            var laid = remap.RemapItems.Select(item =>
+            {
+                var solid = item.InputObject.ContainedGeometry.OfType<Brep>().Single().Duplicate();
+                solid.Transform(item.EndTransform);
+                return Bounds(solid);
+            }).ToList();
+            // Each on its largest face, its least extent in X, hanging from 1.5 below the input.
+            Assert.Equal(new[] { new[] { 20.0, 30, 10 }, new[] { 25.0, 40, 10 } },
+                laid.Select(b => new[] { b.Max.X - b.Min.X, b.Max.Y - b.Min.Y, b.Max.Z - b.Min.Z }.Select(v => Math.Round(v, 6)).ToArray()));
+            Assert.All(laid, b => Assert.Equal(new[] { 0, -1.5 }, new[] { Math.Round(b.Min.Z, 6), Math.Round(b.Max.Y, 6) }));
+            Assert.Equal(new[] { "P0", "P1" }, remap.RemapItems.Select(item => item.ListInfo.ListData));
+            Assert.All(remap.RemapItems, item => Assert.NotEmpty(item.ListInfo.Geometry));
+        }
+
+        [Fact]
+        public void NestingResultSortLaysTheSheetsInRowsFromTheStartPoint()
+        {
+            Func<object, object, object, List<BoundingBox>> sort = (itemsPerRow, xDistance, yDistance) => Solve(new rn_NestingResultSort(), "10,100", itemsPerRow, xDistance, yDistance,
+                Goo(Rect(0, 0, 40, 20), Rect(0, 0, 30, 25), Rect(0, 0, 10, 10)))[0].Cast<GH_GeometryGroup>().Select(g => g.GetBoundingBox(Transform.Identity)).ToList();
+            Func<BoundingBox, double[]> topLeft = b => new[] { b.Min.X, b.Max.Y };
+            // Two a row: the second 2 after the first, the next row under the tallest by 3.
+            Assert.Equal(new[] { new[] { 10.0, 100 }, new[] { 52.0, 100 }, new[] { 10.0, 72 } }, sort(2, 2.0, 3.0).Select(topLeft));
+            // Defaults (3 a row, 1.5 apart), and a row count of 0 that never ends the row.
+            Assert.Equal(new[] { new[] { 10.0, 100 }, new[] { 51.5, 100 }, new[] { 83.0, 100 } }, sort(null, null, null).Select(topLeft));
+            Assert.Equal(new[] { 10.0, 52, 84 }, sort(0, 2.0, 3.0).Select(b => b.Min.X));
+        }
+    }
+}
