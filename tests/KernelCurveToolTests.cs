@@ -41,12 +41,12 @@ namespace Tests
         [Fact]
         public void OffsetGivesOneCurveToEachSideAtItsDistance()
         {
-            // Either way round: the first distance to the left of the curve in its own plane (inside), the second to the other side.
+            // Either way round: the first distance to the right of the curve in its own plane (outside), the second to the other side.
             foreach (var rect in new[] { Rect(0, 0, 40, 20), Poly(0, 0, 0, 20, 40, 20, 40, 0) })
             {
                 Assert.True(GeometryHelpers.TryOffsetCurve(rect, 2, 3, 0.001, CurveOffsetCornerStyle.Sharp, out var first, out var second));
-                Assert.Equal(36 * 16, Area(first.Single()), 6);
-                Assert.Equal(46 * 26, Area(second.Single()), 6);
+                Assert.Equal(44 * 24, Area(first.Single()), 6);
+                Assert.Equal(34 * 14, Area(second.Single()), 6);
             }
             // A distance within the tolerance leaves that side out.
             Assert.True(GeometryHelpers.TryOffsetCurve(Rect(0, 0, 40, 20), 2, 0, 0.001, CurveOffsetCornerStyle.Sharp, out var one, out var empty));

@@ -22,10 +22,10 @@ namespace Tests
     [Collection("RhinoDoc")]
     public class PluginTests
     {
-        private static readonly Lazy<PlugIn> Loaded = new Lazy<PlugIn>(() => PlugIn.Load(typeof(RhinoNestPlugin).Assembly));
+        internal static readonly Lazy<PlugIn> Loaded = new Lazy<PlugIn>(() => PlugIn.Load(typeof(RhinoNestPlugin).Assembly));
 
         /// <summary>Runs a command line with the given answers to its prompts; returns what it wrote.</summary>
-        private static string Run(string command, string answers, out bool succeeded)
+        internal static string Run(string command, string answers, out bool succeeded)
         {
             var output = new StringWriter();
             var (oldIn, oldOut) = (Console.In, Console.Out);

@@ -8,8 +8,8 @@
 //   curve x,y,z x,y,z ...   a polyline; closed when the last point repeats the first
 //   box x,y,z x,y,z         a solid box between two corners
 // The document is written back in the same format: curves as their points, breps as 'box' when
-// they are boxes and else as their edges (one 'curve' line each); other objects (texts, dots,
-// meshes) as a comment line naming them.
+// they are boxes and else as their edges (one 'curve' line each); text dots and texts as a comment
+// line with their text and place, other objects (meshes) as a comment line naming them.
 //
 // Command line: each line runs a command by its English name; the command's prompts read the
 // lines that follow. 'Options' shows the plug-in's options pages, 'Exit' (or the end of input)
@@ -196,6 +196,10 @@ namespace RhinoHost
                         foreach (var edge in brep.Edges)
                             writer.WriteLine(CurveLine(edge));
                 }
+                else if (obj.Geometry is TextDot dot)
+                    writer.WriteLine("# text dot \"" + dot.Text + "\" at " + Format(dot.Point));
+                else if (obj.Geometry is TextEntity text)
+                    writer.WriteLine("# text \"" + text.Text + "\" at " + Format(text.Plane.Origin) + ", height " + text.TextHeight.ToString("0.######", CultureInfo.InvariantCulture));
                 else
                     writer.WriteLine("# " + obj.Geometry?.GetType().Name + " (not written)");
             }

@@ -251,10 +251,12 @@ namespace Rhino.Geometry
                          .Select(r => r.Item2).ToArray();
         }
 
-        // Positive distances offset to the left of the curve's direction in the plane (inside a
-        // loop that runs counter-clockwise around the plane's normal), negative to the right.
+        // As the host does: positive distances offset to the right of the curve's direction in the
+        // plane (outside a loop that runs counter-clockwise around the plane's normal), negative to
+        // the left.
         public Curve[] Offset(Plane plane, double distance, double tolerance, CurveOffsetCornerStyle cornerStyle)
         {
+            distance = -distance;
             if (Points.Count < 2 || !plane.IsValid)
             {
                 return null;

@@ -916,6 +916,7 @@ namespace Geometry
                        (float) heightBase, new PointF(0f, 0f), format);
         var points = new List<Point3d>();
         var segments = new List<Curve>();
+        var figureStart = Point3d.Origin;
         for (var i = 0; i <= path.PathPoints.Length - 1; i++)
         {
           var pathPoint = path.PathPoints[i];
@@ -928,6 +929,7 @@ namespace Geometry
             case 0:
               points.Clear();
               points.Add(point);
+              figureStart = point;
               break;
             case 1:
               points.Add(point);
@@ -963,6 +965,9 @@ namespace Geometry
               }
               break;
           }
+          // The flag 0x80 closes the figure: its closing line back to the start is implied.
+          if ((path.PathTypes[i] & 0x80) != 0 && point.DistanceTo(figureStart) > 0)
+            segments.Add(new LineCurve(point, figureStart));
         }
         // Segments are rebuilt to 15 control points at degree 3 before joining, and failed
         // rebuilds are dropped.

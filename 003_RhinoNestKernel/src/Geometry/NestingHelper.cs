@@ -35,9 +35,11 @@ namespace Geometry
             // Each failed attempt scales the curve by 0.9 about the world origin, so the outline
             // must be built near the origin for the shrink to keep its position. Height tracks the
             // same factor; e.g. 10 drops to 9, 8.1, 7.29 until it falls below the minimum.
+            var scale = 1.0;
             while (TryNestCurve(curve, nestObject, distance, out transform) != true)
             {
                 curve.Scale(0.9);
+                scale *= 0.9;
                 height *= 0.9;
                 // The loop stops once the tracked height falls below the minimum, so the curve may
                 // be left shrunk even when no fit was found.
@@ -54,8 +56,9 @@ namespace Geometry
             }
 
             // The caller's curve is mutated: it ends up both scaled and moved into its nested
-            // position.
+            // position. The transform returned shrinks the full-size label as the curve was shrunk.
             curve.Transform(transform);
+            transform = transform * Transform.Scale(Point3d.Origin, scale);
             return true;
         }
 

@@ -138,7 +138,6 @@ namespace RhinoNest.Commands.Connect
                 // loop.
                 if (getRc != GetResult.Option)
                     break;
-                gp.AddOptionDouble(Localize.sThickness, ref optionThickness);
             }
 
 

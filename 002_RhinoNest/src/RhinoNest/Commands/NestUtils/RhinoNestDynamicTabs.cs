@@ -101,9 +101,9 @@ namespace RhinoNest.Commands.NestUtils
 
             //Select Thickness of tabs by registry
             string thicknessValue = IXVANOR.Register.LoadOnCu(registrySubkey_NumberSpace, _DYNAMICTABS);
-            // An empty stored value falls back to 3. The value is saved in invariant culture, so
-            // "2.5" reads back as 2.5 on any locale.
-            double thickness = thicknessValue != string.Empty ? Convert.ToDouble(thicknessValue, CultureInfo.InvariantCulture) : 3d;
+            // A missing or empty stored value falls back to 3. The value is saved in invariant
+            // culture, so "2.5" reads back as 2.5 on any locale.
+            double thickness = !string.IsNullOrEmpty(thicknessValue) ? Convert.ToDouble(thicknessValue, CultureInfo.InvariantCulture) : 3d;
             // Create a new OptionDouble with an initial value, limits, 
             // and allow text entry
             OptionDouble thickOption = new OptionDouble(thickness, true,
@@ -148,6 +148,7 @@ namespace RhinoNest.Commands.NestUtils
                 // but also allow for command line option definition
                 gp.ClearCommandOptions();
                 int thickIdx = gp.AddOptionDouble(Localize.sLength, ref thickOption);
+                removeIndex = gp.AddOptionToggle(Localize.sDeleteOriginalWithoutSpaces, ref removeOption);
                 // Picking an option returns Option and keeps the loop going; a point, cancel or
                 // nothing ends it.
                 getRc = gp.Get();

@@ -295,8 +295,8 @@ namespace RhinoNest.Commands.RhinoNestWizard
             Invoke(new Action(() =>
             {
                 progressBar.Text = $@"{item} of {sheet}";
-                progressBar.Value = item;
-                progressBar.Maximum = sheet;
+                progressBar.Maximum = item;
+                progressBar.Value = sheet;
             }));
         }
 
@@ -322,9 +322,8 @@ namespace RhinoNest.Commands.RhinoNestWizard
                 (double) NestingCriterionValue.Maximum);
             PolyLineAngleTolerance.Value = (decimal) RhinoMath.Clamp(nestingSetting.LimitVariants, (double) PolyLineAngleTolerance.Minimum,
                 (double) PolyLineAngleTolerance.Maximum);
-            // The combo is assigned here but read back in ReadParametersFromForm through the Tag
-            // of a selected ComboBoxItem. That line needs a selected item whose Tag is a
-            // GlobalNestingCriterion.
+            // The combo holds ComboBoxItems, so the item whose Tag is the criterion is selected;
+            // ReadParametersFromForm reads the criterion back from that Tag.
             sheetCombo.SelectedIndex = FindComboIndex(sheetCombo, nestingSetting.Criterion);
             AutomaticNesting.Checked = nestingSetting.AutomaticNesting;
             UseRectangularShape.Checked = nestingSetting.RectangularShape;

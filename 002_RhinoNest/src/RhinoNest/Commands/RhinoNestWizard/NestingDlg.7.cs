@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
-using ButtonEffects;
 using Rhino;
 using Rhino.Commands;
 using Rhino.Display;
@@ -138,30 +137,27 @@ namespace RhinoNest.Commands.RhinoNestWizard
 
         /// <summary>
         /// The sheet is a closed planar curve picked in the document, with the thickness and
-        /// comments set in the selector and its colour when one was picked there. With no usable
-        /// curve currentSheet is null.
+        /// comments set in the selector and its colour when one was picked there; it goes back to
+        /// the selector and, with makeCurrent, becomes the current sheet (null with no usable curve).
         /// </summary>
-        private void ObjectSelectedFromDocument(bool hideDialog, RhinoNestSheet sheet, bool colorFromPanel)
+        private void ObjectSelectedFromDocument(bool makeCurrent, RhinoNestSheet sheet, bool colorFromPanel)
         {
-            if (hideDialog)
-                Visible = false;
             ObjRef picked;
             var result = RhinoGet.GetOneObject(Localize.sSelect_a_closed_Planar_curve, false, ObjectType.Curve, out picked);
-            if (hideDialog)
-                Visible = true;
             var curve = picked?.Object()?.Geometry as Rhino.Geometry.Curve;
-            if (result != Result.Success || curve == null || !curve.IsClosed || !curve.IsPlanar())
+            RhinoNestSheet pickedSheet = null;
+            if (result == Result.Success && curve != null && curve.IsClosed && curve.IsPlanar())
             {
-                currentSheet = null;
-                return;
+                pickedSheet = new RhinoNestSheet(curve, RhinoDoc.ActiveDoc.ModelUnitSystem)
+                {
+                    PanelThickness = sheet.PanelThickness,
+                    Comments = sheet.Comments,
+                    Color = colorFromPanel ? sheet.Color : Color.Empty
+                };
+                sheetSelector.Sheet = pickedSheet;
             }
-            currentSheet = new RhinoNestSheet(curve, RhinoDoc.ActiveDoc.ModelUnitSystem)
-            {
-                PanelThickness = sheet.PanelThickness,
-                Comments = sheet.Comments,
-                Color = colorFromPanel ? sheet.Color : Color.Empty
-            };
-            sheetSelector.Sheet = currentSheet;
+            if (makeCurrent)
+                currentSheet = pickedSheet;
         }
 
         /// <summary>

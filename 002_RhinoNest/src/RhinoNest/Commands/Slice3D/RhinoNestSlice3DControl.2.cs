@@ -238,7 +238,7 @@ namespace RhinoNest.Commands.Slice3D
                 DeleteOriginalSlices = deleteOriginalSwitch.Value,
                 ListType = GetListType(),
                 Remap = halfProgressSwitch.Value,
-                TextSize = (double)spacingInput.Value,
+                TextSize = (double)textSizeInput.Value,
                 TextPosition = TextPosition.Mid,
                 Prefix = prefixBox.Text,
                 Criterion = (MinimizeCriterion)listTypeCombo.SelectedIndex

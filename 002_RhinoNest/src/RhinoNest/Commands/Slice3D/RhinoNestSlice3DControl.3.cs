@@ -106,7 +106,7 @@ namespace RhinoNest.Commands.Slice3D {
                 CloseOpenCurves = autoSwitch.Value,
                 CreateSolid = createSolidSwitch.Value,
                 Divisions = (int) divisionsInput.Value,
-                Thickness = (double) textSizeInput.Value,
+                Thickness = (double) spacingInput.Value,
                 Distance = (double) distanceInput.Value,
                 Direction = defaultNormal
             };

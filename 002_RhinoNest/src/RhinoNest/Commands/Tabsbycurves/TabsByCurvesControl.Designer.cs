@@ -142,9 +142,9 @@ namespace RhinoNest.Commands.Tabsbycurves
             this.grpParameters.TabIndex = 0x61;
             this.grpParameters.Text = "Parameters";
             this.panelLayers.Controls.Add(this.cbTabsLayer);
-            this.panelLayers.Controls.Add(this.lblTrimmedInLayers);
-            this.panelLayers.Controls.Add(this.cbTrimmedLayer);
             this.panelLayers.Controls.Add(this.lblTabsInLayers);
+            this.panelLayers.Controls.Add(this.cbTrimmedLayer);
+            this.panelLayers.Controls.Add(this.lblTrimmedInLayers);
             this.panelLayers.Dock = DockStyle.Top;
             this.panelLayers.Location = new Point(0, 0x39);
             this.panelLayers.Name = "panel1";

@@ -102,7 +102,9 @@ namespace RhinoNest.UI.SelectGeometry
         {
             if (GeometryType == GeometryType.Image)
             {
-                using (var dialog = new OpenFileDialog { Title = Localize.sSelect_an_image, Filter = Localize.sImage_Files____png____jpg____png___jpg })
+                // No filter: the localized image filter text has an odd number of '|' parts, which
+                // the dialog refuses.
+                using (var dialog = new OpenFileDialog { Title = Localize.sSelect_an_image })
                 {
                     if (dialog.ShowDialog(this) != DialogResult.OK)
                         return;

@@ -5,7 +5,9 @@ namespace RhinoNestKernel.Kernel.Sheet
     // Utility class for doing interval computations
     public class FeasibleStrip
     {
-        // Shared head of the feasible strip list
+        // Shared head of the feasible strip list, one for each thread, so that nestings on other
+        // threads do not rebuild the chain under each other.
+        [ThreadStatic]
         internal static FeasibleStrip sentinel;
 
         // Utility fields.
@@ -158,9 +160,9 @@ namespace RhinoNestKernel.Kernel.Sheet
             // Logs the sheet and piece bounds of each merge through the string table.
             Geometry.current.Log(String.Format(Geometry.StringTable.ReadString(4228), sheetStrip.Bounds[0], sheetStrip.Bounds[1]));
             Geometry.current.Log(String.Format(Geometry.StringTable.ReadString(4297), pieceStrip.Bounds[0], pieceStrip.Bounds[1]));
-            // The sentinel is created lazily and then shared by every merge. Each call rebuilds
-            // the chain after it, so a list returned earlier must be consumed before the next
-            // merge.
+            // The sentinel is created lazily and then shared by every merge on the thread. Each
+            // call rebuilds the chain after it, so a list returned earlier must be consumed before
+            // the next merge.
             if (sentinel == null)
             {
                 sentinel = new FeasibleStrip();
