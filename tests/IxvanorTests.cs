@@ -98,7 +98,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AlertShowsTheNewVersionAndDownloadingShowsItsProgress()
+        public void AlertShowsTheNewVersionAndDownloadingShowsItsProgress() => Ui.Run(() =>
         {
             var alert = new AlertCustom(new IxvanorProduct("RhinoNest", "4.1.0.0"), null, "https://host/setup");
             var texts = Descendants(alert).OfType<LabelX>().Select(l => l.Text).ToList();
@@ -119,7 +119,7 @@ namespace Tests
             ((IProgress<long>)progress).Report(100);
             Pump(() => downloading.IsDisposed || !downloading.Visible);
             Assert.False(downloading.Visible);
-        }
+        });
 
         internal static System.Collections.Generic.IEnumerable<Control> Descendants(Control control)
         {

@@ -50,22 +50,19 @@ namespace Tests
 
         readonly RhinoDoc doc = RhinoDoc.ActiveDoc;
         readonly HashSet<Guid> before;
-        readonly SynchronizationContext context = SynchronizationContext.Current;
 
         public PluginJobTests()
         {
             PluginTests.Loaded.Value.ToString();
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             before = new HashSet<Guid>(doc.Objects.Select(o => o.Id));
             doc.Objects.UnselectAll();
         }
 
-        public void Dispose()
+        public void Dispose() => Ui.Run(() =>
         {
             Application.OpenForms.Cast<Form>().Where(f => f.Controls.OfType<PanelUserControl>().Any()).ToList().ForEach(f => f.Dispose());
             doc.Objects.Delete(Added().Select(o => o.Id).ToList(), true);
-            SynchronizationContext.SetSynchronizationContext(context);
-        }
+        });
 
         static T Get<T>(object owner, string field) => (T)owner.GetType().GetField(field, Any).GetValue(owner);
 
@@ -116,7 +113,7 @@ namespace Tests
         static double Area(Curve c) => AreaMassProperties.Compute(c).Area;
 
         [Fact]
-        public void LoadSetsUpThePlugInAndShutdownSendsTheCommandsRun()
+        public void LoadSetsUpThePlugInAndShutdownSendsTheCommandsRun() => Ui.Run(() =>
         {
             var plugIn = (RhinoNestPlugin)PluginTests.Loaded.Value;
             Assert.True(Directory.Exists(plugIn.UserFolder) && Directory.Exists(plugIn.SettingsFolder));
@@ -135,10 +132,10 @@ namespace Tests
             Assert.IsType<LicenseOptionsUC>(page.PageControl);
             var analytics = Assert.IsType<PanelAnalyticsControl>(page.Children.Single().PageControl);
             Assert.Contains(plugIn.Product.Name, analytics.Controls[0].Text);
-        }
+        });
 
         [Fact]
-        public void ThePanelRunsEachCommand()
+        public void ThePanelRunsEachCommand() => Ui.Run(() =>
         {
             var begun = new List<string>();
             EventHandler<CommandEventArgs> onBegin = (s, e) => begun.Add(e.CommandEnglishName);
@@ -164,10 +161,10 @@ namespace Tests
             // The six panel commands show their panels, About and Help run, the others stop at the licence check.
             Assert.Equal(6, Application.OpenForms.Cast<Form>().Count(f => f.Controls.OfType<PanelUserControl>().Any()));
             Assert.Equal(begun.Count - 6 - 2, output.ToString().Split('\n').Count(l => l.Trim() == Localize.sThereisaproblemoflicense.Trim()));
-        }
+        });
 
         [Fact]
-        public void CheckCurvesTellsUsableCurvesFromTheOthers()
+        public void CheckCurvesTellsUsableCurvesFromTheOthers() => Ui.Run(() =>
         {
             // As the check sorts the picked curves: parts and what lies inside them are usable (black), the rest red.
             var ids = Add(Rect(0, 0, 40, 20), Rect(5, 5, 4, 4), Poly(50, 0, 80, 0, 80, 10), new PolylineCurve(new[] { new Point3d(100, 0, 0), new Point3d(120, 5, 0) }));
@@ -175,10 +172,10 @@ namespace Tests
             selection.AddObjects(ids.Select(doc.Objects.Find).ToList());
             var usable = selection.ObjectsToNest.GetObjectIds(false).ToHashSet();
             Assert.Equal(ids.Take(3), ids.Where(usable.Contains));
-        }
+        });
 
         [Fact]
-        public void ImportByFolderListsEveryFileTheHostCouldNotImport()
+        public void ImportByFolderListsEveryFileTheHostCouldNotImport() => Ui.Run(() =>
         {
             // The host's Import is not rebuilt, so each file of the folder comes back as a failure.
             var files = new[] { "/parts/plate.dxf", "/parts/part.3dm" };
@@ -189,10 +186,10 @@ namespace Tests
             Assert.Equal(files, (List<string>)arguments[1]);
             Assert.Empty((List<List<Guid>>)arguments[2]);
             Assert.Equal(before, doc.Objects.Count());
-        }
+        });
 
         [Fact]
-        public void ExportSvgWritesThePickedCurves()
+        public void ExportSvgWritesThePickedCurves() => Ui.Run(() =>
         {
             var ids = Add(Rect(0, 0, 40, 20), new PolylineCurve(new[] { new Point3d(0, 30, 0), new Point3d(40, 30, 0) }), Brep.CreateFromBox(new BoundingBox(new Point3d(0, 0, 0), new Point3d(1, 1, 1))));
             var path = Path.GetTempFileName();
@@ -209,10 +206,10 @@ namespace Tests
             {
                 File.Delete(path);
             }
-        }
+        });
 
         [Fact]
-        public void OffsetAddsBothSidesAtTheirDistancesAndCornerStyleOnOk()
+        public void OffsetAddsBothSidesAtTheirDistancesAndCornerStyleOnOk() => Ui.Run(() =>
         {
             var panel = Open<RhinoNestOffsetControl>(Common.comRhinoNestOffset, Add(Rect(0, 0, 40, 20)));
             Get<NumericUpDown>(panel, "outsideDistanceUpDown").Value = 2;
@@ -227,10 +224,10 @@ namespace Tests
             var inside = (Curve)added.Single(o => o.Attributes.ObjectColor != Color.Red).Geometry;
             Assert.Equal(800 + 2 * 60 * 2 + Math.PI * 4, Area(outside), 1);
             Assert.Equal(34 * 14, Area(inside), 6);
-        }
+        });
 
         [Fact]
-        public void RemapLaysThePartsFlatLabelledAndFlipped()
+        public void RemapLaysThePartsFlatLabelledAndFlipped() => Ui.Run(() =>
         {
             // An L part standing in the plane x = 50, and a square lying flat.
             var standing = Poly(0, 0, 30, 0, 30, 10, 10, 10, 10, 20, 0, 20);
@@ -266,7 +263,7 @@ namespace Tests
             Assert.All(flat.OfType<Curve>(), c => Assert.True(c.IsInPlane(Plane.WorldXY, 1e-6)));
             Assert.Equal(new[] { 100.0, 400.0 }, flat.OfType<Curve>().Select(c => Math.Round(Area(c), 6)).OrderBy(a => a));
             Assert.Equal(new[] { "1", "2" }, flat.OfType<TextDot>().Select(d => d.Text).OrderBy(t => t));
-        }
+        });
 
         [Fact]
         public void RemapLabelsThatMustShrinkStayOnTheirPart()
@@ -291,7 +288,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Slice3DSlicesLabelsAndLaysTheSlicesFlatInNamedLayers()
+        public void Slice3DSlicesLabelsAndLaysTheSlicesFlatInNamedLayers() => Ui.Run(() =>
         {
             var panel = Open<RhinoNestSlice3DControl>(Common.comRhinoNestSlice3D, Add(Brep.CreateFromBox(new BoundingBox(new Point3d(0, 60, 0), new Point3d(30, 80, 15)))));
             Get<NumericUpDown>(panel, "distanceInput").Value = 2;
@@ -318,10 +315,10 @@ namespace Tests
             Assert.Equal(6, glyphs.Count);
             Assert.All(glyphs, g => Assert.True(g.IsClosed));
             Assert.All(glyphs, g => Assert.InRange(g.GetBoundingBox(true).Max.Y - g.GetBoundingBox(true).Min.Y, 2, 4));
-        }
+        });
 
         [Fact]
-        public void ListLabelsThePartsWithClosedOutlinesOnOk()
+        public void ListLabelsThePartsWithClosedOutlinesOnOk() => Ui.Run(() =>
         {
             var parts = new[] { Rect(0, 0, 40, 20), Poly(50, 0, 80, 0, 80, 10, 60, 10, 60, 30, 50, 30) };
             var panel = Open<RhinoNestListControl>(Common.comRhinoNestList, Add(parts));
@@ -339,10 +336,10 @@ namespace Tests
             }
             Get<ButtonX>(panel, "okButton").PerformClick();
             Assert.Equal(6, Added().Count - 2);
-        }
+        });
 
         [Fact]
-        public void TabsByCurvesCutsTabsWhereTheCuttingCurvesCrossAndAddsThemOnAccept()
+        public void TabsByCurvesCutsTabsWhereTheCuttingCurvesCrossAndAddsThemOnAccept() => Ui.Run(() =>
         {
             var ids = Add(Rect(0, 0, 40, 20), new LineCurve(new Point3d(20, -5, 0), new Point3d(20, 25, 0)));
             var panel = Open<TabsByCurvesControl>(Common.comRhinoNestTabsByCurves, new Guid[0]);
@@ -362,10 +359,10 @@ namespace Tests
             Assert.Equal(2, tabs.Count);
             Assert.All(tabs, t => Assert.Equal(4, t.GetLength(), 6));
             Assert.Equal(120 - 8, added.Except(added.Where(o => o.Attributes.ObjectColor == Color.Chartreuse)).Sum(o => ((Curve)o.Geometry).GetLength()), 6);
-        }
+        });
 
         [Fact]
-        public void Raster2VectorTracesThePictureAndAddsTheCurvesAsAGroup()
+        public void Raster2VectorTracesThePictureAndAddsTheCurvesAsAGroup() => Ui.Run(() =>
         {
             var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
             using (var picture = new Bitmap(80, 60))
@@ -394,10 +391,10 @@ namespace Tests
             {
                 File.Delete(file);
             }
-        }
+        });
 
         [Fact]
-        public void AboutShowsTheVersionAndHelpOpensNothingItHasNoAddressFor()
+        public void AboutShowsTheVersionAndHelpOpensNothingItHasNoAddressFor() => Ui.Run(() =>
         {
             string shown = null;
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
@@ -421,10 +418,10 @@ namespace Tests
             var open = PlugInType("ButtonEffects.HelpLauncher").GetMethod("Open", Any);
             Assert.False((bool)open.Invoke(null, new object[] { string.Empty }));
             Assert.False((bool)open.Invoke(null, new object[] { null }));
-        }
+        });
 
         [Fact]
-        public void CancelledPanelsAddNothingAndRevertShowsTheHiddenOutlines()
+        public void CancelledPanelsAddNothingAndRevertShowsTheHiddenOutlines() => Ui.Run(() =>
         {
             var ids = Add(Rect(0, 0, 40, 20), new LineCurve(new Point3d(20, -5, 0), new Point3d(20, 25, 0)));
             var offset = Open<RhinoNestOffsetControl>(Common.comRhinoNestOffset, ids.Take(1));
@@ -445,6 +442,6 @@ namespace Tests
 
             Assert.True(shown());
             Assert.Equal(2, Added().Count);
-        }
+        });
     }
 }

@@ -22,7 +22,12 @@ namespace Tests
     [Collection("RhinoDoc")]
     public class PluginTests
     {
-        internal static readonly Lazy<PlugIn> Loaded = new Lazy<PlugIn>(() => PlugIn.Load(typeof(RhinoNestPlugin).Assembly));
+        internal static readonly Lazy<PlugIn> Loaded = new Lazy<PlugIn>(() =>
+        {
+            PlugIn plugIn = null;
+            Ui.Run(() => plugIn = PlugIn.Load(typeof(RhinoNestPlugin).Assembly));
+            return plugIn;
+        });
 
         /// <summary>Runs a command line with the given answers to its prompts; returns what it wrote.</summary>
         internal static string Run(string command, string answers, out bool succeeded)
@@ -44,7 +49,7 @@ namespace Tests
         }
 
         [Fact]
-        public void LoadsAndRegistersEveryCommandUnderItsEnglishName()
+        public void LoadsAndRegistersEveryCommandUnderItsEnglishName() => Ui.Run(() =>
         {
             var plugIn = Loaded.Value;
 
@@ -56,10 +61,10 @@ namespace Tests
                 .Select(t => ((Command)Activator.CreateInstance(t)).EnglishName).ToList();
             Assert.Equal(expected.OrderBy(n => n), Command.GetEnglishNames(plugIn).OrderBy(n => n));
             Assert.All(expected, name => Assert.Contains(name, commandNames));
-        }
+        });
 
         [Fact]
-        public void AGatedCommandRefusesWhileAPanelCommandOpensItsControl()
+        public void AGatedCommandRefusesWhileAPanelCommandOpensItsControl() => Ui.Run(() =>
         {
             Loaded.Value.ToString();
 
@@ -74,6 +79,6 @@ namespace Tests
             Assert.Equal(Localize.sOffsetInOut, window.Text);
             window.Controls.OfType<RhinoNestOffsetControl>().Single().KillControl(false);
             Assert.True(window.IsDisposed);
-        }
+        });
     }
 }

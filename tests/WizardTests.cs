@@ -49,16 +49,14 @@ namespace Tests
             timer.Start();
         }
 
-        /// <summary>The plug-in as the host has it, with a presets folder of its own, and the UI thread's context.</summary>
+        /// <summary>The plug-in as the host has it, with a presets folder of its own, .</summary>
         static void Start()
         {
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             if (RhinoNestPlugin.ThePlugin == null) new RhinoNestPlugin();
             typeof(RhinoNestPlugin).GetMethod("ResetObjectManager", Any).Invoke(RhinoNestPlugin.ThePlugin, null);
             typeof(RhinoNestPlugin).GetProperty("ParametersFolder").GetSetMethod(true)
                 .Invoke(RhinoNestPlugin.ThePlugin, new object[] { Path.Combine(Path.GetTempPath(), Guid.NewGuid() + "/") });
             RhinoDoc.ActiveDoc.Objects.UnselectAll();
-            File.AppendAllText("/tmp/wiztest/forms.log", "start thread " + Thread.CurrentThread.ManagedThreadId + ": " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " vis " + f.Visible + " inv " + (f.IsHandleCreated && f.InvokeRequired) + " " + string.Join("/", f.Controls.Cast<Control>().Select(c => c.GetType().Name)))) + "\n");
         }
 
         /// <summary>A dialog with the parts added, the given sheet answered in the sheet selector, and the run's time kept short.</summary>
@@ -99,7 +97,7 @@ namespace Tests
         static int Number(Guid id) => RhinoDoc.ActiveDoc.Objects.ToList().FindIndex(o => o.Id == id) + 1;
 
         [Fact]
-        public void WizardNestsThePartsOnASheetFromTheDocumentAndFinishAddsThem()
+        public void WizardNestsThePartsOnASheetFromTheDocumentAndFinishAddsThem() => Ui.Run(() =>
         {
             var doc = RhinoDoc.ActiveDoc;
             var selected = AddParts(NestingTests.Rect(0, 0, 40, 30), NestingTests.Circle(80, 15, 15));
@@ -177,10 +175,10 @@ namespace Tests
                 box(c).Max.X <= box(s).Max.X + 1e-6 && box(c).Max.Y <= box(s).Max.Y + 1e-6));
             Assert.All(selected.Append(prompted), id => Assert.Null(doc.Objects.Find(id)));
             Assert.NotNull(doc.Objects.Find(sheetCurve));
-        }
+        });
 
         [Fact]
-        public void ParametersAndReportFormatsGoToTheFormAndBack()
+        public void ParametersAndReportFormatsGoToTheFormAndBack() => Ui.Run(() =>
         {
             Start();
             var dialog = new NestingDlg();
@@ -204,10 +202,10 @@ namespace Tests
             Call(dialog, "_SetReportCheckboxes", formats);
             Assert.Equal(formats, (ReportTarget)Call(dialog, "GetSelectedReportTargets"));
             dialog.Dispose();
-        }
+        });
 
         [Fact]
-        public void CancelStopsTheRunAndFinishThenAddsNothing()
+        public void CancelStopsTheRunAndFinishThenAddsNothing() => Ui.Run(() =>
         {
             var doc = RhinoDoc.ActiveDoc;
             var selected = AddParts(NestingTests.Rect(0, -100, 10, 10));
@@ -229,6 +227,6 @@ namespace Tests
             Get<Wizard>(dialog, "wizard").FinishButtonControl.PerformClick();
             Assert.Equal(before, doc.Objects.Count());
             Assert.NotNull(doc.Objects.Find(selected[0]));
-        }
+        });
     }
 }

@@ -589,10 +589,17 @@ namespace DevComponents.Editors
             set => base.Value = Math.Max(Minimum, Math.Min(Maximum, value));
         }
 
+        /// <summary>The value, or null (shown blank) when there is none.</summary>
         public object ValueObject
         {
-            get => Value;
-            set => Value = value == null ? 0 : Convert.ToInt32(value);
+            get => string.IsNullOrEmpty(Text) ? null : (object)Value;
+            set
+            {
+                if (value == null || value as string == string.Empty)
+                    Text = string.Empty;
+                else
+                    Value = Convert.ToInt32(value);
+            }
         }
     }
 }
