@@ -61,7 +61,7 @@ namespace Tests
             Assert.Equal(new object[] { 1, 1, ObjectCriterion.GivenOrientationAsBasicOne, ObjectOrientation.Fixed },
                 new object[] { defaults.Copies, defaults.Priority, defaults.Criterion, defaults.Orientation });
             // An open curve makes no part, and the component gives nothing.
-            Assert.Empty(create(new object[] { Goo(new PolylineCurve(new[] { Point3d.Origin, new Point3d(10, 0, 0) })) }));
+            Assert.Empty(create(new object[] { Goo(Open(0, 0, 10, 0)) }));
         }
 
         [Fact]
@@ -117,16 +117,7 @@ namespace Tests
 
             Func<bool, List<BoundingBox>> slice = remap =>
             {
-                var slice3d = new RhinoNestKernel.Slice3D.RhinoNestSlice3D { Parameters = RhinoNestKernel.Slice3D.Slice3DParameters.Default };
-                slice3d.Parameters.CreateSolid = true;
-                slice3d.Parameters.Direction = new Vector3d(1, 0, 0);
-                slice3d.Parameters.Distance = 1.5;
-                slice3d.Parameters.Divisions = 4;
-                slice3d.Parameters.Thickness = 0;
-                slice3d.AddGeometry(new[] { solid });
-                slice3d.ComputeInitialSlicePoint();
-                slice3d.Compute();
-                var slices = slice3d.OutputSlices.SelectMany(o => o.SelectMany(l => l.Slices.Select(s => s.SliceGeometry))).ToList();
+                var slices = KernelRemapSliceTests.Slices(KernelRemapSliceTests.Slicer(solid, true, new Vector3d(1, 0, 0), 1.5, 4)).Select(s => s.SliceGeometry).ToList();
                 if (!remap)
                     return slices.Select(Bounds).ToList();
                 var remap3d = new RhinoNestKernel.Remap.RhinoNestRemap();

@@ -10,17 +10,15 @@ namespace Tests
 {
     public class InputCheckTests
     {
-        static Curve Line(double x0, double y0, double x1, double y1) => new PolylineCurve(new[] { new Point3d(x0, y0, 0), new Point3d(x1, y1, 0) });
-
         [Fact]
         public void SelectionMakesOnePartPerOutlineCarryingWhatLiesInside()
         {
             var outer = Rect(0, 0, 50, 50);
             var inner = Rect(10, 10, 10, 10);
-            var engraving = Line(30, 30, 40, 40);
+            var engraving = Open(30, 30, 40, 40);
             var circle = Circle(100, 0, 10);
             var duplicate = Circle(100, 0, 10);
-            var stray = Line(300, 30, 340, 40);
+            var stray = Open(300, 30, 340, 40);
             var selection = new DocumentObjectSelection();
             selection.AddObjects(new GeometryBase[] { outer, inner, engraving, circle, duplicate, stray }.Select(g => new InputItem { Geometry = g, Id = Guid.NewGuid() }));
 
@@ -42,7 +40,7 @@ namespace Tests
             var inner = Rect(10, 10, 20, 20);
             var innermost = Rect(15, 15, 5, 5);
             var crossing = Rect(40, 40, 20, 20);
-            var open = Line(12, 12, 14, 14);
+            var open = Open(12, 12, 14, 14);
             var raised = Rect(10, 10, 20, 20);
             raised.Translate(new Vector3d(0, 0, 5));
 

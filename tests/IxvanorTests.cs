@@ -114,10 +114,10 @@ namespace Tests
             downloading.Show();
             var bar = Descendants(downloading).OfType<ProgressBarX>().Single();
             ((IProgress<long>)progress).Report(40);
-            Pump(() => bar.Value == 40);
+            PluginJobTests.Until(() => bar.Value == 40);
             Assert.Equal(40, bar.Value);
             ((IProgress<long>)progress).Report(100);
-            Pump(() => downloading.IsDisposed || !downloading.Visible);
+            PluginJobTests.Until(() => downloading.IsDisposed || !downloading.Visible);
             Assert.False(downloading.Visible);
         });
 
@@ -128,16 +128,6 @@ namespace Tests
                 yield return child;
                 foreach (var grandChild in Descendants(child))
                     yield return grandChild;
-            }
-        }
-
-        internal static void Pump(Func<bool> done, int milliseconds = 5000)
-        {
-            var end = DateTime.Now.AddMilliseconds(milliseconds);
-            while (!done() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(10);
             }
         }
     }

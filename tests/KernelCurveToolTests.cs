@@ -9,10 +9,6 @@ namespace Tests
     /// <summary>The curve tools behind the plug-in's close, connect, offset, tab and check commands.</summary>
     public class KernelCurveToolTests
     {
-        static Curve Open(params double[] xy) => new PolylineCurve(Enumerable.Range(0, xy.Length / 2).Select(i => new Point3d(xy[2 * i], xy[2 * i + 1], 0)));
-
-        static double Area(Curve c) => AreaMassProperties.Compute(c).Area;
-
         [Fact]
         public void ClosingAPairAndConnectingTwoOutlinesMakeOneClosedCurve()
         {

@@ -28,12 +28,6 @@ namespace Tests
             return box;
         }
 
-        static double Gap(Curve a, Curve b)
-        {
-            Curve.GetDistancesBetweenCurves(a, b, 0.001, out _, out _, out _, out var min, out _, out _);
-            return min;
-        }
-
         /// <summary>Glyph outlines that lie inside the part, at least <paramref name="clearance"/> from its outlines.</summary>
         internal static void AssertOnPart(IEnumerable<GeometryBase> label, Curve outline, double clearance, params Curve[] holes)
         {

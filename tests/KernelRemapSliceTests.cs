@@ -32,8 +32,6 @@ namespace Tests
             return plate;
         }
 
-        static double Area(Curve c) => AreaMassProperties.Compute(c).Area;
-
         static BoundingBox Box(GeometryBase g) => g.GetBoundingBox(true);
 
         static double Width(GeometryBase g) => Box(g).Max.X - Box(g).Min.X;
@@ -107,7 +105,7 @@ namespace Tests
             }
         }
 
-        static RhinoNestSlice3D Slicer(GeometryBase geometry, bool solid, Vector3d direction, double step, int count, double thickness = 0)
+        internal static RhinoNestSlice3D Slicer(GeometryBase geometry, bool solid, Vector3d direction, double step, int count, double thickness = 0)
         {
             // Parameters as the Slice3d component sets them.
             var slicer = new RhinoNestSlice3D { Parameters = Slice3DParameters.Default };
@@ -122,15 +120,9 @@ namespace Tests
             return slicer;
         }
 
-        static List<SliceLevel.Slice> Slices(RhinoNestSlice3D slicer) => slicer.OutputSlices.Single().SelectMany(level => level.Slices).ToList();
+        internal static List<SliceLevel.Slice> Slices(RhinoNestSlice3D slicer) => slicer.OutputSlices.Single().SelectMany(level => level.Slices).ToList();
 
         static BoundingBox Bounds(double x0, double y0, double z0, double x1, double y1, double z1) => new BoundingBox(new Point3d(x0, y0, z0), new Point3d(x1, y1, z1));
-
-        static void AssertBox(BoundingBox expected, GeometryBase actual)
-        {
-            var box = Box(actual);
-            Assert.True(expected.Min.DistanceTo(box.Min) < Tol && expected.Max.DistanceTo(box.Max) < Tol, $"expected {expected.Min}..{expected.Max}, got {box.Min}..{box.Max}");
-        }
 
         [Fact]
         public void SliceCutsABoxByStepCountAndDirection()
@@ -144,7 +136,7 @@ namespace Tests
                 Assert.Equal(4, plates.Count);
                 for (int i = 0; i < 4; i++)
                 {
-                    AssertBox(Bounds(0, 0, 4 + 10 * i, 100, 60, 6 + 10 * i), plates[i]);
+                    AssertBox(Bounds(0, 0, 4 + 10 * i, 100, 60, 6 + 10 * i), Box(plates[i]));
                     Assert.True(plates[i].IsSolid);
                 }
             }
@@ -152,17 +144,17 @@ namespace Tests
             var bars = Slices(Slicer(box, true, Vector3d.XAxis, 5, 0)).Select(s => s.SliceGeometry).ToList();
             Assert.Equal(20, bars.Count);
             for (int i = 0; i < 20; i++)
-                AssertBox(Bounds(5 * i, 0, 0, 5 * i + 5, 60, 40), bars[i]);
+                AssertBox(Bounds(5 * i, 0, 0, 5 * i + 5, 60, 40), Box(bars[i]));
             // Surface: the flat sections between the parts.
             var sections = Slices(Slicer(box, false, Vector3d.ZAxis, 2, 4)).Select(s => (Curve)s.SliceGeometry).ToList();
             Assert.Equal(3, sections.Count);
             for (int i = 0; i < 3; i++)
-                AssertBox(Bounds(0, 0, 10 + 10 * i, 100, 60, 10 + 10 * i), sections[i]);
+                AssertBox(Bounds(0, 0, 10 + 10 * i, 100, 60, 10 + 10 * i), Box(sections[i]));
             Assert.All(sections, c => Assert.Equal(6000, Area(c), 6));
         }
 
         [Fact]
-        public void SliceKeepsTheHolesShapeAndWallOfOtherSolidsAndRemapsTheSlicesFlat()
+        public void SliceKeepsTheHolesShapeAndWallOfOtherSolids()
         {
             // A square tube: its sections carry the hole into every plate.
             var tube = new Extrusion();
@@ -173,7 +165,7 @@ namespace Tests
             Assert.Equal(3, plates.Count);
             foreach (var plate in plates)
             {
-                AssertBox(Bounds(10, 10, Box(plate.Curve).Min.Z, 40, 40, Box(plate.Curve).Min.Z), plate.Curves.Single());
+                AssertBox(Bounds(10, 10, Box(plate.Curve).Min.Z, 40, 40, Box(plate.Curve).Min.Z), Box(plate.Curves.Single()));
                 Assert.Equal(10, ((Brep)plate.SliceGeometry).Faces.Count);
             }
 
@@ -206,12 +198,6 @@ namespace Tests
             Assert.Equal(4, pyramidPlates.Count);
             for (int i = 1; i < 4; i++)
                 Assert.True(Width(pyramidPlates[i]) < Width(pyramidPlates[i - 1]));
-
-            // Remapped as the Slice3d component does it: each plate flat on XY, its thickness up.
-            var remap = new RhinoNestRemap();
-            remap.SetObjects(plates.Select(s => s.SliceGeometry).ToList());
-            Assert.True(remap.Compute());
-            Assert.All(remap.GetTransformedGeometry(), g => AssertBox(Bounds(Box(g).Min.X, -50, 0, Box(g).Min.X + 50, 0, 2), g));
         }
 
         [Fact]

@@ -52,9 +52,6 @@ namespace Tests
             return outline.GetBoundingBox(true);
         }
 
-        static void AssertBox(BoundingBox expected, BoundingBox actual) =>
-            Assert.True(expected.Min.DistanceTo(actual.Min) < 1e-6 && expected.Max.DistanceTo(actual.Max) < 1e-6, $"expected {expected.Min}..{expected.Max}, got {actual.Min}..{actual.Max}");
-
         static bool Within(BoundingBox outer, BoundingBox inner) =>
             inner.Min.X > outer.Min.X - 1e-6 && inner.Min.Y > outer.Min.Y - 1e-6 && inner.Max.X < outer.Max.X + 1e-6 && inner.Max.Y < outer.Max.Y + 1e-6;
 

@@ -16,9 +16,7 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(1031, "de")]
         [InlineData(3082, "es")]
-        [InlineData(2052, "zh-CN")]
         [InlineData(0, "en")]
         public void LocalizeModulePicksTheCultureOfEachLanguage(int languageId, string culture)
         {

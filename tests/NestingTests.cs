@@ -22,6 +22,8 @@ namespace Tests
             return new PolylineCurve(points);
         }
 
+        internal static Curve Open(params double[] xy) => new PolylineCurve(Enumerable.Range(0, xy.Length / 2).Select(i => new Point3d(xy[2 * i], xy[2 * i + 1], 0)));
+
         internal static Curve Rect(double x, double y, double w, double h) => Poly(x, y, x + w, y, x + w, y + h, x, y + h);
 
         internal static Curve Circle(double x, double y, double r)
@@ -74,11 +76,16 @@ namespace Tests
                 };
             })).ToList();
 
-        static double Gap(Curve a, Curve b)
+        internal static double Area(Curve c) => AreaMassProperties.Compute(c).Area;
+
+        internal static double Gap(Curve a, Curve b)
         {
             Curve.GetDistancesBetweenCurves(a, b, 0.001, out _, out _, out _, out var min, out _, out _);
             return min;
         }
+
+        internal static void AssertBox(BoundingBox expected, BoundingBox actual) =>
+            Assert.True(expected.Min.DistanceTo(actual.Min) < 1e-6 && expected.Max.DistanceTo(actual.Max) < 1e-6, $"expected {expected.Min}..{expected.Max}, got {actual.Min}..{actual.Max}");
 
         static void AssertLayout(List<RhinoNestSheet> sheets, List<Placed> placed, double itemToItem, double itemToSheet)
         {

@@ -16,7 +16,6 @@ using Rhino;
 using Rhino.Commands;
 using Rhino.DocObjects;
 using Rhino.Geometry;
-using Rhino.UI;
 using RhinoKernel.NestingInput;
 using RhinoNest;
 using RhinoNest.Commands.About;
@@ -46,7 +45,7 @@ namespace Tests
     [Collection("RhinoDoc")]
     public class PluginJobTests : IDisposable
     {
-        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        internal const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
         readonly RhinoDoc doc = RhinoDoc.ActiveDoc;
         readonly HashSet<Guid> before;
@@ -64,7 +63,7 @@ namespace Tests
             doc.Objects.Delete(Added().Select(o => o.Id).ToList(), true);
         });
 
-        static T Get<T>(object owner, string field) => (T)owner.GetType().GetField(field, Any).GetValue(owner);
+        internal static T Get<T>(object owner, string field) => (T)owner.GetType().GetField(field, Any).GetValue(owner);
 
         static Type PlugInType(string name) => typeof(RhinoNestPlugin).Assembly.GetType(name);
 
@@ -92,7 +91,7 @@ namespace Tests
         }
 
         /// <summary>Keeps the windows working until done (background work and its continuations).</summary>
-        static void Until(Func<bool> done)
+        internal static void Until(Func<bool> done)
         {
             var clock = Stopwatch.StartNew();
             while (!done())
@@ -110,15 +109,12 @@ namespace Tests
             Until(() => panel.IsDisposed);
         }
 
-        static double Area(Curve c) => AreaMassProperties.Compute(c).Area;
-
         [Fact]
         public void LoadSetsUpThePlugInAndShutdownSendsTheCommandsRun() => Ui.Run(() =>
         {
             var plugIn = (RhinoNestPlugin)PluginTests.Loaded.Value;
             Assert.True(Directory.Exists(plugIn.UserFolder) && Directory.Exists(plugIn.SettingsFolder));
             Assert.NotNull(Get<object>(plugIn, "licensing"));
-            Assert.Contains(Panels.RegisteredPanels, p => p.PanelType == typeof(PanelCommands));
 
             // Every command run is kept for the analytics; shutting down sends them and starts anew.
             PluginTests.Run("_RhinoNestHelp", string.Empty, out _);

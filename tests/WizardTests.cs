@@ -17,6 +17,7 @@ using RhinoNestKernel.Nesting;
 using RhinoNestKernel.Report;
 using RNLocalization;
 using Xunit;
+using static Tests.PluginJobTests;
 
 namespace Tests
 {
@@ -27,10 +28,6 @@ namespace Tests
     [Collection("RhinoDoc")]
     public class WizardTests
     {
-        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-
-        static T Get<T>(object owner, string field) => (T)owner.GetType().GetField(field, Any).GetValue(owner);
-
         static object Call(object owner, string method, params object[] args) => owner.GetType().GetMethod(method, Any).Invoke(owner, args);
 
         static ObjectManager Parts => (ObjectManager)typeof(RhinoNestPlugin).GetProperty("Objects", Any).GetValue(RhinoNestPlugin.ThePlugin);
@@ -49,7 +46,7 @@ namespace Tests
             timer.Start();
         }
 
-        /// <summary>The plug-in as the host has it, with a presets folder of its own, .</summary>
+        /// <summary>The plug-in as the host has it, with a presets folder of its own.</summary>
         static void Start()
         {
             if (RhinoNestPlugin.ThePlugin == null) new RhinoNestPlugin();
@@ -68,7 +65,7 @@ namespace Tests
             var dialog = new NestingDlg();
             dialog.Show();
             var objectList = Get<ListViewEx>(dialog, "objectListView");
-            IxvanorTests.Pump(() => objectList.Items.Count == selected.Count && Get<ListView>(dialog, "sheetListView").Items.Count == 1, 20000);
+            Until(() => objectList.Items.Count == selected.Count && Get<ListView>(dialog, "sheetListView").Items.Count == 1);
             Get<NumericUpDown>(dialog, "NestingCriterionValue").Value = 1;
             Get<NumericUpDown>(dialog, "PolyLineAngleTolerance").Value = 2;
             return dialog;
@@ -86,7 +83,7 @@ namespace Tests
             Get<Wizard>(dialog, "wizard").NextButtonControl.PerformClick();
             var run = Get<Button>(dialog, "runButton");
             run.PerformClick();
-            IxvanorTests.Pump(() => run.Text == Localize.sStart && Get<SuperTabControl>(dialog, "mainTabs").Enabled, 60000);
+            Until(() => run.Text == Localize.sStart && Get<SuperTabControl>(dialog, "mainTabs").Enabled);
         }
 
         static void Select(ComboBoxEx combo, object value) =>
@@ -114,7 +111,7 @@ namespace Tests
             });
             var objectList = Get<ListViewEx>(dialog, "objectListView");
             Call(dialog, "CB_SelectObjectsForNest_Click", null, EventArgs.Empty);
-            IxvanorTests.Pump(() => objectList.Items.Count == 3 && objectList.Enabled, 20000);
+            Until(() => objectList.Items.Count == 3 && objectList.Enabled);
             Console.SetIn(input);
             var sheet = (RhinoNestKernel.Kernel.Sheet.RhinoNestSheet)Get<ListView>(dialog, "sheetListView").Items[0].Tag;
             Assert.Equal(110, sheet.LenX(), 3);
@@ -222,7 +219,7 @@ namespace Tests
             Assert.False(Get<SuperTabControl>(dialog, "mainTabs").Enabled);
             run.PerformClick();
             Assert.Equal(Localize.sStopping___, Get<ProgressBarX>(dialog, "progressBar").Text);
-            IxvanorTests.Pump(() => run.Text == Localize.sStart && run.Enabled, 60000);
+            Until(() => run.Text == Localize.sStart && run.Enabled);
             Assert.Empty(Get<List<SheetResult>>(dialog, "nestingResults"));
             Get<Wizard>(dialog, "wizard").FinishButtonControl.PerformClick();
             Assert.Equal(before, doc.Objects.Count());

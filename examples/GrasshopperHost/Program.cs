@@ -154,7 +154,7 @@ namespace GrasshopperHost
 
         static IGH_GeometricGoo Goo(GeometryBase geometry, Guid id)
         {
-            IGH_GeometricGoo goo = geometry is Curve curve ? new GH_Curve(curve) : geometry is Brep brep ? (IGH_GeometricGoo)new GH_Brep(brep) : new GH_Mesh((Mesh)geometry);
+            IGH_GeometricGoo goo = geometry is Curve curve ? new GH_Curve(curve) : (IGH_GeometricGoo)new GH_Brep((Brep)geometry);
             goo.ReferenceID = id;
             return goo;
         }

@@ -2,7 +2,7 @@
 // the document from a text file, loads RhinoNest.rhp, shows the registered panels and runs the
 // command line from standard input; at the end it shuts the plug-in down and writes the document.
 //
-//   RhinoHost [document.txt] [-o out.txt] [-p plugin.rhp]
+//   RhinoHost [document.txt] [-o out.txt]
 //
 // Document format, one object a line ('#' starts a comment):
 //   curve x,y,z x,y,z ...   a polyline; closed when the last point repeats the first
@@ -22,7 +22,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Rhino;
@@ -38,13 +37,10 @@ namespace RhinoHost
         private static int Main(string[] args)
         {
             string documentPath = null, outputPath = null;
-            var plugInPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RhinoNest.rhp");
             for (var i = 0; i < args.Length; i++)
             {
                 if (args[i] == "-o" && i + 1 < args.Length)
                     outputPath = args[++i];
-                else if (args[i] == "-p" && i + 1 < args.Length)
-                    plugInPath = args[++i];
                 else
                     documentPath = args[i];
             }
@@ -57,7 +53,7 @@ namespace RhinoHost
             // lines in turn through Console.In.
             Console.SetIn(new LineQueueReader(Console.In, Thread.CurrentThread));
 
-            var plugIn = PlugIn.Load(Assembly.LoadFrom(plugInPath));
+            var plugIn = PlugIn.Load(Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RhinoNest.rhp")));
             if (plugIn == null)
                 return 1;
             RhinoApp.WriteLine(plugIn.Name + " " + plugIn.Version + " loaded");
@@ -89,19 +85,18 @@ namespace RhinoHost
             return 0;
         }
 
-        private static Form ShowWindow(string caption, Control control, Size size)
+        private static void ShowWindow(string caption, Control control, Size size)
         {
             var form = new Form { Text = caption, ClientSize = size };
             control.Dock = DockStyle.Fill;
             form.Controls.Add(control);
             form.Show();
-            return form;
         }
 
         // The options pages, one tab each (child pages after their parent).
         private static void ShowOptions(PlugIn plugIn)
         {
-            var tabs = new TabControl { Dock = DockStyle.Fill };
+            var tabs = new TabControl();
             var pages = new Queue<OptionsDialogPage>(plugIn.GetOptionsPages());
             while (pages.Count > 0)
             {
@@ -115,9 +110,7 @@ namespace RhinoHost
                 tabs.TabPages.Add(tab);
                 page.Children.ForEach(pages.Enqueue);
             }
-            var form = new Form { Text = "Options", ClientSize = new Size(420, 360) };
-            form.Controls.Add(tabs);
-            form.Show();
+            ShowWindow("Options", tabs, new Size(420, 360));
         }
     }
 

@@ -9,19 +9,19 @@ using System.Windows.Forms;
 
 namespace DevComponents.DotNetBar
 {
-    public enum eBallonStyle { Balloon, Alert, Office2007Alert }
-    public enum eBorderType { None, SingleLine }
+    public enum eBallonStyle { Office2007Alert }
+    public enum eBorderType { SingleLine }
     public enum eButtonColor { Flat, BlueWithBackground, Magenta, Office2007WithBackground, OrangeWithBackground }
-    public enum eColorSchemePart { None, ItemText, PanelBackground, PanelBackground2, PanelBorder, PanelText }
+    public enum eColorSchemePart { ItemText, PanelBackground, PanelBackground2, PanelBorder, PanelText }
     public enum eCornerType { Square, Rounded }
     public enum eDotNetBarStyle { Office2007, Office2010, StyleManagerControlled, Windows7 }
-    public enum eHotTrackingStyle { Default, Color }
+    public enum eHotTrackingStyle { Color }
     public enum eProgressItemType { Standard, Marquee }
-    public enum eSliderLabelPosition { Left, Top }
+    public enum eSliderLabelPosition { Top }
     public enum eStyle { Office2010Silver }
-    public enum eStyleBorderType { None, Solid }
-    public enum eStyleTextAlignment { Near, Center, Far }
-    public enum eTooltipColor { Default, Apple, Red }
+    public enum eStyleBorderType { Solid }
+    public enum eStyleTextAlignment { Near, Center }
+    public enum eTooltipColor { Apple, Red }
     public enum eWizardButtonState { Auto, True, False }
 
     /// <summary>The look of a control's background; kept as values, nothing is drawn from it.</summary>
@@ -79,8 +79,6 @@ namespace DevComponents.DotNetBar
     /// <summary>An entry of a combo box; the box shows its Text.</summary>
     public class ComboBoxItem : ImageItem
     {
-        public ComboBoxItem() { }
-
         public ComboBoxItem(string name, string text)
         {
             Name = name;
@@ -102,13 +100,6 @@ namespace DevComponents.DotNetBar
                 if (AttachedControl != null) AttachedControl.Text = value;
             }
         }
-    }
-
-    public class BaseItemControl : Control
-    {
-        public ElementStyle BackgroundStyle { get; } = new ElementStyle();
-        public bool FocusCuesEnabled { get; set; }
-        public eDotNetBarStyle Style { get; set; }
     }
 
     /// <summary>A push button that can also stay pressed (Checked).</summary>
@@ -173,7 +164,6 @@ namespace DevComponents.DotNetBar
         }
 
         public StringAlignment TextAlignment { get; set; }
-        public StringAlignment TextLineAlignment { get; set; }
 
         public bool WordWrap
         {
@@ -255,15 +245,11 @@ namespace DevComponents.DotNetBar
         public SuperTooltipInfo(string headerText, string footerText, string bodyText, Image bodyImage, Image footerImage, eTooltipColor color)
         {
             HeaderText = headerText;
-            FooterText = footerText;
             BodyText = bodyText;
-            Color = color;
         }
 
         public string HeaderText { get; set; }
-        public string FooterText { get; set; }
         public string BodyText { get; set; }
-        public eTooltipColor Color { get; set; }
         public Size CustomSize { get; set; }
     }
 
@@ -310,7 +296,6 @@ namespace DevComponents.DotNetBar
 
         public Color BackColor2 { get; set; }
         public Color BorderColor { get; set; }
-        public Font CaptionFont { get; set; }
         public eBallonStyle Style { get; set; }
 
         public event EventHandler CloseButtonClick;
@@ -341,17 +326,7 @@ namespace DevComponents.DotNetBar
         }
     }
 
-    public class WizardPageChangeEventArgs : EventArgs
-    {
-        public WizardPageChangeEventArgs(WizardPage oldPage, WizardPage newPage)
-        {
-            OldPage = oldPage;
-            NewPage = newPage;
-        }
-
-        public WizardPage OldPage { get; }
-        public WizardPage NewPage { get; }
-    }
+    public class WizardPageChangeEventArgs : EventArgs { }
 
     public class WizardPageCollection : CollectionBase
     {
@@ -365,8 +340,6 @@ namespace DevComponents.DotNetBar
         public WizardPage this[int index] => (WizardPage)List[index];
 
         public void Add(WizardPage page) => List.Add(page);
-
-        public int IndexOf(WizardPage page) => List.IndexOf(page);
 
         protected override void OnInsertComplete(int index, object value) => _owner.PageAdded((WizardPage)value);
     }
@@ -423,12 +396,11 @@ namespace DevComponents.DotNetBar
             get => _selectedPageIndex;
             set
             {
-                var old = SelectedPage;
                 _selectedPageIndex = value;
                 for (var i = 0; i < WizardPages.Count; i++)
                     WizardPages[i].Visible = i == value;
                 UpdateButtons();
-                WizardPageChanged?.Invoke(this, new WizardPageChangeEventArgs(old, SelectedPage));
+                WizardPageChanged?.Invoke(this, new WizardPageChangeEventArgs());
             }
         }
 
@@ -461,12 +433,7 @@ namespace DevComponents.DotNetBar.Metro.ColorTables
     {
         public MetroColorGeneratorParameters(Color canvasColor, Color baseColor)
         {
-            CanvasColor = canvasColor;
-            BaseColor = baseColor;
         }
-
-        public Color CanvasColor { get; }
-        public Color BaseColor { get; }
     }
 }
 
@@ -509,11 +476,6 @@ namespace DevComponents.DotNetBar.Controls
         public bool TextVisible { get; set; }
     }
 
-    public class ReflectionImage : PictureBox
-    {
-        public ElementStyle BackgroundStyle { get; } = new ElementStyle();
-    }
-
     public class Slider : TrackBar
     {
         // DotNetBar's slider runs 0..100 unless told otherwise.
@@ -524,7 +486,6 @@ namespace DevComponents.DotNetBar.Controls
         }
 
         public ElementStyle BackgroundStyle { get; } = new ElementStyle();
-        public bool FocusCuesEnabled { get; set; }
         public eSliderLabelPosition LabelPosition { get; set; }
         public eDotNetBarStyle Style { get; set; }
     }
@@ -564,7 +525,6 @@ namespace DevComponents.Editors
     public class ComboItem : System.ComponentModel.Component
     {
         public string Text { get; set; }
-        public object Tag { get; set; }
         public override string ToString() => Text;
     }
 

@@ -34,7 +34,7 @@ namespace IXVANORRhino.UI
             var button = new Button { Dock = DockStyle.Top, Text = "License" };
             button.Click += (s, e) => updateLicense();
             Controls.Add(button);
-            Controls.Add(new Label { Dock = DockStyle.Top, Text = licensing.IsLicensed() ? "Licensed" : "Not licensed: the licence service is not available" });
+            Controls.Add(new Label { Dock = DockStyle.Top, Text = "Not licensed: the licence service is not available" });
             Controls.Add(new PictureBox { Dock = DockStyle.Top, Image = logo, SizeMode = PictureBoxSizeMode.Zoom });
         }
     }

@@ -1,11 +1,13 @@
 // Stand-in for RhinoCommon (the CAD host's SDK): planar-faced solids: Brep, BrepFace, BrepEdge,
-// Surface, Extrusion, their collections, AreaMassProperties.Compute(Surface) and the polygon
-// helpers that Mesh.cs and IntersectSolids.cs share. Plain: every face is planar (an outer loop and
-// hole loops of points); no NURBS surfaces, trims or render meshes.
+// Surface, Extrusion, their collections, AreaMassProperties.Compute(Surface) and the helpers for
+// planar faces that Mesh.cs and IntersectSolids.cs share (the 2-D polygon math is Curve's, in
+// CurveBoolean.cs). Plain: every face is planar (an outer loop and hole loops of points); no NURBS
+// surfaces, trims or render meshes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Clipper2Lib;
 using Rhino.DocObjects;
 using Rhino.Geometry.Collections;
 
@@ -154,9 +156,9 @@ namespace Rhino.Geometry
             return AllPoints.Select(p => Math.Abs((p - o) * n)).DefaultIfEmpty(0).Max();
         }
 
-        internal List<List<double[]>> Loops2d(Point3d o, Vector3d x, Vector3d y)
+        internal List<PathD> Loops2d(Point3d o, Vector3d x, Vector3d y)
         {
-            return Loops.Select(l => l.Select(p => Solid.To2d(p, o, x, y)).ToList()).ToList();
+            return Loops.Select(l => new PathD(l.Select(p => Solid.To2d(p, o, x, y)))).ToList();
         }
 
         /// Closest point of the face region (outer minus holes) to a point.
@@ -254,27 +256,15 @@ namespace Rhino.Geometry
             y.Unitize();
         }
 
-        internal static double[] To2d(Point3d p, Point3d o, Vector3d x, Vector3d y)
+        internal static PointD To2d(Point3d p, Point3d o, Vector3d x, Vector3d y)
         {
             var v = p - o;
-            return new[] { v * x, v * y };
+            return new PointD(v * x, v * y);
         }
 
         internal static Point3d From2d(double u, double v, Point3d o, Vector3d x, Vector3d y)
         {
             return o + x * u + y * v;
-        }
-
-        internal static double SignedArea2d(IList<double[]> loop)
-        {
-            double a = 0;
-            for (int i = 0; i < loop.Count; i++)
-            {
-                var p = loop[i];
-                var q = loop[(i + 1) % loop.Count];
-                a += p[0] * q[1] - q[0] * p[1];
-            }
-            return a * 0.5;
         }
 
         internal static Point3d ClosestOnSegment(Point3d p, Point3d a, Point3d b)
@@ -287,66 +277,19 @@ namespace Rhino.Geometry
             return a + ab * t;
         }
 
-        static double DistanceToSegment2d(double[] p, double[] a, double[] b)
-        {
-            double dx = b[0] - a[0], dy = b[1] - a[1];
-            double l2 = dx * dx + dy * dy;
-            double t = l2 <= 0 ? 0 : Math.Max(0, Math.Min(1, ((p[0] - a[0]) * dx + (p[1] - a[1]) * dy) / l2));
-            double ex = a[0] + dx * t - p[0], ey = a[1] + dy * t - p[1];
-            return Math.Sqrt(ex * ex + ey * ey);
-        }
-
-        /// Even-odd containment of a point in one closed 2-D loop.
-        internal static bool InsideLoop(double[] p, IList<double[]> loop)
-        {
-            bool inside = false;
-            for (int i = 0, j = loop.Count - 1; i < loop.Count; j = i++)
-            {
-                var a = loop[i];
-                var b = loop[j];
-                if ((a[1] > p[1]) != (b[1] > p[1]) &&
-                    p[0] < (b[0] - a[0]) * (p[1] - a[1]) / (b[1] - a[1]) + a[0])
-                    inside = !inside;
-            }
-            return inside;
-        }
-
         /// 1 inside a face region (outer loop minus holes), 0 on its boundary (within tol), -1 outside.
-        internal static int InsideRegion(double[] p, List<List<double[]>> loops, double tol)
+        internal static int InsideRegion(PointD p, List<PathD> loops, double tol)
         {
-            foreach (var loop in loops)
-            {
-                for (int i = 0; i < loop.Count; i++)
-                {
-                    if (DistanceToSegment2d(p, loop[i], loop[(i + 1) % loop.Count]) <= tol)
-                        return 0;
-                }
-            }
             bool inside = false;
             foreach (var loop in loops)
             {
-                if (InsideLoop(p, loop))
+                var c = Curve.PointInPath(loop, p, tol);
+                if (c == PointContainment.Coincident)
+                    return 0;
+                if (c == PointContainment.Inside)
                     inside = !inside;
             }
             return inside ? 1 : -1;
-        }
-
-        internal static BoundingBox Bounds(IEnumerable<Point3d> points)
-        {
-            double x0 = double.MaxValue, y0 = double.MaxValue, z0 = double.MaxValue;
-            double x1 = double.MinValue, y1 = double.MinValue, z1 = double.MinValue;
-            bool any = false;
-            foreach (var p in points)
-            {
-                any = true;
-                x0 = Math.Min(x0, p.X);
-                y0 = Math.Min(y0, p.Y);
-                z0 = Math.Min(z0, p.Z);
-                x1 = Math.Max(x1, p.X);
-                y1 = Math.Max(y1, p.Y);
-                z1 = Math.Max(z1, p.Z);
-            }
-            return any ? new BoundingBox(new Point3d(x0, y0, z0), new Point3d(x1, y1, z1)) : BoundingBox.Empty;
         }
 
         /// Signed volume of closed loops (divergence theorem): positive when the normals point out.
@@ -426,14 +369,6 @@ namespace Rhino.Geometry
                 result.Add(pts);
             }
             return result;
-        }
-
-        internal static double Scale(IEnumerable<Point3d> points)
-        {
-            double m = 1;
-            foreach (var p in points)
-                m = Math.Max(m, Math.Max(Math.Abs(p.X), Math.Max(Math.Abs(p.Y), Math.Abs(p.Z))));
-            return m;
         }
 
         internal static List<Point3d> CurvePoints(Curve curve)
@@ -616,16 +551,16 @@ namespace Rhino.Geometry
                 seed.GetFrame(out var o, out var x, out var y, out var n);
                 var group = remaining.Where(l => l.All(p => Math.Abs((p - o) * n) <= tolerance)).ToList();
                 remaining = remaining.Except(group).ToList();
-                var flat = group.Select(l => l.Select(p => Solid.To2d(p, o, x, y)).ToList()).ToList();
+                var flat = group.Select(l => new PathD(l.Select(p => Solid.To2d(p, o, x, y)))).ToList();
                 int count = group.Count;
                 var depth = new int[count];
                 var parent = Enumerable.Repeat(-1, count).ToArray();
-                var area = flat.Select(f => Math.Abs(Solid.SignedArea2d(f))).ToArray();
+                var area = flat.Select(f => Math.Abs(Curve.SignedArea(f))).ToArray();
                 for (int i = 0; i < count; i++)
                 {
                     for (int j = 0; j < count; j++)
                     {
-                        if (i == j || area[j] <= area[i] || !Solid.InsideLoop(flat[i][0], flat[j]))
+                        if (i == j || area[j] <= area[i] || Curve.PointInPath(flat[j], flat[i][0], 0) != PointContainment.Inside)
                             continue;
                         depth[i]++;
                         if (parent[i] < 0 || area[j] < area[parent[i]])
@@ -753,15 +688,15 @@ namespace Rhino.Geometry
             }
             FaceData[bestFace].GetFrame(out var o, out var x, out var y, out var n);
             var uv = Solid.To2d(closestPoint, o, x, y);
-            s = uv[0];
-            t = uv[1];
+            s = uv.x;
+            t = uv.y;
             normal = n;
             return true;
         }
 
         public override BoundingBox GetBoundingBox(bool accurate)
         {
-            return Solid.Bounds(FaceData.SelectMany(f => f.AllPoints));
+            return new BoundingBox(FaceData.SelectMany(f => f.AllPoints));
         }
 
         public override bool Transform(Transform xform)
@@ -947,7 +882,7 @@ namespace Rhino.Geometry
 
         public override BoundingBox GetBoundingBox(bool accurate)
         {
-            return Solid.Bounds(GetFaces().SelectMany(f => f.AllPoints));
+            return new BoundingBox(GetFaces().SelectMany(f => f.AllPoints));
         }
     }
 
@@ -1057,13 +992,12 @@ namespace Rhino.Geometry
             bool closed = _closed;
             // Outer profile counter-clockwise and holes clockwise about the path, so normals point out.
             var outer = new List<Point3d>(_outer);
-            var flatOuter = outer.Select(p => new[] { p.X, p.Y }).ToList();
-            if (closed && Solid.SignedArea2d(flatOuter) < 0)
+            if (closed && Curve.SignedArea(new PathD(outer.Select(p => new PointD(p.X, p.Y)))) < 0)
                 outer.Reverse();
             var holes = _inner.Select(l =>
             {
                 var h2 = new List<Point3d>(l);
-                if (Solid.SignedArea2d(h2.Select(p => new[] { p.X, p.Y }).ToList()) > 0)
+                if (Curve.SignedArea(new PathD(h2.Select(p => new PointD(p.X, p.Y)))) > 0)
                     h2.Reverse();
                 return h2;
             }).ToList();
@@ -1172,8 +1106,6 @@ namespace Rhino.Geometry.Collections
         {
             _edges = edges;
         }
-
-        public int Count => _edges.Count;
 
         public BrepEdge this[int index] => _edges[index];
 

@@ -103,18 +103,7 @@ namespace Rhino.Geometry
 
         public override BoundingBox GetBoundingBox(bool accurate)
         {
-            if (Points.Count == 0)
-            {
-                return BoundingBox.Empty;
-            }
-            double x0 = double.MaxValue, y0 = double.MaxValue, z0 = double.MaxValue;
-            double x1 = double.MinValue, y1 = double.MinValue, z1 = double.MinValue;
-            foreach (Point3d p in Points)
-            {
-                x0 = Math.Min(x0, p.X); y0 = Math.Min(y0, p.Y); z0 = Math.Min(z0, p.Z);
-                x1 = Math.Max(x1, p.X); y1 = Math.Max(y1, p.Y); z1 = Math.Max(z1, p.Z);
-            }
-            return new BoundingBox(new Point3d(x0, y0, z0), new Point3d(x1, y1, z1));
+            return new BoundingBox(Points);
         }
 
         public override bool Transform(Transform xform)
@@ -1047,6 +1036,7 @@ namespace Rhino.Geometry
                 return new Curve[0];
             }
             var open = new List<List<Point3d>>();
+            var openCurves = new List<Curve>();
             var result = new List<Curve>();
             double scale = 0;
             foreach (Curve c in inputCurves)
@@ -1063,6 +1053,7 @@ namespace Rhino.Geometry
                 else
                 {
                     open.Add(new List<Point3d>(c.Points));
+                    openCurves.Add(c);
                 }
             }
             double tol = joinTolerance > 0 ? joinTolerance : Math.Max(1e-6, 1e-9 * scale);
@@ -1132,27 +1123,10 @@ namespace Rhino.Geometry
                 {
                     joined.Points[chain.Count - 1] = chain[0];
                 }
-                result.Add(pieces == 1 ? MakeLike(open[i], inputCurves, i) : joined);
+                // A curve that joined with nothing comes back as a copy of itself.
+                result.Add(pieces == 1 ? openCurves[i].DuplicateCurve() : joined);
             }
             return result.ToArray();
-        }
-
-        // A curve that joined with nothing comes back as a copy of itself.
-        static Curve MakeLike(List<Point3d> pts, IEnumerable<Curve> inputs, int openIndex)
-        {
-            int k = -1;
-            foreach (Curve c in inputs)
-            {
-                if (c == null || c.Points.Count < 2 || c.IsClosed)
-                {
-                    continue;
-                }
-                if (++k == openIndex)
-                {
-                    return c.DuplicateCurve();
-                }
-            }
-            return new PolylineCurve(pts);
         }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for RhinoCommon (the CAD host's SDK): the planar work on curves: point containment,
 // orientation, region relationships, offsets, boolean union/difference/intersection (handed on
 // to Clipper2) and the distances between two curves. Plain: results are closed polylines in
-// the curves' plane; arcs come back as sampled corners.
+// the curves' plane; arcs come back as sampled corners. The 2-D polygon helpers here (signed
+// area, containment) serve the planar solids too.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,7 +74,7 @@ namespace Rhino.Geometry
             return 0.5 * a;
         }
 
-        static double Cross(PointD a, PointD b, PointD p) => (b.x - a.x) * (p.y - a.y) - (p.x - a.x) * (b.y - a.y);
+        internal static double Cross(PointD a, PointD b, PointD p) => (b.x - a.x) * (p.y - a.y) - (p.x - a.x) * (b.y - a.y);
 
         internal static double SegmentDistance2(PointD p, PointD a, PointD b)
         {

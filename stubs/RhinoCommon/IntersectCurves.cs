@@ -67,9 +67,8 @@ namespace Rhino.Geometry.Intersect
 
         internal bool Overlap;
         internal Point3d PointB, PointA2, PointB2;
-        internal double ParameterA2, ParameterB2;
         // Continuous vertex indices, for merging before the parameters are set.
-        internal double IndexA, IndexA2, IndexB, IndexB2;
+        internal double IndexA, IndexA2, IndexB;
 
         public bool IsOverlap => Overlap;
 
@@ -141,7 +140,7 @@ namespace Rhino.Geometry.Intersect
                     return new IntersectionEvent
                     {
                         Overlap = true,
-                        IndexA = ia + lo, IndexA2 = ia + hi, IndexB = ib + t0, IndexB2 = ib + t1,
+                        IndexA = ia + lo, IndexA2 = ia + hi, IndexB = ib + t0,
                         PointA = p0, PointA2 = p1, PointB = Curve.Lerp(b0, b1, t0), PointB2 = Curve.Lerp(b0, b1, t1),
                     };
                 }
@@ -170,7 +169,6 @@ namespace Rhino.Geometry.Intersect
                 if (last != null && Math.Abs(e.IndexA - last.IndexA2) < 1e-9 && last.PointB2.DistanceTo(e.PointB) <= near)
                 {
                     last.IndexA2 = e.IndexA2;
-                    last.IndexB2 = e.IndexB2;
                     last.PointA2 = e.PointA2;
                     last.PointB2 = e.PointB2;
                 }
@@ -203,8 +201,6 @@ namespace Rhino.Geometry.Intersect
                 }
                 e.ParameterA = a.ParamAt(e.IndexA);
                 e.ParameterB = b.ParamAt(e.IndexB);
-                e.ParameterA2 = a.ParamAt(e.IndexA2);
-                e.ParameterB2 = b.ParamAt(e.IndexB2);
             }
             return new CurveIntersections(events.OrderBy(e => e.ParameterA).ToList());
         }

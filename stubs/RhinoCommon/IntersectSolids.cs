@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Clipper2Lib;
 
 namespace Rhino.Geometry.Intersect
 {
@@ -103,11 +104,11 @@ namespace Rhino.Geometry.Intersect
         }
 
         /// The parts of segment a-b (in the face's plane) that lie in the face region.
-        static IEnumerable<Point3d[]> ClipInFace(Point3d a, Point3d b, Point3d o, Vector3d x, Vector3d y, List<List<double[]>> loops, double tol)
+        static IEnumerable<Point3d[]> ClipInFace(Point3d a, Point3d b, Point3d o, Vector3d x, Vector3d y, List<PathD> loops, double tol)
         {
             var a2 = Solid.To2d(a, o, x, y);
             var b2 = Solid.To2d(b, o, x, y);
-            double dx = b2[0] - a2[0], dy = b2[1] - a2[1];
+            double dx = b2.x - a2.x, dy = b2.y - a2.y;
             double len2 = dx * dx + dy * dy;
             if (len2 <= 0)
                 yield break;
@@ -119,16 +120,16 @@ namespace Rhino.Geometry.Intersect
                     var c = loop[i];
                     var d = loop[(i + 1) % loop.Count];
                     // Loop vertices on the segment split it, and so do proper crossings.
-                    double tc = ((c[0] - a2[0]) * dx + (c[1] - a2[1]) * dy) / len2;
-                    double ex = a2[0] + dx * tc - c[0], ey = a2[1] + dy * tc - c[1];
+                    double tc = ((c.x - a2.x) * dx + (c.y - a2.y) * dy) / len2;
+                    double ex = a2.x + dx * tc - c.x, ey = a2.y + dy * tc - c.y;
                     if (tc > 0 && tc < 1 && Math.Sqrt(ex * ex + ey * ey) <= tol)
                         ts.Add(tc);
-                    double ux = d[0] - c[0], uy = d[1] - c[1];
+                    double ux = d.x - c.x, uy = d.y - c.y;
                     double den = dx * uy - dy * ux;
                     if (Math.Abs(den) < 1e-300)
                         continue;
-                    double t = ((c[0] - a2[0]) * uy - (c[1] - a2[1]) * ux) / den;
-                    double s = ((c[0] - a2[0]) * dy - (c[1] - a2[1]) * dx) / den;
+                    double t = ((c.x - a2.x) * uy - (c.y - a2.y) * ux) / den;
+                    double s = ((c.x - a2.x) * dy - (c.y - a2.y) * dx) / den;
                     if (t > 0 && t < 1 && s >= 0 && s <= 1)
                         ts.Add(t);
                 }
@@ -141,7 +142,7 @@ namespace Rhino.Geometry.Intersect
                 if (t1 - t0 <= 1e-12)
                     continue;
                 double tm = (t0 + t1) / 2;
-                var m = new[] { a2[0] + dx * tm, a2[1] + dy * tm };
+                var m = new PointD(a2.x + dx * tm, a2.y + dy * tm);
                 bool inside = Solid.InsideRegion(m, loops, tol) >= 0;
                 if (inside)
                 {

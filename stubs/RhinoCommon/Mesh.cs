@@ -137,7 +137,7 @@ namespace Rhino.Geometry
                     int a = idx[i], b = idx[(i + 1) % idx.Length];
                     if (topo[a] == topo[b])
                         continue;
-                    long key = (long)Math.Min(topo[a], topo[b]) << 32 | (uint)Math.Max(topo[a], topo[b]);
+                    long key = BrepEdge.MakeKey(topo[a], topo[b]);
                     if (!uses.TryGetValue(key, out var list))
                         uses[key] = list = new List<int[]>();
                     list.Add(new[] { a, b });
@@ -159,7 +159,7 @@ namespace Rhino.Geometry
             var flat = Verts.Select(p => Solid.To2d(p, o, x, y)).ToList();
             double scale = 1;
             foreach (var p in flat)
-                scale = Math.Max(scale, Math.Max(Math.Abs(p[0]), Math.Abs(p[1])));
+                scale = Math.Max(scale, Math.Max(Math.Abs(p.x), Math.Abs(p.y)));
             int precision = Precision(scale);
             double minArea = Math.Pow(10, -2 * precision);
             // Each projected triangle counter-clockwise; edges that two of them run both ways cancel,
@@ -170,7 +170,7 @@ namespace Rhino.Geometry
             foreach (var t in Triangles())
             {
                 var tri = new[] { t[0], t[1], t[2] };
-                double area = Solid.SignedArea2d(tri.Select(i => flat[i]).ToList());
+                double area = Curve.SignedArea(new PathD(tri.Select(i => flat[i])));
                 if (Math.Abs(area) <= minArea)
                     continue;
                 if (area < 0)
@@ -178,12 +178,12 @@ namespace Rhino.Geometry
                 for (int i = 0; i < 3; i++)
                 {
                     int a = topo[tri[i]], b = topo[tri[(i + 1) % 3]];
-                    long key = (long)Math.Min(a, b) << 32 | (uint)Math.Max(a, b);
+                    long key = BrepEdge.MakeKey(a, b);
                     net.TryGetValue(key, out int c);
                     net[key] = c + (a < b ? 1 : -1);
                 }
             }
-            var position = new Dictionary<int, double[]>();
+            var position = new Dictionary<int, PointD>();
             for (int i = 0; i < Verts.Count; i++)
                 position[topo[i]] = flat[i];
             var outgoing = new Dictionary<int, List<int>>();
@@ -207,7 +207,7 @@ namespace Rhino.Geometry
                     int cur = start;
                     do
                     {
-                        path.Add(new PointD(position[cur][0], position[cur][1]));
+                        path.Add(position[cur]);
                         var outs = outgoing[cur];
                         int next = outs[outs.Count - 1];
                         outs.RemoveAt(outs.Count - 1);
@@ -252,7 +252,7 @@ namespace Rhino.Geometry
                     int a = topo[t[i]], b = topo[t[(i + 1) % 3]];
                     if (a == b)
                         continue;
-                    long key = (long)Math.Min(a, b) << 32 | (uint)Math.Max(a, b);
+                    long key = BrepEdge.MakeKey(a, b);
                     uses.TryGetValue(key, out int c);
                     // Each edge counts +1 one way and +1000 the other: a closed, oriented edge sums to 1001.
                     uses[key] = c + (a < b ? 1 : 1000);
@@ -266,7 +266,7 @@ namespace Rhino.Geometry
 
         public override BoundingBox GetBoundingBox(bool accurate)
         {
-            return Solid.Bounds(Verts);
+            return new BoundingBox(Verts);
         }
 
         public override bool Transform(Transform xform)
@@ -350,9 +350,9 @@ namespace Rhino.Geometry
     {
         /// loops[0] is the outer loop, the rest holes; returns index triples (counter-clockwise)
         /// into the loops' points taken in order.
-        internal static List<int[]> Triangulate(List<List<double[]>> loops)
+        internal static List<int[]> Triangulate(List<PathD> loops)
         {
-            var pts = new List<double[]>();
+            var pts = new List<PointD>();
             var rings = new List<List<int>>();
             foreach (var loop in loops)
             {
@@ -369,9 +369,9 @@ namespace Rhino.Geometry
                 return result;
             double scale = 1;
             foreach (var p in pts)
-                scale = Math.Max(scale, Math.Max(Math.Abs(p[0]), Math.Abs(p[1])));
+                scale = Math.Max(scale, Math.Max(Math.Abs(p.x), Math.Abs(p.y)));
             double eps = 1e-13 * scale * scale;
-            Func<List<int>, double> area = r => Solid.SignedArea2d(r.Select(i => pts[i]).ToList());
+            Func<List<int>, double> area = r => Curve.SignedArea(new PathD(r.Select(i => pts[i])));
             var poly = new List<int>(rings[0]);
             if (area(poly) < 0)
                 poly.Reverse();
@@ -381,14 +381,14 @@ namespace Rhino.Geometry
                 if (area(h) > 0)
                     h.Reverse();
                 return h;
-            }).OrderByDescending(h => h.Max(i => pts[i][0])).ToList();
+            }).OrderByDescending(h => h.Max(i => pts[i].x)).ToList();
             for (int hi = 0; hi < holes.Count; hi++)
             {
                 var hole = holes[hi];
                 int m = 0;
                 for (int k = 1; k < hole.Count; k++)
                 {
-                    if (pts[hole[k]][0] > pts[hole[m]][0])
+                    if (pts[hole[k]].x > pts[hole[m]].x)
                         m = k;
                 }
                 var mp = pts[hole[m]];
@@ -416,7 +416,7 @@ namespace Rhino.Geometry
 
         /// A run of collinear loop vertices can be left over by the ears (or dropped): the triangle
         /// edge that spans it is split at those vertices, so no loop edge goes missing.
-        static void SplitAtFlatVertices(List<double[]> pts, List<List<int>> rings, double scale, List<int[]> result)
+        static void SplitAtFlatVertices(List<PointD> pts, List<List<int>> rings, double scale, List<int[]> result)
         {
             double tol = 1e-9 * scale;
             var flat = new List<int>();
@@ -428,7 +428,7 @@ namespace Rhino.Geometry
                     var b = pts[r[k]];
                     var c = pts[r[(k + 1) % r.Count]];
                     double len = Math.Sqrt(Dist2(a, c));
-                    if (len > 0 && Math.Abs(Cross(a, b, c)) <= tol * len)
+                    if (len > 0 && Math.Abs(Curve.Cross(a, b, c)) <= tol * len)
                         flat.Add(r[k]);
                 }
             }
@@ -450,8 +450,8 @@ namespace Rhino.Geometry
                         var p = pts[w];
                         if (Same(p, u) || Same(p, v))
                             continue;
-                        double along = ((p[0] - u[0]) * (v[0] - u[0]) + (p[1] - u[1]) * (v[1] - u[1])) / (len * len);
-                        if (along > 0 && along < 1 && Math.Abs(Cross(u, v, p)) <= tol * len)
+                        double along = ((p.x - u.x) * (v.x - u.x) + (p.y - u.y) * (v.y - u.y)) / (len * len);
+                        if (along > 0 && along < 1 && Math.Abs(Curve.Cross(u, v, p)) <= tol * len)
                         {
                             hit = w;
                             break;
@@ -468,47 +468,43 @@ namespace Rhino.Geometry
             }
         }
 
-        static double Dist2(double[] a, double[] b)
+        static double Dist2(PointD a, PointD b)
         {
-            double dx = a[0] - b[0], dy = a[1] - b[1];
+            double dx = a.x - b.x, dy = a.y - b.y;
             return dx * dx + dy * dy;
         }
 
-        static double Cross(double[] o, double[] a, double[] b)
-        {
-            return (a[0] - o[0]) * (b[1] - o[1]) - (a[1] - o[1]) * (b[0] - o[0]);
-        }
-
-        static bool Same(double[] a, double[] b) => a[0] == b[0] && a[1] == b[1];
+        // Exact: PointD's own == allows a small difference.
+        static bool Same(PointD a, PointD b) => a.x == b.x && a.y == b.y;
 
         /// Segments p-q and r-s cross (touching counts, shared end points do not).
-        static bool Crosses(double[] p, double[] q, double[] r, double[] s)
+        static bool Crosses(PointD p, PointD q, PointD r, PointD s)
         {
             if (Same(p, r) || Same(p, s) || Same(q, r) || Same(q, s))
                 return false;
-            double d1 = Cross(p, q, r), d2 = Cross(p, q, s), d3 = Cross(r, s, p), d4 = Cross(r, s, q);
+            double d1 = Curve.Cross(p, q, r), d2 = Curve.Cross(p, q, s), d3 = Curve.Cross(r, s, p), d4 = Curve.Cross(r, s, q);
             if (((d1 > 0 && d2 < 0) || (d1 < 0 && d2 > 0)) && ((d3 > 0 && d4 < 0) || (d3 < 0 && d4 > 0)))
                 return true;
             return (d1 == 0 && OnSegment(p, q, r)) || (d2 == 0 && OnSegment(p, q, s)) ||
                    (d3 == 0 && OnSegment(r, s, p)) || (d4 == 0 && OnSegment(r, s, q));
         }
 
-        static bool OnSegment(double[] p, double[] q, double[] r)
+        static bool OnSegment(PointD p, PointD q, PointD r)
         {
-            return Math.Min(p[0], q[0]) <= r[0] && r[0] <= Math.Max(p[0], q[0]) &&
-                   Math.Min(p[1], q[1]) <= r[1] && r[1] <= Math.Max(p[1], q[1]);
+            return Math.Min(p.x, q.x) <= r.x && r.x <= Math.Max(p.x, q.x) &&
+                   Math.Min(p.y, q.y) <= r.y && r.y <= Math.Max(p.y, q.y);
         }
 
-        static bool CanBridge(List<double[]> pts, List<int> poly, int pos, double[] mp, IEnumerable<List<int>> holes)
+        static bool CanBridge(List<PointD> pts, List<int> poly, int pos, PointD mp, IEnumerable<List<int>> holes)
         {
             var p = pts[poly[pos]];
             var prev = pts[poly[(pos - 1 + poly.Count) % poly.Count]];
             var next = pts[poly[(pos + 1) % poly.Count]];
             // The bridge must leave p into the polygon's inside.
-            bool convex = Cross(prev, p, next) > 0;
+            bool convex = Curve.Cross(prev, p, next) > 0;
             bool inside = convex
-                ? Cross(p, next, mp) > 0 && Cross(p, prev, mp) < 0
-                : Cross(p, next, mp) > 0 || Cross(p, prev, mp) < 0;
+                ? Curve.Cross(p, next, mp) > 0 && Curve.Cross(p, prev, mp) < 0
+                : Curve.Cross(p, next, mp) > 0 || Curve.Cross(p, prev, mp) < 0;
             if (!inside)
                 return false;
             foreach (var ring in new[] { poly }.Concat(holes))
@@ -522,7 +518,7 @@ namespace Rhino.Geometry
             return true;
         }
 
-        static void ClipEars(List<double[]> pts, List<int> poly, double eps, List<int[]> result)
+        static void ClipEars(List<PointD> pts, List<int> poly, double eps, List<int[]> result)
         {
             var ring = new List<int>(poly);
             int guard = ring.Count * ring.Count + 10;
@@ -547,7 +543,7 @@ namespace Rhino.Geometry
                     double bestCross = double.MinValue;
                     for (int c = 0; c < n; c++)
                     {
-                        double cr = Cross(pts[ring[(c - 1 + n) % n]], pts[ring[c]], pts[ring[(c + 1) % n]]);
+                        double cr = Curve.Cross(pts[ring[(c - 1 + n) % n]], pts[ring[c]], pts[ring[(c + 1) % n]]);
                         if (Math.Abs(cr) <= eps && !Same(pts[ring[(c - 1 + n) % n]], pts[ring[(c + 1) % n]]))
                         {
                             best = c;
@@ -570,17 +566,17 @@ namespace Rhino.Geometry
                 ring.RemoveAt(found);
                 i = found % ring.Count;
             }
-            if (ring.Count == 3 && Cross(pts[ring[0]], pts[ring[1]], pts[ring[2]]) > eps)
+            if (ring.Count == 3 && Curve.Cross(pts[ring[0]], pts[ring[1]], pts[ring[2]]) > eps)
                 result.Add(new[] { ring[0], ring[1], ring[2] });
         }
 
-        static bool IsEar(List<double[]> pts, List<int> ring, int c, double eps)
+        static bool IsEar(List<PointD> pts, List<int> ring, int c, double eps)
         {
             int n = ring.Count;
             var a = pts[ring[(c - 1 + n) % n]];
             var b = pts[ring[c]];
             var d = pts[ring[(c + 1) % n]];
-            if (Cross(a, b, d) <= eps)
+            if (Curve.Cross(a, b, d) <= eps)
                 return false;
             for (int k = 0; k < n; k++)
             {
@@ -588,7 +584,7 @@ namespace Rhino.Geometry
                 if (Same(p, a) || Same(p, b) || Same(p, d))
                     continue;
                 // Inside or on the triangle blocks the ear.
-                if (Cross(a, b, p) >= 0 && Cross(b, d, p) >= 0 && Cross(d, a, p) >= 0)
+                if (Curve.Cross(a, b, p) >= 0 && Curve.Cross(b, d, p) >= 0 && Curve.Cross(d, a, p) >= 0)
                     return false;
             }
             return true;
@@ -607,8 +603,6 @@ namespace Rhino.Geometry.Collections
             _mesh = mesh;
         }
 
-        public int Count => _mesh.Verts.Count;
-
         public int Add(Point3f vertex)
         {
             _mesh.Verts.Add(Mesh.ToDouble(vertex));
@@ -626,8 +620,6 @@ namespace Rhino.Geometry.Collections
         {
             _mesh = mesh;
         }
-
-        public int Count => _mesh.FaceList.Count;
 
         public int AddFace(int vertex1, int vertex2, int vertex3)
         {

@@ -1,6 +1,5 @@
 // Stand-in for RhinoCommon (the CAD host's SDK): Rhino.Geometry.Polyline, an ordered point list.
 // Plain: only the members the project calls.
-using System;
 using System.Collections.Generic;
 using Rhino.Collections;
 
@@ -38,7 +37,7 @@ namespace Rhino.Geometry
                 bool drop = true;
                 for (int j = anchor + 1; j <= i && drop; j++)
                 {
-                    drop = DistanceToSegment(Items[j], a, b) <= tolerance;
+                    drop = Items[j].DistanceTo(Solid.ClosestOnSegment(Items[j], a, b)) <= tolerance;
                 }
                 if (!drop)
                 {
@@ -54,18 +53,6 @@ namespace Rhino.Geometry
                 Items.AddRange(kept);
             }
             return removed;
-        }
-
-        static double DistanceToSegment(Point3d p, Point3d a, Point3d b)
-        {
-            Vector3d ab = b - a;
-            double len2 = ab.SquareLength;
-            if (len2 <= 0.0)
-            {
-                return p.DistanceTo(a);
-            }
-            double t = Math.Max(0.0, Math.Min(1.0, ((p - a) * ab) / len2));
-            return p.DistanceTo(a + ab * t);
         }
 
         // Null with fewer than two points.

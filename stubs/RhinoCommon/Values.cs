@@ -266,7 +266,7 @@ namespace Rhino.Geometry
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "{0},{1}", _x, _y);
     }
 
-    // Held only as values in an ArchivableDictionary by the project.
+    // Mesh vertices as the host hands them out, and values in an ArchivableDictionary.
     public struct Point3f
     {
         public Point3f(float x, float y, float z)
@@ -868,10 +868,6 @@ namespace Rhino.Geometry
                                 M10 * v.X + M11 * v.Y + M12 * v.Z,
                                 M20 * v.X + M21 * v.Y + M22 * v.Z);
         }
-
-        // Determinant of the upper 3x3 part: negative when the transform mirrors.
-        internal double Determinant3x3 =>
-            M00 * (M11 * M22 - M12 * M21) - M01 * (M10 * M22 - M12 * M20) + M02 * (M10 * M21 - M11 * M20);
 
         // Gauss-Jordan with partial pivoting; false when singular.
         internal bool TryGetInverse(out Transform inverse)

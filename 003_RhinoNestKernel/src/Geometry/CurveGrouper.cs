@@ -780,37 +780,11 @@ namespace Geometry
             return boxArea > 0 && Math.Abs(boxArea - area) <= tolerance * boxArea;
         }
         /// <summary>
-        /// As the curve overload; a negative area is the polyline's shoelace area in XY, taken as
-        /// closed whether or not the last point repeats the first.
+        /// As the curve overload, for the closed polyline.
         /// </summary>
         internal static bool IsBoundingBoxArea(Polyline polyline, double area, double tolerance)
         {
-            if (polyline == null || polyline.Count < 3)
-            {
-                return false;
-            }
-            var origin = polyline[0];
-            var minX = double.MaxValue;
-            var minY = double.MaxValue;
-            var maxX = double.MinValue;
-            var maxY = double.MinValue;
-            var twiceArea = 0.0;
-            for (var i = 0; i < polyline.Count; i++)
-            {
-                var a = polyline[i];
-                var b = polyline[(i + 1) % polyline.Count];
-                twiceArea += (a.X - origin.X) * (b.Y - origin.Y) - (b.X - origin.X) * (a.Y - origin.Y);
-                minX = Math.Min(minX, a.X);
-                minY = Math.Min(minY, a.Y);
-                maxX = Math.Max(maxX, a.X);
-                maxY = Math.Max(maxY, a.Y);
-            }
-            if (area < 0)
-            {
-                area = Math.Abs(twiceArea) / 2.0;
-            }
-            var boxArea = (maxX - minX) * (maxY - minY);
-            return boxArea > 0 && Math.Abs(boxArea - area) <= tolerance * boxArea;
+            return polyline != null && IsBoundingBoxArea(new PolylineCurve(polyline), area, tolerance);
         }
         /// <summary>
         /// Convex hull of the points in the XY plane (monotone chain), as a closed counterclockwise
@@ -878,132 +852,33 @@ namespace Geometry
             return new PolylineCurve(corners);
         }
         /// <summary>
-        /// Smallest distance between the two curves, in 3D. Every segment pair of their polylines
-        /// is measured (crossing segments give 0), then the closest point found is projected back
-        /// and forth onto the curves themselves while that shortens the gap. False when a curve is
-        /// missing or has no points.
+        /// Smallest distance between two curves in one plane: 0 where they cross, else the least
+        /// distance from a corner of either curve's polyline to the other curve. False when a
+        /// curve is missing.
         /// </summary>
         internal static bool ClosestDistance(Curve first, Curve second, out double distance)
         {
             distance = double.MaxValue;
-            if (first == null || second == null)
-            {
-                return false;
-            }
             var polylineA = ToPolyline(first);
             var polylineB = ToPolyline(second);
-            if (polylineA == null || polylineB == null || polylineA.Count == 0 || polylineB.Count == 0)
+            if (polylineA == null || polylineB == null)
             {
                 return false;
             }
-            // Closest points of two segments, clamped to both (Ericson, Real-Time Collision
-            // Detection 5.1.9).
-            double SegmentGap(Point3d startA, Point3d endA, Point3d startB, Point3d endB, out Point3d onA)
+            if (Intersection.CurveCurve(first, second, ZeroTolerance, ZeroTolerance).Count > 0)
             {
-                var dirA = endA - startA;
-                var dirB = endB - startB;
-                var between = startA - startB;
-                var lengthA = dirA * dirA;
-                var lengthB = dirB * dirB;
-                var alongB = dirB * between;
-                double s, t;
-                if (lengthA <= 0 && lengthB <= 0)
-                {
-                    s = 0;
-                    t = 0;
-                }
-                else if (lengthA <= 0)
-                {
-                    s = 0;
-                    t = Math.Max(0, Math.Min(1, alongB / lengthB));
-                }
-                else
-                {
-                    var alongA = dirA * between;
-                    if (lengthB <= 0)
-                    {
-                        t = 0;
-                        s = Math.Max(0, Math.Min(1, -alongA / lengthA));
-                    }
-                    else
-                    {
-                        var dot = dirA * dirB;
-                        var denominator = lengthA * lengthB - dot * dot;
-                        s = denominator > 0 ? Math.Max(0, Math.Min(1, (dot * alongB - alongA * lengthB) / denominator)) : 0;
-                        t = (dot * s + alongB) / lengthB;
-                        if (t < 0)
-                        {
-                            t = 0;
-                            s = Math.Max(0, Math.Min(1, -alongA / lengthA));
-                        }
-                        else if (t > 1)
-                        {
-                            t = 1;
-                            s = Math.Max(0, Math.Min(1, (dot - alongA) / lengthA));
-                        }
-                    }
-                }
-                onA = startA + s * dirA;
-                return onA.DistanceTo(startB + t * dirB);
+                distance = 0;
+                return true;
             }
-            var best = double.MaxValue;
-            var closest = polylineA[0];
-            var lastA = Math.Max(1, polylineA.Count - 1);
-            var lastB = Math.Max(1, polylineB.Count - 1);
-            for (var i = 0; i < lastA; i++)
+            double ToCurve(Curve curve, Point3d point) =>
+                curve.ClosestPoint(point, out var parameter) ? point.DistanceTo(curve.PointAt(parameter)) : double.MaxValue;
+            foreach (var point in polylineA)
             {
-                var startA = polylineA[i];
-                var endA = polylineA[Math.Min(i + 1, polylineA.Count - 1)];
-                for (var j = 0; j < lastB; j++)
-                {
-                    var startB = polylineB[j];
-                    var endB = polylineB[Math.Min(j + 1, polylineB.Count - 1)];
-                    // Skips pairs whose boxes already lie farther apart than the best gap.
-                    var dx = Math.Max(0, Math.Max(Math.Min(startB.X, endB.X) - Math.Max(startA.X, endA.X), Math.Min(startA.X, endA.X) - Math.Max(startB.X, endB.X)));
-                    var dy = Math.Max(0, Math.Max(Math.Min(startB.Y, endB.Y) - Math.Max(startA.Y, endA.Y), Math.Min(startA.Y, endA.Y) - Math.Max(startB.Y, endB.Y)));
-                    var dz = Math.Max(0, Math.Max(Math.Min(startB.Z, endB.Z) - Math.Max(startA.Z, endA.Z), Math.Min(startA.Z, endA.Z) - Math.Max(startB.Z, endB.Z)));
-                    if (dx * dx + dy * dy + dz * dz >= best * best)
-                    {
-                        continue;
-                    }
-                    Point3d onA;
-                    var gap = SegmentGap(startA, endA, startB, endB, out onA);
-                    if (gap < best)
-                    {
-                        best = gap;
-                        closest = onA;
-                    }
-                }
+                distance = Math.Min(distance, ToCurve(second, point));
             }
-            // The polylines cut the corners of smooth curves, so the gap is measured again between
-            // points on the curves; each projection can only shorten it.
-            double parameter;
-            if (first.ClosestPoint(closest, out parameter))
+            foreach (var point in polylineB)
             {
-                var onFirst = first.PointAt(parameter);
-                for (var k = 0; k < 32; k++)
-                {
-                    if (!second.ClosestPoint(onFirst, out parameter))
-                    {
-                        break;
-                    }
-                    var onSecond = second.PointAt(parameter);
-                    var gap = onFirst.DistanceTo(onSecond);
-                    if (gap >= distance)
-                    {
-                        break;
-                    }
-                    distance = gap;
-                    if (!first.ClosestPoint(onSecond, out parameter))
-                    {
-                        break;
-                    }
-                    onFirst = first.PointAt(parameter);
-                }
-            }
-            if (distance == double.MaxValue)
-            {
-                distance = best;
+                distance = Math.Min(distance, ToCurve(first, point));
             }
             return distance < double.MaxValue;
         }

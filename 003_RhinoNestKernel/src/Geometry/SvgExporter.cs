@@ -15,7 +15,6 @@ namespace Geometry
     {
         internal static bool ExportCurves(List<Rhino.DocObjects.ObjRef> objects, string path)
         {
-            if (objects == null || string.IsNullOrEmpty(path)) return false;
             var tolerance = Rhino.RhinoDoc.ActiveDoc.ModelAbsoluteTolerance;
             var polylines = new List<Rhino.Geometry.Polyline>();
             foreach (var objRef in objects)

@@ -73,8 +73,7 @@ namespace rn_grasshopper
                 var eval = (int)enumValues.GetValue(i);
                 this.AddNamedValue(ename, eval);
             }
-                // The persistent default is integer 0, which is not necessarily the same member as
-                // the goo's Angle90 default.
+                // The persistent default is integer 0 (Fixed), not the goo's Angle90 default.
                 SetPersistentData(new GH_Integer(0));
         }
 

@@ -12,9 +12,9 @@ namespace Grasshopper.Kernel
 
     public enum GH_GetterResult { accept, cancel }
 
-    public enum GH_ParamAccess { item, list, tree }
+    public enum GH_ParamAccess { item, list }
 
-    public enum GH_RuntimeMessageLevel { Blank, Warning, Error }
+    public enum GH_RuntimeMessageLevel { Warning, Error }
 
     // Handed to the preview members; nothing draws, so it carries nothing.
     public interface IGH_PreviewArgs
@@ -90,18 +90,6 @@ namespace Grasshopper.Kernel
             lock (m_messages)
             {
                 return m_messages.Where(m => m.Key == level).Select(m => m.Value).ToList();
-            }
-        }
-
-        // The highest level among the messages (Blank when there are none).
-        public GH_RuntimeMessageLevel RuntimeMessageLevel
-        {
-            get
-            {
-                lock (m_messages)
-                {
-                    return m_messages.Count == 0 ? GH_RuntimeMessageLevel.Blank : m_messages.Max(m => m.Key);
-                }
             }
         }
 

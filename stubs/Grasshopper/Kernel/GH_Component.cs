@@ -17,12 +17,6 @@ namespace Grasshopper.Kernel
         GH_ComponentParamServer m_params;
         GH_SolverRun m_run;
 
-        // A component made without names is known by its class name.
-        protected GH_Component() : base(new GH_InstanceDescription(null, null, string.Empty, string.Empty, string.Empty))
-        {
-            Name = NickName = GetType().Name;
-        }
-
         protected GH_Component(string name, string nickname, string description, string category, string subCategory)
             : base(new GH_InstanceDescription(name, nickname, description, category, subCategory))
         {
@@ -108,7 +102,6 @@ namespace Grasshopper.Kernel
 
         internal GH_SolverRun Run
         {
-            get => m_run;
             set => m_run = value;
         }
 
@@ -139,7 +132,7 @@ namespace Grasshopper.Kernel
 
         public int AddParameter(IGH_Param parameter, string name, string nickname, string description, GH_ParamAccess access)
         {
-            ParamSetup.Describe(parameter, name, nickname, description, access);
+            ParamSetup.Describe(parameter, name, nickname, access);
             if (parameter is IGH_SolverParam solverParam)
             {
                 solverParam.Owner = m_owner;
@@ -200,7 +193,7 @@ namespace Grasshopper.Kernel
 
         public int AddParameter(IGH_Param parameter, string name, string nickname, string description, GH_ParamAccess access)
         {
-            ParamSetup.Describe(parameter, name, nickname, description, access);
+            ParamSetup.Describe(parameter, name, nickname, access);
             m_owner.Params.Output.Add(parameter);
             return m_owner.Params.Output.Count - 1;
         }
@@ -214,11 +207,10 @@ namespace Grasshopper.Kernel
 
     static class ParamSetup
     {
-        internal static void Describe(IGH_Param parameter, string name, string nickname, string description, GH_ParamAccess access)
+        internal static void Describe(IGH_Param parameter, string name, string nickname, GH_ParamAccess access)
         {
             parameter.Name = name;
             parameter.NickName = nickname;
-            parameter.Description = description;
             parameter.Access = access;
         }
     }

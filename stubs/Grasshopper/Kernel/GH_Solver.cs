@@ -29,7 +29,7 @@ namespace Grasshopper.Kernel
         // the parameter's default is used). Items may be goo, geometry or plain values (numbers,
         // text, booleans, Point3d, Vector3d; text is read as a number, "x,y,z", or the name of
         // a named value). Returns the items each output parameter received, in order. Messages
-        // stay on the component (RuntimeMessages, RuntimeMessageLevel).
+        // stay on the component (RuntimeMessages).
         public static IReadOnlyList<IReadOnlyList<object>> Solve(GH_Component component, params IEnumerable<object>[] inputs)
         {
             if (component == null)

@@ -14,7 +14,6 @@ namespace Grasshopper.Kernel
     {
         string Name { get; set; }
         string NickName { get; set; }
-        string Description { get; set; }
         GH_ParamAccess Access { get; set; }
         bool Optional { get; set; }
         IList<IGH_Param> Recipients { get; }
@@ -23,7 +22,7 @@ namespace Grasshopper.Kernel
     // What the solver needs of a parameter, kept off the public surface.
     internal interface IGH_SolverParam
     {
-        GH_Component Owner { get; set; }
+        GH_Component Owner { set; }
         List<object> Defaults { get; }
         IEnumerable<object> DefaultData();
         bool TryConvert(object source, out object result);
@@ -97,7 +96,6 @@ namespace Grasshopper.Kernel
 
         GH_Component IGH_SolverParam.Owner
         {
-            get => m_owner;
             set => m_owner = value;
         }
 

@@ -12,10 +12,7 @@ namespace Grasshopper.Kernel.Types
 {
     public interface IGH_Goo
     {
-        bool IsValid { get; }
         string TypeName { get; }
-        string TypeDescription { get; }
-        IGH_Goo Duplicate();
         bool CastFrom(object source);
         bool CastTo<Q>(out Q target);
     }
@@ -192,10 +189,6 @@ namespace Grasshopper.Kernel.Types
 
     public class GH_Brep : GH_GeometricGoo<Brep>
     {
-        public GH_Brep()
-        {
-        }
-
         public GH_Brep(Brep brep) : base(brep)
         {
         }
@@ -203,10 +196,6 @@ namespace Grasshopper.Kernel.Types
 
     public class GH_Mesh : GH_GeometricGoo<Mesh>
     {
-        public GH_Mesh()
-        {
-        }
-
         public GH_Mesh(Mesh mesh) : base(mesh)
         {
         }
@@ -224,11 +213,7 @@ namespace Grasshopper.Kernel.Types
         public List<IGH_GeometricGoo> Objects => m_objects;
 
         public Guid ReferenceID { get; set; }
-        public bool IsValid => m_objects.Count > 0 && m_objects.TrueForAll(o => o != null && o.IsValid);
         public string TypeName => "Group";
-        public string TypeDescription => "A group of geometric objects";
-
-        public IGH_Goo Duplicate() => DuplicateGeometry();
 
         public IGH_GeometricGoo DuplicateGeometry()
         {

@@ -25,19 +25,16 @@ namespace Rhino.Commands
     [Flags]
     public enum Style
     {
-        None = 0,
         ScriptRunner = 2
     }
 
+    // The style is accepted and changes nothing here.
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CommandStyleAttribute : Attribute
     {
         public CommandStyleAttribute(Style styles)
         {
-            Styles = styles;
         }
-
-        internal Style Styles { get; }
     }
 
     public class CommandEventArgs : EventArgs

@@ -98,25 +98,15 @@ namespace Rhino.Display
         {
         }
 
-        // The union of every box included so far.
-        internal BoundingBox IncludedBox = BoundingBox.Empty;
-
+        // Nothing raises the events that carry these, so no box is collected.
         public void IncludeBoundingBox(BoundingBox box)
         {
-            if (!box.IsValid)
-                return;
-            if (IncludedBox.IsValid)
-                IncludedBox.Union(box);
-            else
-                IncludedBox = box;
         }
     }
 
     // Plain data.
     public class DisplayMaterial
     {
-        internal string BitmapTexture;
-
         public DisplayMaterial()
         {
         }
@@ -145,10 +135,9 @@ namespace Rhino.Display
         public double Transparency { get; set; }
         public bool IsTwoSided { get; set; }
 
-        // Keeps the file name; true when the file exists.
+        // No renderer, so the texture is not kept; true when the file exists.
         public bool SetBitmapTexture(string filename, bool front)
         {
-            BitmapTexture = filename;
             return System.IO.File.Exists(filename);
         }
     }
@@ -220,15 +209,7 @@ namespace Rhino.Display
         {
             var box = BoundingBox.Empty;
             foreach (var obj in _doc.Objects.GetObjectList(new ObjectEnumeratorSettings { VisibleFilter = true }))
-            {
-                var objBox = obj.Geometry?.GetBoundingBox(true) ?? BoundingBox.Empty;
-                if (!objBox.IsValid)
-                    continue;
-                if (box.IsValid)
-                    box.Union(objBox);
-                else
-                    box = objBox;
-            }
+                box.Union(obj.Geometry?.GetBoundingBox(true) ?? BoundingBox.Empty);
             if (!box.IsValid)
                 return true;
             _centerX = (box.Min.X + box.Max.X) / 2;

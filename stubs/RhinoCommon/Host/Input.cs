@@ -329,19 +329,15 @@ namespace Rhino.Input.Custom
 
     public class GetPointDrawEventArgs : DrawEventArgs
     {
-        internal GetPointDrawEventArgs(DisplayPipeline display, Point3d point)
+        internal GetPointDrawEventArgs(DisplayPipeline display)
             : base(display)
         {
-            CurrentPoint = point;
         }
-
-        internal Point3d CurrentPoint;
     }
 
     public class GetPoint : GetBaseClass
     {
         private Curve _constraint;
-        internal Point3d Point = Point3d.Unset;
 
         // Raised once with the chosen point before Get returns (there is no mouse).
         public event EventHandler<GetPointMouseEventArgs> MouseMove;
@@ -368,9 +364,8 @@ namespace Rhino.Input.Custom
                 }
                 if (_constraint != null && _constraint.ClosestPoint(point, out var t))
                     point = _constraint.PointAt(t);
-                Point = point;
                 MouseMove?.Invoke(this, new GetPointMouseEventArgs(point));
-                DynamicDraw?.Invoke(this, new GetPointDrawEventArgs(new DisplayPipeline(), point));
+                DynamicDraw?.Invoke(this, new GetPointDrawEventArgs(new DisplayPipeline()));
                 return GetResult.Point;
             }
         }

@@ -1,6 +1,6 @@
 // Stand-in for RhinoCommon (the CAD host's SDK): Rhino.PlugIns, the plug-in base class and its
 // loading (PlugIn.Load, used by the starting program), settings and licence types. Plain: the
-// licence service is not rebuilt, so GetLicense never grants; settings live in memory only.
+// licence service is not rebuilt, so GetLicense never grants; settings give their defaults.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -13,7 +13,6 @@ namespace Rhino.PlugIns
 {
     public enum LoadReturnCode
     {
-        ErrorNoDialog = -1,
         ErrorShowDialog = 0,
         Success = 1
     }

@@ -126,8 +126,8 @@ namespace Rhino
         }
     }
 
-    // The plug-in's settings, kept in memory. Nothing in the project writes a setting, so every
-    // Get* gives its default.
+    // The plug-in's settings: nothing in the project writes a setting, so every Get* gives its
+    // default.
     public class PersistentSettings
     {
         internal PersistentSettings()

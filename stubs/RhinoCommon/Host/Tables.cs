@@ -407,7 +407,7 @@ namespace Rhino.DocObjects.Tables
         }
     }
 
-    // One font, the default (index 0); text entities of any font index are drawn with it.
+    // One font: every index gives it (text outlines use the system sans-serif anyway).
     public sealed class FontTable
     {
         private readonly Font _default = new Font("Arial");

@@ -694,7 +694,7 @@ namespace RhinoNestKernel.Raster2Vector
 
         /// <summary>
         /// True when the closed polygon has no repeated vertex, no spike and no two edges that
-        /// cross or touch (edges sorted by their left end, so only overlapping ones are tested).
+        /// cross or touch.
         /// </summary>
         private static bool IsSimple(Pt[] polygon)
         {
@@ -702,9 +702,6 @@ namespace RhinoNestKernel.Raster2Vector
             if (n < 3)
                 return false;
 
-            var minX = new double[n];
-            var maxX = new double[n];
-            var order = new int[n];
             for (int i = 0; i < n; i++)
             {
                 Pt a = polygon[i];
@@ -719,35 +716,10 @@ namespace RhinoNestKernel.Raster2Vector
                 if (Math.Abs(cross) < 1e-12 && dot < 0.0)
                     return false;
 
-                minX[i] = Math.Min(a.X, b.X);
-                maxX[i] = Math.Max(a.X, b.X);
-                order[i] = i;
-            }
-
-            Array.Sort((double[])minX.Clone(), order);
-
-            for (int oi = 0; oi < n; oi++)
-            {
-                int i = order[oi];
-                Pt p1 = polygon[i];
-                Pt p2 = polygon[(i + 1) % n];
-
-                for (int oj = oi + 1; oj < n; oj++)
+                // Every later edge but the neighbours (the last edge is the first one's neighbour).
+                for (int j = i + 2; j < (i == 0 ? n - 1 : n); j++)
                 {
-                    int j = order[oj];
-                    if (minX[j] > maxX[i])
-                        break;
-
-                    int gap = Math.Abs(i - j);
-                    if (gap == 1 || gap == n - 1)
-                        continue;
-
-                    Pt q1 = polygon[j];
-                    Pt q2 = polygon[(j + 1) % n];
-                    if (Math.Max(q1.Y, q2.Y) < Math.Min(p1.Y, p2.Y) || Math.Min(q1.Y, q2.Y) > Math.Max(p1.Y, p2.Y))
-                        continue;
-
-                    if (SegmentsMeet(p1, p2, q1, q2))
+                    if (SegmentsMeet(a, b, polygon[j], polygon[(j + 1) % n]))
                         return false;
                 }
             }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -24,7 +23,6 @@ namespace RhinoNest.Commands.List
     public class RhinoNestListControl : PanelUserControl
     {
         private readonly RhinoNestList list;
-        private readonly ListComputeParameters parameters;
 
         private SelectGeometry selectGeometry;
         private ComboBoxEx typeComboBox;
@@ -41,7 +39,6 @@ namespace RhinoNest.Commands.List
             InitializeComponent();
             SetTopic(Localize.sList);
             list = new RhinoNestList();
-            parameters = new ListComputeParameters { TextSize = (double)textSizeUpDown.Value, Prefix = string.Empty };
         }
 
         public override void KillControl(bool addToDoc = true)
@@ -67,15 +64,13 @@ namespace RhinoNest.Commands.List
         private void ComputeLabels()
         {
             ButtonBlinker.StopBlinking(previewButton);
-            parameters.TextSize = (double)textSizeUpDown.Value;
-            parameters.Prefix = prefixTextBox.Text;
             list.InputGeometry = selectGeometry.ObjectsID
                 .Select(id => RhinoDoc.ActiveDoc.Objects.Find(id)?.Geometry)
                 .Where(g => g != null).ToList();
             list.ListType = (ListType)(typeComboBox.SelectedIndex + 1);
             list.TextPosition = (TextPosition)positionComboBox.SelectedIndex;
-            list.TextSize = parameters.TextSize;
-            list.Prefix = parameters.Prefix;
+            list.TextSize = (double)textSizeUpDown.Value;
+            list.Prefix = prefixTextBox.Text;
             list.Compute(Vector3d.ZAxis, false, fitSwitch.Value);
             RhinoDoc.ActiveDoc.Views.Redraw();
         }

@@ -31,7 +31,7 @@ namespace RhinoNest.Commands.Remap
             await this.remapTool.ComputeItemsTransform(transformSettings, progress: null, cancelToken: cancelSource.Token);
 
             // Runs after ComputeItemsTransform so each item already has its transform, and before
-            // RemapItemsOnDoc so the document gets the adjusted result.
+            // PositionItems so the layout takes the adjusted result.
             this.remapTool.RemapItems.ForEach(ApplyZNegative);
 
             DisplayMessage(RNLocalization.Localize.sClick_to_cancel_Remaping__ + "...");

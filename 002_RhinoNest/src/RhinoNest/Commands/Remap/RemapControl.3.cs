@@ -22,7 +22,7 @@ namespace RhinoNest.Commands.Remap
     		
     		zNegative = switchCustom.Value;
     		
-    		// Every item gets the new Z flag before Execute, so the layout is recomputed with it.
+    		// Every item gets the new Z flag before PositionItems, so the layout is recomputed with it.
     		remapTool.RemapItems.ForEach(SetItemZNegative);
     		
     		cancelSource = new CancellationTokenSource();

@@ -14,7 +14,6 @@ using Rhino.Display;
 using Rhino.DocObjects;
 using Rhino.Geometry;
 using RhinoKernel.NestingInput;
-using RhinoNest.UI.Panels;
 using RhinoNestKernel.Remap;
 using RNLocalization;
 using ListTools = RhinoNestKernel.List.ListTools;

@@ -7,7 +7,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
 {
     partial class NestingDlg
     {
-        // Labels for the inputs that have none among the fields above.
+        // Labels for the inputs that have none among the fields in NestingDlg.cs.
         private Label SheetToSheetXLabel;
         private Label SheetToSheetYLabel;
         private Label SheetPerRowLabel;
