@@ -5,8 +5,7 @@ using Rhino.DocObjects;
 namespace RhinoNestKernel.List
 {
     /// <summary>
-    /// Names the parts of a remap for their labels (the plug-in's helper, in the namespace its
-    /// callers import).
+    /// Names the parts of a remap for their labels.
     /// </summary>
     public static class ListTools
     {
