@@ -86,6 +86,15 @@ namespace Tests
             Assert.Equal(new[] { "P A", "P B", "P C" }, list.OutPut.Select(l => ((TextDot)l.Single()).Text));
             Assert.Equal(Parts.Select(p => p.GetBoundingBox(true).Center), list.OutPut.Select(l => ((TextDot)l.Single()).Point));
 
+            // An open curve among the parts has no place for a label: it gets none, fitted or not.
+            foreach (var fit in new[] { false, true })
+            {
+                var withOpen = new RhinoNestList { TextSize = 5, ListType = ListType.Curve, InputGeometry = Parts.Append(Open(0, 50, 60, 50)).ToList() };
+                withOpen.Compute(Vector3d.ZAxis, false, fit);
+                Assert.Empty(withOpen.OutPut[3]);
+                Assert.All(withOpen.OutPut.Take(3), label => Assert.NotEmpty(label));
+            }
+
             list.ListType = ListType.None;
             list.Compute(Vector3d.ZAxis);
             Assert.Null(list.OutPut);

@@ -93,7 +93,7 @@ namespace Tests
                 Assert.Equal(new[] { 71.623, 120 }, curves.Select(c => Math.Round(c.GetLength(), 3)).OrderBy(v => v));
                 Assert.Equal(new[] { 150.0, 800 }, curves.Select(c => Math.Round(Area(c), 6)).OrderBy(v => v));
                 // The narrowest turn: the rectangle stands on its short side.
-                Assert.Equal(20, Width(curves.Single(c => c.GetLength() > 100)), 2);
+                Assert.Equal(20, Width(curves.Single(c => c.GetLength() > 100)), 6);
                 var plate = output.OfType<Brep>().Single();
                 Assert.Equal(negativeZ ? -2 : 0, Box(plate).Min.Z, 6);
                 Assert.Equal(negativeZ ? 0 : 2, Box(plate).Max.Z, 6);
@@ -103,6 +103,14 @@ namespace Tests
                     Assert.True(Box(output[i]).Min.X > Box(output[i - 1]).Max.X);
                 Assert.All(output, g => Assert.Equal(0, Box(g).Max.Y, 6));
             }
+
+            // A rectangle turned in its plane lies square, on its short side (its straight side is
+            // found from the points nearest its box's corners, a hair off the true corners).
+            var turned = Rect(0, 0, 10, 40);
+            turned.Transform(Transform.Rotation(0.3, Vector3d.ZAxis, Point3d.Origin));
+            remap.SetObjects(new List<GeometryBase> { turned });
+            Assert.True(remap.Compute());
+            Assert.Equal(10, Width(remap.GetTransformedGeometry().Single()), 4);
         }
 
         internal static RhinoNestSlice3D Slicer(GeometryBase geometry, bool solid, Vector3d direction, double step, int count, double thickness = 0)

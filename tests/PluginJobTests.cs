@@ -307,6 +307,7 @@ namespace Tests
             var flat = plates.Except(cut).Select(o => o.Geometry.GetBoundingBox(true)).ToList();
             Assert.Equal(3, flat.Count);
             Assert.All(flat, b => Assert.True(Math.Abs(b.Min.Z) < 1e-6 && Math.Abs(b.Max.Z - 2) < 1e-6));
+            Assert.All(flat, b => Assert.Equal(new[] { 20.0, 30 }, new[] { b.Diagonal.X, b.Diagonal.Y }.Select(v => Math.Round(v, 6)).OrderBy(v => v)));
             var glyphs = added.Select(o => o.Geometry).OfType<Curve>().ToList();
             Assert.Equal(6, glyphs.Count);
             Assert.All(glyphs, g => Assert.True(g.IsClosed));

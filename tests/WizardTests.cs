@@ -151,7 +151,7 @@ namespace Tests
 
             // The added outlines of the sheet's size are the sheets (a leftover may repeat one), the
             // curves of the parts' areas the copies; each copy lies inside one sheet and apart from
-            // the others, and the leftovers lie on the sheets.
+            // the others, and the leftovers lie on the sheets and hold none of them.
             var added = doc.Objects.Where(o => !before.Contains(o.Id)).Select(o => (Curve)o.Geometry).ToList();
             Func<Curve, BoundingBox> box = c => c.GetBoundingBox(true);
             var sheets = added.Where(c => Math.Abs(box(c).Diagonal.X - 110) < 1e-6 && Math.Abs(box(c).Diagonal.Y - 70) < 1e-6)
@@ -170,6 +170,8 @@ namespace Tests
             Assert.NotEmpty(leftovers);
             Assert.All(leftovers, c => Assert.Contains(sheets, s => box(s).Min.X <= box(c).Min.X + 1e-6 && box(s).Min.Y <= box(c).Min.Y + 1e-6 &&
                 box(c).Max.X <= box(s).Max.X + 1e-6 && box(c).Max.Y <= box(s).Max.Y + 1e-6));
+            Assert.All(leftovers, c => Assert.All(copies, copy =>
+                Assert.Equal(PointContainment.Outside, c.Contains(AreaMassProperties.Compute(copy).Centroid, Plane.WorldXY))));
             Assert.All(selected.Append(prompted), id => Assert.Null(doc.Objects.Find(id)));
             Assert.NotNull(doc.Objects.Find(sheetCurve));
         });

@@ -317,9 +317,9 @@ namespace RhinoNestKernel.List {
                 textPlanes.Add(plane); // Add
                 // Prepare the text
                 RhinoList(ListType, str, plane, TextSize, out List<GeometryBase> result);
-                // result may be null when creation fails. The entry is still added so indices stay
-                // aligned.
-                OutPut.Add(result);
+                // result may be null when creation fails, and a curve with no place for a label
+                // gets an empty entry. The entry is still added so indices stay aligned.
+                OutPut.Add(plane.Origin != Point3d.Unset ? result : new List<GeometryBase>());
             }
             // Set the text over the curves
             FitTextOnObjects(strings, textPlanes, ListType, TextSize, InputCurves, tryNestingText, ref output);
@@ -551,8 +551,7 @@ namespace RhinoNestKernel.List {
             return false; // Failed
         }
         /// <summary>
-        /// Returns Unset for open or non-planar curves. Callers then place the label at an unset
-        /// origin.
+        /// Returns Unset for open or non-planar curves. Callers then give such a curve no label.
         /// </summary>
         private static Point3d GetTextPlanePositionByCurves(Curve crv, double zAxisPosition) {
             // Allow only closed curves 

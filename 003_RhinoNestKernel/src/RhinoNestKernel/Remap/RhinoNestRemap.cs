@@ -362,8 +362,7 @@ namespace RhinoNestKernel.Remap
             for (var angle = 0.0; angle < 2 * Math.PI; angle += rotationStep)
             {
                 // The curve is rotated before it is measured, so the width found at loop value
-                // angle belongs to angle plus one step. When the loop ends the curve has turned
-                // through about a full circle.
+                // angle belongs to angle plus one step.
                 duplicatedCurve.Rotate(rotationStep, Plane.WorldXY.Normal, center);
 
                 var bbox = duplicatedCurve.GetBoundingBox(false);
@@ -371,9 +370,12 @@ namespace RhinoNestKernel.Remap
                 if (currentCriterion < minCriterion)
                 {
                     minCriterion = currentCriterion;
-                    rotationAngle = angle;
+                    rotationAngle = angle + rotationStep;
                 }
             }
+            // The straight-side check below measures the curve at the angle kept.
+            duplicatedCurve = curve.DuplicateCurve();
+            duplicatedCurve.Rotate(rotationAngle, Plane.WorldXY.Normal, center);
 
             // The plane is centered on the bounding box center, so mapping WorldXY onto it moves
             // as well as rotates.
@@ -412,7 +414,7 @@ namespace RhinoNestKernel.Remap
 
                 var result = duplicatedCurve.Transform(Transform.Rotation(-angle, Plane.WorldXY.Normal, rotationPt));
 
-                var result2 = returnPlane.Rotate(angle, Plane.WorldXY.Normal, rotationPt);
+                var result2 = returnPlane.Rotate(-angle, Plane.WorldXY.Normal, rotationPt);
 
                 var result3 = returnPlane.Translate(new Vector3d(-rotationPt.X, -rotationPt.Y, 0));
 

@@ -144,6 +144,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
             this.reportJpgCheck = new System.Windows.Forms.CheckBox();
             this.reportDwgCheck = new System.Windows.Forms.CheckBox();
             this.reportPdfCheck = new System.Windows.Forms.CheckBox();
+            this.undoRecordCheck = new System.Windows.Forms.CheckBox();
             this.buttonPanel = new System.Windows.Forms.Panel();
             this.runButton = new System.Windows.Forms.Button();
             this.progressBar = new DevComponents.DotNetBar.Controls.ProgressBarX();
@@ -707,6 +708,9 @@ namespace RhinoNest.Commands.RhinoNestWizard
             this.reportPdfCheck.AutoSize = true;
             this.reportPdfCheck.Name = "reportPdfCheck";
             this.reportPdfCheck.Text = Localize.sCheck_to_generate_the_report_in_PDF_on_Finish;
+            this.undoRecordCheck.AutoSize = true;
+            this.undoRecordCheck.Checked = true;
+            this.undoRecordCheck.Name = "undoRecordCheck";
             this.exportLayout.AutoScroll = true;
             this.exportLayout.ColumnCount = 1;
             this.exportLayout.Controls.AddRange(new System.Windows.Forms.Control[] {
@@ -717,7 +721,8 @@ namespace RhinoNest.Commands.RhinoNestWizard
             this.reportHpglCheck,
             this.reportJpgCheck,
             this.reportDwgCheck,
-            this.reportPdfCheck});
+            this.reportPdfCheck,
+            this.undoRecordCheck});
             this.exportLayout.Dock = System.Windows.Forms.DockStyle.Fill;
             this.exportLayout.Name = "exportLayout";
             this.exportTabPanel.Controls.Add(this.exportLayout);

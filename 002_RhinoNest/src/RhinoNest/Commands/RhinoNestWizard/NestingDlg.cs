@@ -366,6 +366,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
 
 				// Adding the sheets sits inside one undo record, so a single undo removes the
 				// whole addition; BeginUndoRecord and EndUndoRecord must stay paired.
+				if (undoRecordCheck.Checked)
 				{
 					var commandUndoRecord =
 						Rhino.RhinoDoc.ActiveDoc.BeginUndoRecord(StringTable.GetString(8540));

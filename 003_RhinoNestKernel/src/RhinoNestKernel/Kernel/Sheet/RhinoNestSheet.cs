@@ -833,7 +833,7 @@ namespace RhinoNestKernel.Kernel.Sheet
             // The hull is built from the box corners of each curve, so it encloses the curves'
             // bounding boxes, not the curves themselves.
             Curve splitter = CurveGrouper.ConvexHull(corners, 0);
-            splitter = CurveGrouper.Offset(splitter, offset, Plane.WorldXY, 0.01, true, true);
+            splitter = CurveGrouper.Offset(splitter, -offset, Plane.WorldXY, 0.01, true, true);
             return BreakSheetWithCurve(sourceSheet, splitter, recursionCounter, transitionPlaneWorldXY);
         }
 
