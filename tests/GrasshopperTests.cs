@@ -81,7 +81,7 @@ namespace Tests
         public async Task NestingStopsAtTheLicenceAndItsRunNestsTheItemsOnTheSheet()
         {
             var items = Solve(new gh_RhinoNestObjecCreator(), Goo(Rect(0, 0, 20, 20)), 4)[0].Concat(Goo(Rect(0, 0, 200, 10))).ToList();
-            Curve sheet = Rect(0, 0, 50, 50);
+            Curve sheet = Rect(10, 20, 50, 50);
             AssertStopsAtTheLicence(new gh_nesting(), items, new GH_Curve(sheet));
 
             Assert.True(RhinoNestHelpers.NestingHelpers.CollectNestingObjects(items, out ObjectManager objects));
@@ -89,11 +89,13 @@ namespace Tests
             var run = new RhinoNestNestingFull();
             run.OnNestingPartialResult += (s, e) => parts.Add(e);
             await run.NestAsync(objects, new List<RhinoNestSheet> { new RhinoNestSheet(sheet, Rhino.UnitSystem.None, true) }, new gh_goo_nesting_parameters().Value, CancellationToken.None, null);
-            // As the component groups them: the moved sheet outline, then each copy moved by the
-            // sheet's translation after its own placement.
+            // As the component groups them: the sheet outline moved back where it was given (its
+            // translation took its lower corner to the origin), then each copy moved so after its
+            // own placement.
             var groups = parts.Select(p =>
             {
-                var move = Transform.Translation(p.Sheet.Translation);
+                Assert.Equal(new Vector3d(-10, -20, 0), p.Sheet.Translation);
+                var move = Transform.Translation(-p.Sheet.Translation);
                 var outline = p.Sheet.OriginalCurve.DuplicateCurve();
                 outline.Transform(move);
                 return new[] { outline }.Concat(p.Panel.Select(k =>
@@ -104,6 +106,7 @@ namespace Tests
                 })).ToList();
             }).ToList();
             Assert.Equal(5, groups.Single().Count);
+            Assert.Equal(Bounds(sheet), Bounds(groups[0][0]));
             Assert.All(groups[0].Skip(1), copy => Assert.Equal(PointContainment.Inside, groups[0][0].Contains(Bounds(copy).Center, Plane.WorldXY)));
             // What is left over is the bar longer than the sheet.
             Assert.Equal(new[] { 0, 1 }, objects.Objects.Values.Select(o => o.Parameters.RemainingCopies));
@@ -148,32 +151,41 @@ namespace Tests
             await remap.PositionItems(CancellationToken.None);
             int number = 0;
             remap.RemapItems.ForEach(item => item.Name = string.Format("{0}{1}", "P", number++));
-            remap.RemapItems.ForEach(item => item.ListInfo = Geometry.NestingHelper.CreateListInfo(item.InputObject, ListType.Text, item.Name, true, 20.0, 1.0, 0.1, new Transform?(item.TransformToCenter)));
-            var laid = remap.RemapItems.Select(item =>
-            {
-                var solid = item.InputObject.ContainedGeometry.OfType<Brep>().Single().Duplicate();
-                solid.Transform(item.EndTransform);
-                return Bounds(solid);
-            }).ToList();
+            remap.RemapItems.ForEach(item => item.ListInfo = Geometry.NestingHelper.CreateListInfo(item.InputObject, ListType.Text, item.Name, true, 10.0, 1.0, 0.1, new Transform?(item.TransformToCenter)));
+            // Grouped by the component, with its TS of 10.
+            var component = new Gh_remap();
+            typeof(Gh_remap).GetField("resultGroups", PluginJobTests.Any).SetValue(component, new List<GH_GeometryGroup>());
+            typeof(Gh_remap).GetField("textSize", PluginJobTests.Any).SetValue(component, 10.0);
+            remap.RemapItems.ForEach(item => typeof(Gh_remap).GetMethod("AddRemapItemGroup", PluginJobTests.Any).Invoke(component, new object[] { item }));
+            var groups = (List<GH_GeometryGroup>)typeof(Gh_remap).GetField("resultGroups", PluginJobTests.Any).GetValue(component);
+            var laid = groups.Select(g => Bounds(((GH_Brep)g.Objects[0]).Value)).ToList();
             // Each on its largest face, its least extent in X, hanging from 1.5 below the input.
             Assert.Equal(new[] { new[] { 20.0, 30, 10 }, new[] { 25.0, 40, 10 } },
                 laid.Select(b => new[] { b.Max.X - b.Min.X, b.Max.Y - b.Min.Y, b.Max.Z - b.Min.Z }.Select(v => Math.Round(v, 6)).ToArray()));
             Assert.All(laid, b => Assert.Equal(new[] { 0, -1.5 }, new[] { Math.Round(b.Min.Z, 6), Math.Round(b.Max.Y, 6) }));
             Assert.Equal(new[] { "P0", "P1" }, remap.RemapItems.Select(item => item.ListInfo.ListData));
-            Assert.All(remap.RemapItems, item => Assert.NotEmpty(item.ListInfo.Geometry));
+            // Each label's outlines lie on its solid, TS high at most (a round glyph overshoots a little).
+            Func<BoundingBox, Point3d, bool> within = (b, p) => new[] { p.X - b.Min.X, p.Y - b.Min.Y, p.Z - b.Min.Z, b.Max.X - p.X, b.Max.Y - p.Y, b.Max.Z - p.Z }.All(d => d > -1e-6);
+            for (int i = 0; i < 2; i++)
+            {
+                var label = groups[i].Objects.Skip(1).Cast<GH_Curve>().Select(c => Bounds(c.Value)).ToList();
+                Assert.NotEmpty(label);
+                Assert.All(label, b => Assert.True(within(laid[i], b.Min) && within(laid[i], b.Max)));
+                Assert.InRange(label.Max(b => b.Max.Y) - label.Min(b => b.Min.Y), 1, 11);
+            }
         }
 
         [Fact]
         public void NestingResultSortLaysTheSheetsInRowsFromTheStartPoint()
         {
             Func<object, object, object, List<BoundingBox>> sort = (itemsPerRow, xDistance, yDistance) => Solve(new rn_NestingResultSort(), "10,100", itemsPerRow, xDistance, yDistance,
-                Goo(Rect(0, 0, 40, 20), Rect(0, 0, 30, 25), Rect(0, 0, 10, 10)))[0].Cast<GH_GeometryGroup>().Select(g => g.GetBoundingBox(Transform.Identity)).ToList();
+                Goo(Rect(0, 0, 40, 20), Rect(0, 0, 30, 50), Rect(0, 0, 10, 10), Rect(0, 0, 20, 10), Rect(0, 0, 10, 10)))[0].Cast<GH_GeometryGroup>().Select(g => g.GetBoundingBox(Transform.Identity)).ToList();
             Func<BoundingBox, double[]> topLeft = b => new[] { b.Min.X, b.Max.Y };
-            // Two a row: the second 2 after the first, the next row under the tallest by 3.
-            Assert.Equal(new[] { new[] { 10.0, 100 }, new[] { 52.0, 100 }, new[] { 10.0, 72 } }, sort(2, 2.0, 3.0).Select(topLeft));
+            // Two a row: the second 2 after the first, each next row 3 under its row's tallest.
+            Assert.Equal(new[] { new[] { 10.0, 100 }, new[] { 52.0, 100 }, new[] { 10.0, 47 }, new[] { 22.0, 47 }, new[] { 10.0, 34 } }, sort(2, 2.0, 3.0).Select(topLeft));
             // Defaults (3 a row, 1.5 apart), and a row count of 0 that never ends the row.
-            Assert.Equal(new[] { new[] { 10.0, 100 }, new[] { 51.5, 100 }, new[] { 83.0, 100 } }, sort(null, null, null).Select(topLeft));
-            Assert.Equal(new[] { 10.0, 52, 84 }, sort(0, 2.0, 3.0).Select(b => b.Min.X));
+            Assert.Equal(new[] { new[] { 10.0, 100 }, new[] { 51.5, 100 }, new[] { 83.0, 100 }, new[] { 10.0, 48.5 }, new[] { 31.5, 48.5 } }, sort(null, null, null).Select(topLeft));
+            Assert.Equal(new[] { 10.0, 52, 84, 96, 118 }, sort(0, 2.0, 3.0).Select(b => b.Min.X));
         }
     }
 }

@@ -174,19 +174,19 @@ namespace rn_grasshopper
                     parts.ForEach(res_ =>
                     {
                         GH_GeometryGroup group = new GH_GeometryGroup();
-                        // Sheet outline is copied and shifted by the sheet's translation so the
-                        // original input curve is not moved.
+                        // Sheet outline is copied and shifted back by the sheet's translation (it
+                        // moved the sheet to the origin), so it lies where it was given.
                         var curveTemp = res_.Sheet.OriginalCurve.DuplicateCurve();
-                        Transform tra = Transform.Translation(res_.Sheet.Translation);
-                        if (curveTemp.Translate(res_.Sheet.Translation))
+                        Transform tra = Transform.Translation(-res_.Sheet.Translation);
+                        if (curveTemp.Translate(-res_.Sheet.Translation))
                         {
                             group.Objects.Add(new GH_Curve(curveTemp));
                         }
 
                         res_.Panel.ForEach(res_2 =>
                         {
-                            // Sheet translation is applied after the item's own placement
-                            // transform, which places each part on its shifted sheet.
+                            // The sheet's shift back is applied after the item's own placement
+                            // transform, which places each part on the sheet where it was given.
                             Transform traFinal = tra * res_2.ToTransform();
 
                             List<GeometryBase> geos = new List<GeometryBase>();

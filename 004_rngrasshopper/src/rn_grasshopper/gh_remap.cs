@@ -39,6 +39,11 @@ namespace rn_grasshopper
         /// </summary>
         private bool resultsReady;
 
+        /// <summary>
+        /// The TS input: the labels' height.
+        /// </summary>
+        private double textSize;
+
         private delegate void RemapCompletedHandler();
 
         public Gh_remap()
@@ -167,11 +172,12 @@ namespace rn_grasshopper
                         });
                         bool flag2 = false;
                         DA.GetData(ListInsideParamName, ref flag2);
+                        DA.GetData(TextSizeParamName, ref textSize);
                         foreach (RemapItem remapItem in remap.RemapItems)
                         {
                             // Annotations are built only after every item is named, because each
                             // one takes the item's Name.
-                            remapItem.ListInfo = Geometry.NestingHelper.CreateListInfo(remapItem.InputObject, (ListType)num3, remapItem.Name, flag2, 20.0, 1.0, 0.1, new Transform?(remapItem.TransformToCenter));
+                            remapItem.ListInfo = Geometry.NestingHelper.CreateListInfo(remapItem.InputObject, (ListType)num3, remapItem.Name, flag2, textSize, 1.0, 0.1, new Transform?(remapItem.TransformToCenter));
                         }
                     }
                     remap.RemapItems.ForEach(AddRemapItemGroup);
@@ -222,7 +228,7 @@ namespace rn_grasshopper
         /// <summary>
         /// Each item becomes one group of duplicates, moved by its EndTransform; the input geometry
         /// is left untransformed. Geometry of any type other than Brep or Mesh is left out of the
-        /// group.
+        /// group. The item's list texts join it, lying on it.
         /// </summary>
         private void AddRemapItemGroup(RhinoNestKernel.Tools.RemapItem remapItem)
         {
@@ -241,6 +247,16 @@ namespace rn_grasshopper
                 {
                     consolidated.Objects.Add(new GH_Mesh(geomDuplicate as Mesh));
                 }
+            });
+            // The labels were made on the item as TransformToCenter lays it, so CenterToEnd takes
+            // them on with it. No goo holds a text: a text or a dot goes in as its outline curves.
+            remapItem.ListInfo?.Geometry.ForEach(label =>
+            {
+                var placed = label.Duplicate();
+                placed.Transform(remapItem.CenterToEnd);
+                var text = placed as TextEntity ?? (placed is TextDot dot ? new TextEntity { Text = dot.Text, TextHeight = textSize, Plane = new Plane(dot.Point, Vector3d.ZAxis) } : null);
+                foreach (var curve in text?.Explode() ?? new[] { (Curve)placed })
+                    consolidated.Objects.Add(new GH_Curve(curve));
             });
             resultGroups.Add(consolidated);
         }

@@ -131,8 +131,7 @@ namespace rn_grasshopper
                 var __trans = Transform.Translation(__curPoint - __minPoint);
                 __result.Add(__iterator.Current.Transform(__trans));
 
-                // Row height is the tallest sheet so far; it is never reset between rows, so each
-                // later row steps down by the tallest sheet seen across all earlier rows.
+                // Row height is the tallest sheet of the current row; it is reset when a row ends.
                 __yMax = Math.Max(__yMax, __bb.Max.Y - __bb.Min.Y);
                 __itemCounter++;
 
@@ -145,6 +144,7 @@ namespace rn_grasshopper
                     // Rows go downwards. For example, sheets 10 high with yDist 1.5 start the next
                     // row 11.5 below.
                     __curPoint.Y -= __yMax + __yDist;
+                    __yMax = 0;
                 }
                 else
                 {
