@@ -55,9 +55,12 @@ namespace Extension_Library
                     {
                         var res = Curve.CreateBooleanUnion(new Curve[] { checkCurve, t });
 
-                        if (res.Length > 0) checkCurve = res[0];
-
-                        intersectFound = true;
+                        if (res != null && res.Length == 1)
+                        {
+                            checkCurve = res[0];
+                            intersectFound = true;
+                        }
+                        else tmpStack.Push(t);
                     } else
                     {
                         tmpStack.Push(t);
