@@ -92,7 +92,20 @@ namespace Extension_Library
             if (string.IsNullOrWhiteSpace(str)) return false;
  
             // The parent directory must exist even when existence is not being checked.
-            if (!Directory.Exists(Directory.GetParent(str).FullName)) return false;
+            DirectoryInfo parent;
+            try
+            {
+                parent = Directory.GetParent(str);
+            }
+            catch (ArgumentException)
+            {
+                return false;
+            }
+
+            // A root has no parent, so the root itself must exist.
+            if (parent == null) return Directory.Exists(str);
+
+            if (!Directory.Exists(parent.FullName)) return false;
 
             if (!checkExists) return true;
 
