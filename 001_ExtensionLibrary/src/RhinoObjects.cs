@@ -985,7 +985,7 @@ namespace Extension_Library
         /// <returns></returns>
         private static List<double> GetOffsetParameters(this Curve crv, double sampleLength, bool positiveY)
         {
-            double[] tArray = crv.DivideByLength(sampleLength, true);
+            double[] tArray = crv.DivideByLength(sampleLength, true) ?? new[] { crv.Domain.Min, crv.Domain.Max };
             List<double> paramArray = new List<double>
             {
                 //Get last parameter
@@ -1029,7 +1029,7 @@ namespace Extension_Library
                     // 5) = 8 divisions and curvature 2.0 gives 15.
                     int nextDivCount = (int)((curvature + 1) * 5);
                     //Divide to sub paramArray
-                    Curve segment = crv.Trim(t, t + 1);
+                    Curve segment = crv.Trim(t, tArray[i + 1]);
                     foreach (double t2 in segment.DivideByCount(nextDivCount, true))
                     {
                         double t3;
