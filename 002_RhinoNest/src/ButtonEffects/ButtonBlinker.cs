@@ -71,9 +71,10 @@ namespace ButtonEffects {
 				// CancelAsync only effective if IsBusy is true.
 				if (bw.IsBusy) {
 					bw.CancelAsync();
+				} else {
+					_dict.TryRemove(kvp.Key, out bw);
 				}
 			}
-			_dict.Clear();
 		}
 
 		/// <summary>
@@ -106,7 +107,7 @@ namespace ButtonEffects {
 			// Cancellation is checked only between toggles, so stopping can take up to one
 			// interval.
 			while (!bw.CancellationPending) {
-				btn.Checked = !btn.Checked;
+				btn.Invoke((Action)(() => btn.Checked = !btn.Checked));
 				Thread.Sleep(rate);
 			}
 		}
