@@ -45,16 +45,16 @@ namespace ButtonEffects
                     CachedLayerMaterial.Diffuse ==
                     RhinoDoc.ActiveDoc.Layers.CurrentLayer.Color)
                     return CachedLayerMaterial;
-                // Transparency comes straight from the alpha channel of the current layer colour.
+                // Transparency is derived from the alpha channel of the current layer colour.
                 CachedLayerMaterial = new DisplayMaterial(Material.DefaultMaterial)
                 {
-                    Transparency =
+                    Transparency = 1.0 -
                         RhinoDoc.ActiveDoc.Layers.CurrentLayer.Color
-                            .A
+                            .A / 255.0
                 };
                 // A black layer keeps the default material's diffuse, so parts on a black layer
                 // are shaded in that default colour rather than black.
-                if (RhinoDoc.ActiveDoc.Layers.CurrentLayer.Color != Color.Black)
+                if (RhinoDoc.ActiveDoc.Layers.CurrentLayer.Color.ToArgb() != Color.Black.ToArgb())
                     CachedLayerMaterial.Diffuse =
                         RhinoDoc.ActiveDoc.Layers.CurrentLayer.Color;
                 return CachedLayerMaterial;
@@ -79,22 +79,22 @@ namespace ButtonEffects
                     var color = RhinoDoc.ActiveDoc.Layers.CurrentLayer.Color;
                     // Black is swapped for the same mid grey as the shaded default, so X-ray parts
                     // on a black layer do not draw as black.
-                    if (color == Color.Black)
+                    if (color.ToArgb() == Color.Black.ToArgb())
                         color = Color.FromArgb(255, 140, 140, 140);
-                    // Two-sided so back faces also draw when seen through. The layer alpha is
-                    // passed as the transparency. Every colour channel except the one given to the
+                    // Two-sided so back faces also draw when seen through. The transparency is
+                    // derived from the layer alpha. Every colour channel except the one given to the
                     // constructor is set to Transparent.
                     CachedLayerXRayMaterial =
                         new DisplayMaterial(
                             color,
-                            RhinoDoc.ActiveDoc.Layers.CurrentLayer.Color
-                                .A)
+                            1.0 - RhinoDoc.ActiveDoc.Layers.CurrentLayer.Color
+                                .A / 255.0)
                         {
                             IsTwoSided = true,
                             Ambient = Color.Transparent,
                             Specular = Color.Transparent,
                             Emission = Color.Transparent,
-                            Diffuse = Color.Transparent
+                            Diffuse = color
                         };
                 }
                 return CachedLayerXRayMaterial;
