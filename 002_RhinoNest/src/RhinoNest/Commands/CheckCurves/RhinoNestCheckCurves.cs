@@ -78,16 +78,20 @@ namespace RhinoNest.Commands.CheckCurves
                         if (notCurvesIds.Contains(element))
                         {
                             RhinoObject ro = doc.Objects.Find(element);
-                            // The new attribute set replaces the object's own, so its layer index
-                            // is copied to keep the object on its layer.
-                            attrRed.LayerIndex = ro.Attributes.LayerIndex;
-                            bool modAttr = doc.Objects.ModifyAttributes(element, attrRed, true);
+                            // The object's own attributes are copied so that only its colour
+                            // settings change.
+                            var attr = ro.Attributes.Duplicate();
+                            attr.ColorSource = attrRed.ColorSource;
+                            attr.ObjectColor = attrRed.ObjectColor;
+                            bool modAttr = doc.Objects.ModifyAttributes(element, attr, true);
                         }
                         else
                         {
                             RhinoObject ro = doc.Objects.Find(element);
-                            attrBlack.LayerIndex = ro.Attributes.LayerIndex;
-                            bool modAttr = doc.Objects.ModifyAttributes(element, attrBlack, true);
+                            var attr = ro.Attributes.Duplicate();
+                            attr.ColorSource = attrBlack.ColorSource;
+                            attr.ObjectColor = attrBlack.ObjectColor;
+                            bool modAttr = doc.Objects.ModifyAttributes(element, attr, true);
                         }
                     }
                     RhinoApp.WriteLine(string.Format(RNLocalization.Localize.sThere_are__0__non_valid_curves_, notCurvesIds.Count));
@@ -97,8 +101,10 @@ namespace RhinoNest.Commands.CheckCurves
                     foreach (Guid element in idsForSelectObjects)
                     {
                         RhinoObject ro = doc.Objects.Find(element);
-                        attrBlack.LayerIndex = ro.Attributes.LayerIndex;
-                        bool modAttr = doc.Objects.ModifyAttributes(element, attrBlack, true);
+                        var attr = ro.Attributes.Duplicate();
+                        attr.ColorSource = attrBlack.ColorSource;
+                        attr.ObjectColor = attrBlack.ObjectColor;
+                        bool modAttr = doc.Objects.ModifyAttributes(element, attr, true);
                     }
                     RhinoApp.WriteLine(RNLocalization.Localize.sThe_selected_curves_are_ready_to_nest);
                 }
