@@ -338,6 +338,7 @@ namespace Rhino.Input.Custom
     public class GetPoint : GetBaseClass
     {
         private Curve _constraint;
+        private Point3d _point = Point3d.Unset;
 
         // Raised once with the chosen point before Get returns (there is no mouse).
         public event EventHandler<GetPointMouseEventArgs> MouseMove;
@@ -364,10 +365,17 @@ namespace Rhino.Input.Custom
                 }
                 if (_constraint != null && _constraint.ClosestPoint(point, out var t))
                     point = _constraint.PointAt(t);
+                _point = point;
                 MouseMove?.Invoke(this, new GetPointMouseEventArgs(point));
                 DynamicDraw?.Invoke(this, new GetPointDrawEventArgs(new DisplayPipeline()));
                 return GetResult.Point;
             }
+        }
+
+        // The point the last Get returned.
+        public Point3d Point()
+        {
+            return _point;
         }
 
         private static bool TryParsePoint(string text, out Point3d point)

@@ -143,8 +143,13 @@ namespace RhinoNest.Commands.Connect
 
             // Cancel
             if (getRc == GetResult.Cancel) { return Result.Cancel; }
+            if (getRc != GetResult.Point) { return Result.Nothing; }
 
-            // Only slots 0 and 2 of the last preview are passed to the blend.
+            // The lines are rebuilt at the picked or typed point rather than taken from the last
+            // preview; a failed build leaves them null, so the join below fails.
+            Geometry.GeometryHelpers.TryBuildSplitCurves(curve0, curve1, gp.Point(), Rhino.RhinoMath.Clamp(optionThickness.CurrentValue, doc.ModelAbsoluteTolerance, double.MaxValue), out _picArray);
+
+            // Only slots 0 and 2 of the lines are passed to the blend.
             Curve path = Geometry.GeometryHelpers.JoinEndpointCurves(curve0, curve1, _picArray[0], _picArray[2]);
 
             //Draw
