@@ -167,9 +167,14 @@ namespace RhinoNest.Commands.NestUtils
             // Cancel
             if (getRc == GetResult.Cancel) { return Result.Failure; }
 
-            // The three-slot array counts as non-empty, so this fails only when the handler left
-            // an empty array.
-            if (_picArray.Any() == false)
+            // A picked or typed point rebuilds the pieces at that point.
+            if (getRc == GetResult.Point)
+            {
+                Geometry.GeometryHelpers.TrySplitAroundPoint(_curve, gp.Point(), thickOption.CurrentValue, out _picArray);
+            }
+
+            // Fails when there are no pieces or the tab slot was never filled.
+            if (_picArray.Any() == false || _picArray[0] == null)
             {
                 return Result.Failure;
             }
@@ -194,8 +199,9 @@ namespace RhinoNest.Commands.NestUtils
             //Pic
             for (int i = 1; i < _picArray.Length; i++)
             {
-                // These curves come from the last mouse move, not from the point returned by Get.
+                // These curves come from the point returned by Get, or from the last mouse move.
                 Curve cr = _picArray[i];
+                if (cr == null) { continue; }
                 var id1 = doc.Objects.AddCurve(cr, attribPic);
             }
 
