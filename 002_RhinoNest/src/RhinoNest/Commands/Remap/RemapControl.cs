@@ -43,7 +43,8 @@ namespace RhinoNest.Commands.Remap
 
         private void CollectItemNames()
         {
-            ListTools.GetItemsNames(oneByOneMode, remapTool, filterTextBox.Text, isOneByOne);
+            var filterText = (string)Invoke((Func<string>)(() => filterTextBox.Text));
+            ListTools.GetItemsNames(oneByOneMode, remapTool, filterText, isOneByOne);
             CleanProgress();
         }
 
