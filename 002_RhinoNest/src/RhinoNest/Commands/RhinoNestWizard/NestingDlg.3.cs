@@ -107,8 +107,8 @@ namespace RhinoNest.Commands.RhinoNestWizard
                                 {
                                     // Without typed lengths, the sheet lengths come from the
                                     // extreme points of its own polyline.
-                                    Point3d maxTestPoint = sheetSelector.Sheet.OriginalCurvePolyline.Max(a => a);
-                                    Point3d minTestPoint = sheetSelector.Sheet.OriginalCurvePolyline.Min(a => a);
+                                    Point3d maxTestPoint = new Point3d(sheetSelector.Sheet.OriginalCurvePolyline.Max(a => a.X), sheetSelector.Sheet.OriginalCurvePolyline.Max(a => a.Y), 0);
+                                    Point3d minTestPoint = new Point3d(sheetSelector.Sheet.OriginalCurvePolyline.Min(a => a.X), sheetSelector.Sheet.OriginalCurvePolyline.Min(a => a.Y), 0);
 
                                     sheetSelector.Sheet = RhinoNestSheet.GetEditedSheetCurveFromLengths(sheetSelector.Sheet,
                                         maxTestPoint.X - minTestPoint.X, maxTestPoint.Y - minTestPoint.Y);
@@ -211,15 +211,19 @@ namespace RhinoNest.Commands.RhinoNestWizard
                     {
                         var hoverItem = args.Argument as ListViewItem;
 
-                        var hitForm = new Form
+                        Form hitForm = null;
+                        Invoke(new Action(() =>
                         {
-                            Size = new Size(1, 1),
-                            Location = location,
-                            TopMost = true,
-                            ShowInTaskbar = false
-                        };
-                        hitForm.Show();
-                        superTooltip.ShowTooltip(hoverItem, location);
+                            hitForm = new Form
+                            {
+                                Size = new Size(1, 1),
+                                Location = location,
+                                TopMost = true,
+                                ShowInTaskbar = false
+                            };
+                            hitForm.Show();
+                            superTooltip.ShowTooltip(hoverItem, location);
+                        }));
 
                         // Keeps the tooltip form up until the pointer moves to another item or
                         // leaves the list, since either one changes hoveredItem.
@@ -310,15 +314,19 @@ namespace RhinoNest.Commands.RhinoNestWizard
                     backgroundWorker.DoWork += (s, args) =>
                     {
                         var hoverItem = args.Argument as ListViewItem;
-                        var hitForm = new Form
+                        Form hitForm = null;
+                        Invoke(new Action(() =>
                         {
-                            Size = new Size(1, 1),
-                            Location = location,
-                            TopMost = true,
-                            ShowInTaskbar = false
-                        };
-                        hitForm.Show();
-                        superTooltip.ShowTooltip(hoverItem, location);
+                            hitForm = new Form
+                            {
+                                Size = new Size(1, 1),
+                                Location = location,
+                                TopMost = true,
+                                ShowInTaskbar = false
+                            };
+                            hitForm.Show();
+                            superTooltip.ShowTooltip(hoverItem, location);
+                        }));
 
                         while (hoveredItem == hoverItem)
                             Thread.Sleep(1);
