@@ -261,6 +261,7 @@ namespace RhinoNest.Commands.Slice3D
                 ? remapper.OutputCurves != null ? new List<GeometryBase>(remapper.OutputCurves) : null
                 : null;
             SecondaryList.TextPosition = settings.TextPosition;
+            if (slicer.OutputSlices == null || !slicer.OutputSlices.Any()) return;
             // Only the first slice level is transformed by the remap transforms, so its labels
             // follow the flattened layout.
             var lev = TransformSliceLevels(slicer.OutputSlices[0], remapper.OutPutTransforms);
@@ -274,7 +275,7 @@ namespace RhinoNest.Commands.Slice3D
             SetControlsEnabled(true);
             SetProgressValue(0);
 
-            var s = !isCancelled ? Localize.sCompute_Completed__ : Localize.sComputeIsCanceled__;
+            var s = e.Error != null ? e.Error.Message : !isCancelled ? Localize.sCompute_Completed__ : Localize.sComputeIsCanceled__;
 
             SetProgressText(s);
             refreshLevel = ProcessState.Completed;
@@ -292,6 +293,8 @@ namespace RhinoNest.Commands.Slice3D
                 List<Curve> outCurves;
                 // If slice results cannot be extracted, remapping is skipped, and listing still
                 // runs after it.
+                if (slicer.OutputSlices == null || !slicer.OutputSlices.Any())
+                    return;
                 if (!TryGetSliceResults(slicer.OutputSlices[0], out outSlices, out outCurves))
                     return;
 
@@ -305,15 +308,26 @@ namespace RhinoNest.Commands.Slice3D
 
         private void OnRemapCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Listing always follows remapping, because OnListingCompleted is the only place that
-            // re-enables the controls.
+            // Listing follows remapping unless remapping failed, in which case the list completion
+            // handler runs directly, because OnListingCompleted is the only place that re-enables
+            // the controls.
+            if (e.Error != null)
+            {
+                OnListingCompleted(sender, e);
+                return;
+            }
             listWorker.RunWorkerAsync();
         }
 
         private void OnSlicingCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Chains the stages: slicing, then remapping. This runs however DoSlicing returned, so
-            // remap and listing always follow.
+            // Chains the stages: slicing, then remapping. Unless DoSlicing failed, remap and
+            // listing follow.
+            if (e.Error != null)
+            {
+                OnListingCompleted(sender, e);
+                return;
+            }
             remapWorker.RunWorkerAsync();
         }
 
