@@ -239,6 +239,12 @@ namespace RhinoNest.Commands.Tabsbycurves
                 {
                     this.curvesToTrimIds = new List<Guid>();
                 }
+                // Curves dropped from the selection may still be hidden by an earlier preview.
+                foreach (Guid guid in this.curvesToTrimIds)
+                {
+                    RhinoDoc.ActiveDoc.Objects.Show(guid, true);
+                }
+                this.curvesToTrimIds.Clear();
                 this.needsIntersections = true;
                 foreach (Curve curve in this.selectCurvesToTrim.Curves)
                 {
@@ -331,15 +337,29 @@ namespace RhinoNest.Commands.Tabsbycurves
 
         /// <summary>
         /// Refills the combos on click so that layers created since load appear. The previous
-        /// selections are restored by position, not by layer.
+        /// selections are restored by layer, falling back to the placeholder if that layer is gone.
         /// </summary>
         private void cbTrimmedLayer_MouseClick(object sender, MouseEventArgs e)
         {
-            int selectedIndex = this.cbTrimmedLayer.SelectedIndex;
-            int tabsIndex = this.cbTabsLayer.SelectedIndex;
+            object selectedItem = this.cbTrimmedLayer.SelectedItem;
+            object tabsItem = this.cbTabsLayer.SelectedItem;
             this.FillLayerCombos();
-            this.cbTrimmedLayer.SelectedIndex = selectedIndex;
-            this.cbTabsLayer.SelectedIndex = tabsIndex;
+            SelectItemWithSameTag(this.cbTrimmedLayer, selectedItem);
+            SelectItemWithSameTag(this.cbTabsLayer, tabsItem);
+        }
+
+        private static void SelectItemWithSameTag(DevComponents.DotNetBar.Controls.ComboBoxEx combo, object previousItem)
+        {
+            object tag = previousItem is ComboBoxItem ? (previousItem as ComboBoxItem).Tag : null;
+            combo.SelectedIndex = 0;
+            for (int i = 0; i < combo.Items.Count; i++)
+            {
+                if ((combo.Items[i] is ComboBoxItem) && object.Equals((combo.Items[i] as ComboBoxItem).Tag, tag))
+                {
+                    combo.SelectedIndex = i;
+                    break;
+                }
+            }
         }
 
         /// <summary>
