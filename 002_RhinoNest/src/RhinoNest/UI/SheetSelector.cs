@@ -214,11 +214,13 @@ namespace RhinoNest.UI
             if (_valueChanged) return;
             LengthX = (double) numSizeX.Value;
             LengthY = (double) numSizeY.Value;
-            // Each edit builds a new sheet in the active document's units, so an earlier colour or
-            // comment is not carried over. LengthX and LengthY are kept so ResetView prefers them.
+            // Each edit builds a new sheet in the active document's units, carrying over the earlier
+            // colour and comments. LengthX and LengthY are kept so ResetView prefers them.
             Sheet = new RhinoNestSheet(LengthX, LengthY, RhinoDoc.ActiveDoc.ModelUnitSystem)
             {
-                PanelThickness = (double) numThickness.Value
+                PanelThickness = (double) numThickness.Value,
+                Color = Sheet.Color,
+                Comments = Sheet.Comments
             };
             SetValues = true;
         }
