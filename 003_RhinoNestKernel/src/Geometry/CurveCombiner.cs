@@ -150,11 +150,17 @@ namespace Geometry {
                     if ((Intersection.CurveCurve (current, next, 0.001, 0.001)).Count > 1) {
                         Curve[] unionCurves = Curve.CreateBooleanUnion (new[] { current, next });
                         if (unionCurves.Length > 0) {
-                            // Only the first curve of the union is kept, so any further pieces are
-                            // discarded.
+                            // The first curve of the union is kept as current, and any further
+                            // pieces are put back to be tested again.
                             current = unionCurves[0];
+                            for (int k = 1; k < unionCurves.Length; k++) {
+                                temp.Push (unionCurves[k]);
+                            }
+                            currentChanged = true;
                         }
-                        currentChanged = true;
+                        else {
+                            temp.Push (next);
+                        }
                     }
                     else {
                         temp.Push (next);
