@@ -52,6 +52,10 @@ namespace Geometry {
 					myPolyline.RemoveAt(myPolyline.Count - 1);
 				}
 			}
+			if (myPolyline.Count > 1 && myPolyline[0] == myPolyline[myPolyline.Count - 1])
+			{
+				myPolyline.RemoveAt(myPolyline.Count - 1);
+			}
 			// The count shrinks while looping after each merge, so the modulo indices wrap against
 			// the current length.
 			for (int j = i; j < myPolyline.Count; j++)
