@@ -162,7 +162,7 @@ namespace Geometry
                                 }
                                 else if (i == pointCount - 1)
                                 {
-                                    for (int n = 1; n < i - 1; n++)
+                                    for (int n = 0; n < i - 1; n++)
                                     {
                                         newBorder.Add(polyline[n]);
                                     }
@@ -268,9 +268,9 @@ namespace Geometry
                             // both cut points lie on the corner's own edges.
                             nextDirection = new Vector3d(toNext.X, toNext.Y, 0);
 
-                            // previousDirection points from i - 1 toward the corner, so adding it
-                            // moves past vertex i rather than back along the previous edge.
-                            offset1 = polyline[i] + filletSetback * previousDirection;
+                            // previousDirection points from i - 1 toward the corner, so it is
+                            // negated to move back along the previous edge.
+                            offset1 = polyline[i] + filletSetback * -previousDirection;
                             offset2 = polyline[i] + filletSetback * nextDirection;
                             Rhino.Geometry.Polyline newBorder = new Rhino.Geometry.Polyline();
                             if (i == 0)
