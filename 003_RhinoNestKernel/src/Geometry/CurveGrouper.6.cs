@@ -214,7 +214,7 @@ namespace Geometry
                             }
                             else if (index == count - 1)//把后面的挪到前面
                             {
-                                for (int j = 1; j < index - 1; j++)
+                                for (int j = 0; j < index - 1; j++)
                                 {
                                     _pointList.Add(_polyline[j]);
                                 }
