@@ -57,6 +57,11 @@ namespace Tests
             Assert.Equal(3, top.Children.Single().SourceIndex);
             Assert.Equal(0, top.Children.Single().Children.Single().SourceIndex);
             Assert.Null(groups.Single(g => g.SourceIndex == 1).Children);
+
+            // An outline given after two separate ones that it encloses holds them both.
+            var around = CurveGrouper.GroupCurves(new[] { innermost, Rect(35, 5, 5, 5), outer }.ToList()).Single();
+            Assert.Equal(2, around.SourceIndex);
+            Assert.Equal(new[] { 0, 1 }, around.Children.Select(c => c.SourceIndex).OrderBy(i => i));
         }
     }
 }

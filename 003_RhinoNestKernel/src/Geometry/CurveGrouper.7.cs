@@ -118,8 +118,8 @@ namespace Geometry
         }
         /// <summary>
         /// Each node is compared only with later nodes that are not yet absorbed. When a pair is
-        /// related, the later node is nested into the earlier one, and the earlier node stays in
-        /// the result.
+        /// related, the enclosed node is nested into the enclosing one, and the enclosing node
+        /// stays in the result.
         /// </summary>
         private static List<CurveNode> ResolveTopLevelNodes(List<CurveNode> nodes, bool allowOpenCurves)
         {
@@ -141,6 +141,10 @@ namespace Geometry
                             {
                                 NestCurveNode(node, other, relation, allowOpenCurves);
                                 handled.Add(j);
+                                if (relation == 0)
+                                {
+                                    node = other;
+                                }
                             }
                         }
                     }
@@ -151,15 +155,15 @@ namespace Geometry
         }
         private static void NestCurveNode(CurveNode parent, CurveNode child, System.Int32 relation, bool allowOpenCurves)
         {
-            // Relation 1 means the child actually encloses the parent, so the arguments are
+            // Relation 0 means the child actually encloses the parent, so the arguments are
             // swapped. The tree of the node that stays in the result is not rearranged to match.
-            if (relation == 1)
+            if (relation == 0)
             {
-                relation = 0;
+                relation = 1;
                 NestCurveNode(child, parent, relation, allowOpenCurves);
                 return;
             }
-            if (relation == 0)
+            if (relation == 1)
             {
                 if (parent.Children == null || parent.Children.Count == 0)
                 {
