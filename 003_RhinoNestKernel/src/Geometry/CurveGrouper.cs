@@ -106,6 +106,7 @@ namespace Geometry
         {
             var dirA = endA - startA;
             var dirB = endB - startB;
+            var lengthB = dirB.Length;
             // Unitize changes dirA and dirB in place, so after this the cross product below is the
             // sine of the angle between them.
             var dirAUnitized = dirA.Unitize();
@@ -119,10 +120,10 @@ namespace Geometry
                 var endSolution = SolveLinear2x2(-dirA.Y, -dirB.X, dirA.X, -dirB.Y,
                 startB.X - endA.X, startB.Y - endA.Y);
                 if (
-                    (0 < startSolution[1] && startSolution[1] < 1) ||
-                    (0 < endSolution[1] && endSolution[1] < 1) ||
-                    (startSolution[1] < 0 && endSolution[1] > 1) ||
-                    (startSolution[1] > 1 && endSolution[1] < 0)
+                    (0 < startSolution[1] && startSolution[1] < lengthB) ||
+                    (0 < endSolution[1] && endSolution[1] < lengthB) ||
+                    (startSolution[1] < 0 && endSolution[1] > lengthB) ||
+                    (startSolution[1] > lengthB && endSolution[1] < 0)
                     )
                 {
                     //lines will pass eachother
@@ -163,6 +164,8 @@ namespace Geometry
             }
             // Solves the normal equations of the squared distance for the two segment parameters.
             // Each parameter is then clamped to its segment's ends.
+            dirA = endA - startA;
+            dirB = endB - startB;
             var dx = startA.X - startB.X;
             var dy = startA.Y - startB.Y;
             var rhsA = -(dx * dirA.X + dy * dirA.Y);
@@ -330,6 +333,8 @@ namespace Geometry
             {
                 return -1;
             }
+            var lengthA = dirA.Length;
+            var lengthB = dirB.Length;
             var dirAUnitized = dirA.Unitize();
             var dirBUnitized = dirB.Unitize();
             if (AlmostEqual2D(endA, startB) ||
@@ -376,8 +381,8 @@ namespace Geometry
                 dirB.Y, startA.X - startB.X, startA.Y - startB.Y);
                 if (bounded)
                 {
-                    if (parameters[0] > -0.000001 && parameters[0] < ScaleEpsilon
-                        && parameters[1] > -0.00001 && parameters[1] < ScaleEpsilon)
+                    if (parameters[0] / lengthA > -0.000001 && parameters[0] / lengthA < ScaleEpsilon
+                        && parameters[1] / lengthB > -0.00001 && parameters[1] / lengthB < ScaleEpsilon)
                     {
                         intersection.X = startA.X + parameters[0] * dirA.X;
                         intersection.Y = startA.Y + parameters[0] * dirA.Y;
@@ -435,7 +440,7 @@ namespace Geometry
                 else
                 {
                     firstPart = pieces[0];
-                    secondPart = pieces[1];
+                    secondPart = pieces.Length < 2 ? null : pieces[1];
                 }
             }
             else
@@ -458,7 +463,7 @@ namespace Geometry
                 else
                 {
                     secondPart = pieces[0];
-                    firstPart = pieces.Length == 0 ? null : pieces[1];
+                    firstPart = pieces.Length < 2 ? null : pieces[1];
                 }
             }
             // The second offset is passed end-to-start with its end direction negated, so it is
