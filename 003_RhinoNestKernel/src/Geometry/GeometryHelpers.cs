@@ -424,7 +424,9 @@ namespace Geometry
         }
         else
         {
-          curves = new List<Curve>(new Curve[] {BuildClosedPlanarCurve(mesh)});
+          var closedCurve = BuildClosedPlanarCurve(mesh);
+          if (closedCurve == null) return false;
+          curves = new List<Curve>(new Curve[] {closedCurve});
         }
       }
       else
@@ -488,7 +490,7 @@ namespace Geometry
         }
         point1 = crvDuplicate.PointAtStart;
       }
-      else if (paraA > crvDuplicate.Domain.Max)
+      else if (t + (useSpacing/2) > crvDuplicate.Domain.Max)
       {
         if (t == crvDuplicate.Domain.Max)
         {
@@ -1003,11 +1005,12 @@ namespace Geometry
     }
 
     /// <summary>
-    /// Unions the naked edges flattened to world XY. First throws if no closed curve comes out.
+    /// Unions the naked edges flattened to world XY. Returns null if no closed curve comes out.
     /// </summary>
     private static Curve BuildClosedPlanarCurve(Mesh mesh)
     {
       var nonManEdge = mesh.GetNakedEdges();
+      if (nonManEdge == null) return null;
       var joinMe = new List<Curve>();
       foreach (var i in nonManEdge)
       {
@@ -1020,7 +1023,8 @@ namespace Geometry
         }
         joinMe.Add(nurbsCurve);
       }
-      return Curve.CreateBooleanUnion(joinMe).First(cb => cb.IsClosed);
+      var union = Curve.CreateBooleanUnion(joinMe);
+      return union == null ? null : union.FirstOrDefault(cb => cb != null && cb.IsClosed);
     }
 
     private static bool ConvertTextToCurve(string text, Font font, double heightBase, double seperation,
