@@ -251,7 +251,7 @@ namespace Geometry
                     if (graphics.MeasureString(str + term, this.settingsFont).Width > bounds.Width)
                     {
                         graphics.DrawString(str, this.settingsFont, brush, bounds.X, yOffset);
-                        str = "";
+                        str = term + StringTable.ReadString(154);
                         yOffset += offset;
                         //It's the entire Height of the rendered character
                         if (yOffset + this.settingsFont.Size >= bounds.Bottom )
@@ -264,6 +264,10 @@ namespace Geometry
                     {
                         str = str + term + StringTable.ReadString(154);
                     }
+                }
+                if (str.Length > 0)
+                {
+                    graphics.DrawString(str, this.settingsFont, brush, bounds.X, yOffset);
                 }
 
             }
