@@ -220,7 +220,7 @@ namespace Geometry
 				
 				if (nestingValues.AllowFlip) {
 					
-					stripIndex = start - 2;
+					stripIndex = start;
 					for (; stripIndex > 1; stripIndex--) {
 						int pass;
 						int done = 0;
