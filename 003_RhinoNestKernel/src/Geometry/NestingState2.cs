@@ -147,14 +147,14 @@ namespace Geometry
                     strip != null;
                     strip = strip.Next)
                 {
-                    // Max and Sum here take the upper bound of each strip, while UpdateEvaluations
-                    // later stores strip lengths instead.
+                    // Max and Sum here take the inclusive length of each strip, as UpdateEvaluations
+                    // does later.
                     if (evaluations[l].Max <
-                        strip.Bounds[1])
+                        strip.Bounds[1] - strip.Bounds[0] + 1)
                     {
-                        evaluations[l].Max = strip.Bounds[1];
+                        evaluations[l].Max = strip.Bounds[1] - strip.Bounds[0] + 1;
                     }
-                    evaluations[l].Sum += strip.Bounds[1];
+                    evaluations[l].Sum += strip.Bounds[1] - strip.Bounds[0] + 1;
                     if (maxValue < strip.Bounds[1])
                     {
                         maxValue = strip.Bounds[1];
@@ -280,7 +280,8 @@ namespace Geometry
                             }
                             else
                             {
-                                if (current.Bounds[1] >= extended[1])
+                                if (current.Bounds[1] >= extended[1] &&
+                                    current.Bounds[1] > span[1])
                                 {
                                     // A strip reaching past both ends is split: 5..30 with span
                                     // 10..20 becomes 5..9 and a new 21..30 that keeps its level,
