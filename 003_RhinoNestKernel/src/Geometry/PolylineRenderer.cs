@@ -62,10 +62,9 @@ namespace Geometry
 					maxY = groupMaxY;
 				}
 			}
-			// Extents are rounded to whole units. An extent below 0.5 becomes zero, and the
-			// division by it then gives an infinite or NaN scale.
-			int extentX = Convert.ToInt32(maxX - minX);
-			int extentY = Convert.ToInt32(maxY - minY);
+			// Extents are kept as fractional values rather than rounded to whole units.
+			float extentX = maxX - minX;
+			float extentY = maxY - minY;
 			float aspect = (float)width / (float)height;
 			float scale;
 			// The axis that overflows the image's aspect ratio limits the scale. For example, an
@@ -147,8 +146,8 @@ namespace Geometry
 			{
 				maxY = lineMaxY;
 			}
-			int extentX = Convert.ToInt32(maxX - minX);
-			int extentY = Convert.ToInt32(maxY - minY);
+			float extentX = maxX - minX;
+			float extentY = maxY - minY;
 			float aspect = (float)width / (float)height;
 			float scale;
 			if ((float)extentX / (float)extentY > aspect)
