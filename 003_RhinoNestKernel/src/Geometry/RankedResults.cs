@@ -83,15 +83,18 @@ namespace Geometry
                 return second;
             }
 
-            // Reached when first costs no more than second; higher fill wins, and on (near) equal
-            // fill the higher penalty wins, else first is kept.
-            return first.Fill <
-                   second.Fill ||
-                   System.Math.Abs(first.Fill -
-                                   second.Fill) <
-                   double.Epsilon &&
-                   first.Penalty <
-                   second.Penalty
+            // Reached when first costs no more than second; a strictly lower cost keeps first, on
+            // equal cost higher fill wins, and on (near) equal fill the higher penalty wins, else
+            // first is kept.
+            return first.Cost ==
+                   second.Cost &&
+                   (first.Fill <
+                    second.Fill ||
+                    System.Math.Abs(first.Fill -
+                                    second.Fill) <
+                    double.Epsilon &&
+                    first.Penalty <
+                    second.Penalty)
                 ? second
                 : first;
         }
