@@ -119,8 +119,17 @@ namespace Tests
                 Assert.Equal(sheet.Sheet.LenX().ToString(), svg.Attribute("width").Value);
                 Assert.Equal(sheet.Sheet.LenY().ToString(), svg.Attribute("height").Value);
                 Assert.Equal(1 + copies.Sum(c => 1 + c.ContainedCurves.Count()), svg.Elements().Count());
-                // The HPGL words are hidden texts: a blank line for each command (head, the sheet's five corners).
-                Assert.Equal(Enumerable.Repeat("", 12), File.ReadAllLines(Path.Combine(folder, "hpgl" + (i + 1))));
+                // The HPGL words are hidden texts: a blank line for each command (head, then each
+                // curve's commands). The curves are
+                // the sheet's outline and each copy's outline and contained curves, all on the sheet
+                // moved to the offset.
+                var hpgl = (Curve[])typeof(SheetReportWriter).GetMethod("BuildHpglCurves", PluginJobTests.Any).Invoke(new SheetReportWriter(folder, ReportTarget.HPGL, doc, objects, layout),
+                    new object[] { sheet, new PointF(-(float)sheet.Sheet.Min.X, -(float)sheet.Sheet.Min.Y) });
+                Assert.Equal(1 + copies.Sum(c => 1 + c.ContainedCurves.Count()), hpgl.Length);
+                Assert.All(hpgl, c => Assert.True(Within(new BoundingBox(Point3d.Origin, new Point3d(sheet.Sheet.LenX(), sheet.Sheet.LenY(), 0)), c.GetBoundingBox(true))));
+                string[] lines = null;
+                Assert.Equal(Enumerable.Repeat("", 4 + hpgl.Sum(c => HpglWriter.TryGetHpglLines(c, ref lines) ? lines.Length : 0)),
+                    File.ReadAllLines(Path.Combine(folder, "hpgl" + (i + 1))));
             }
             // The preview drawn with its parts, on a landscape page.
             Assert.Equal(ReportResult.Success, write("jpg", ReportTarget.JPG));

@@ -217,9 +217,20 @@ namespace Geometry
 
 		private Rhino.Geometry.Curve[] BuildHpglCurves(RhinoNestKernel.Nesting.SheetResult sheetResult, System.Drawing.PointF translation)
 		{
-			// Only the sheet bounds are put in the list, so it has exactly one entry. That entry
-			// goes through the last-element branch, and the per-part transform loop never runs.
+			// One entry per placed part, in result order, followed by the sheet bounds as the last
+			// entry, which goes through the last-element branch.
 			List<List<Rhino.Geometry.Polyline>> list = new List<List<Rhino.Geometry.Polyline>>(sheetResult.ReportData.ObjectCount);
+			foreach (RhinoNestKernel.Kernel.Nesting.ResultKernel current in sheetResult.ObjectResults)
+			{
+				RhinoNestKernel.Kernel.Items.RhinoNestObject rhinoNestObject = this.objectManager.Objects[current.ItemIdent];
+				List<Rhino.Geometry.Polyline> partLines = new List<Rhino.Geometry.Polyline>();
+				partLines.Add(CurveGrouper.ToPolyline(rhinoNestObject.ExternalCurve));
+				foreach (Rhino.Geometry.Curve current2 in rhinoNestObject.ContainedCurves)
+				{
+					partLines.Add(CurveGrouper.ToPolyline(current2));
+				}
+				list.Add(partLines);
+			}
 			List<Rhino.Geometry.Polyline>[] array = new List<Rhino.Geometry.Polyline>[1];
 			array[0] = new List<Rhino.Geometry.Polyline>();
 			array[0].Add(sheetResult.Sheet.GetBounds());
