@@ -126,6 +126,10 @@ namespace RhinoNestKernel.Curves {
                 if ( child.ObjectType != ObjectType.Curve ) {
                     if ( child.Geometry.HasBrepForm ) {
                         curve = GeometryHelpers.GetLargestPlanarFaceEdge (child.Geometry);
+                        if ( curve == null ) {
+                            otherObjects.Add (i);
+                            continue;
+                        }
                     }
                     else {
                         otherObjects.Add (i);
