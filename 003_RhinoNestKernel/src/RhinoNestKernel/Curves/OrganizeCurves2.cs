@@ -202,10 +202,10 @@ namespace RhinoNestKernel.Curves {
             // Moves the manager's last used id forward so later runs do not reuse the ids handed
             // out here.
             _objectManager.UpdateUsedIds(_lastId);
-            // Parts are copied into the manager only when it is empty, so a manager that already
-            // holds objects keeps its own set.
-            if (_objectManager.Objects.Count == 0) {
-                foreach (var i in _validCurves) {
+            // Parts the manager does not hold yet are copied into it; objects it already holds are
+            // kept as they are.
+            foreach (var i in _validCurves) {
+                if (!_objectManager.Objects.ContainsKey(i.Id)) {
                     _objectManager.Objects.Add(i.Id, i);
                 }
             }
@@ -320,6 +320,7 @@ namespace RhinoNestKernel.Curves {
                     for (var c = 0; c < _validCurves.Count; c++) {
                         if (DivBy20CurveTestContainment(points, _validCurves[c].ExternalCurve)) {
                             _validCurves[c].ContainedGeometry.Add(_inputCurves[id]);
+                            containerOk = true;
                             if (_tryToIgnoreGuidMap) {
                                 break;
                             }
