@@ -297,9 +297,9 @@ namespace RhinoNestKernel.Kernel
                 // If the last line gained a mark and the next line in the offset direction has
                 // strips, the range grows by one line and the loop continues into it. A negative
                 // offset grows it downward through iterationFirst.
-                if (i == iterationLast - 1 && found_continuous_qty > 0)
+                if (i == iterationLast + n_extensions_to_border_higher_y - 1 && found_continuous_qty > 0)
                 {
-                    if (pdata.Strips[recent_scan_line + offset] != null)
+                    if (recent_scan_line + offset >= 0 && pdata.Strips[recent_scan_line + offset] != null)
                     {
                         if (offset > 0)
                         {
