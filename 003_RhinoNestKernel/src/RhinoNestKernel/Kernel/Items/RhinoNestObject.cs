@@ -720,7 +720,7 @@ namespace RhinoNestKernel.Kernel.Items
                     current.Criterion = (int)Parameters.Criterion;
                     // Criterion values are read as a base-15 pair. A high digit of 5 or more, or a
                     // low digit of 11 or more, adds a mirrored copy with a negated part id right
-                    // after the current node. The loop then steps onto that copy as well.
+                    // after the current node. The loop then steps past that copy.
                     if (current.Criterion / 15 >= 5 || current.Criterion % 15 >= 11)
                     {
                         NestingObject rotated = NestingObject.Rotate(current, 0.0);
@@ -741,6 +741,7 @@ namespace RhinoNestKernel.Kernel.Items
                         rotated.Next = current.Next;
                         current.Next = rotated;
                         nestingValues.PlacedNestCount++;
+                        current = rotated;
                     }
                 }
             }
