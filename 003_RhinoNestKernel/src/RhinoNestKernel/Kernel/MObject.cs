@@ -546,7 +546,7 @@ namespace RhinoNestKernel.Kernel
                 }
             }
 
-            for (int j = 0; j < k; ++j)
+            for (int j = 0; j < k && j < n_object.Offsets.Count; ++j)
             {
                 current.WriteToFormOrConsole(string.Format(StringTable.ReadString(3709), k));
                 NestingObject patternObject = NestingObject.Rotate(n_object, n_object.Offsets[j]);
