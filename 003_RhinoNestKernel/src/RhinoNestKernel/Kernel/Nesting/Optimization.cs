@@ -41,9 +41,13 @@ namespace RhinoNestKernel.Kernel.Nesting
             {
                 switch (num4)
                 {
-                    // With no pairing rule the remainder rule still runs below, so num5 is set to
-                    // 1 to let it through.
+                    // With no pairing rule or a turn-only rule the remainder rule still runs below,
+                    // so num5 is set to 1 to let it through.
                     case 0:
+                    case 1:
+                    case 2:
+                    case 3:
+                    case 4:
                         num5 = 1;
                         break;
                     case 5:
