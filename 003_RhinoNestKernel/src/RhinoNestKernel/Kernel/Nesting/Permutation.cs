@@ -441,10 +441,19 @@ namespace RhinoNestKernel.Kernel.Nesting
             var ss = 0;
             var cd = 0;
             // Expands each nest into Quantity / SheetIndex consecutive entries, following the
-            // sorted order. A nest with SheetIndex 0 would divide by zero here.
+            // sorted order. Nests with SheetIndex below 1 add no entries, as in InitializePacking.
             for (var nest = 0; nest < packing.BestCount; nest++)
             {
                 ss = cd;
+                if (nesting.Objects[
+                            packing.SlotBuckets[
+                                packing.SelectedIndex][nest]
+                                .NestIndex]
+                        .SheetIndex < 1)
+                {
+                    continue;
+                }
+
                 while (ss < cd
                        + nesting.Objects[
                                packing
