@@ -48,6 +48,7 @@ namespace RhinoNestKernel.Kernel.Nesting
             ItemIdent = copier.ItemIdent;
             ObjectIndex = copier.ObjectIndex;
             Sheet = copier.Sheet;
+            RunNumber = copier.RunNumber;
             X = copier.X;
             Y = copier.Y;
             Angle = copier.Angle;
@@ -100,8 +101,10 @@ namespace RhinoNestKernel.Kernel.Nesting
             // When SheetIndex is 1 only one record is written; any other value also records the
             // paired second copy.
             if (rect.SheetIndex == 1) return;
-            // This second write is not checked against Count; when only one slot was left, the
-            // index equals Count here.
+            // This second write is also checked against Count; when no slot is left, the paired
+            // copy is dropped.
+            if (values_.Results.Generation >= values_.Results.Count)
+                return;
             if (Math.Abs(rect.Direction) > RhinoNestNestingValues.HoleIdThreshold) // Если это дырка, присваиваем целиковому элементу правильную нумерацию
                 values_.Results[values_.Results.Generation].ItemIdent = nestingValues_.HoleItemIdent;
             else values_.Results[values_.Results.Generation].ItemIdent = Math.Abs(rect.Direction);
