@@ -68,6 +68,13 @@ namespace Tests
                     }
                 }
             }
+
+            // What is no curve gets no label, and the parts after it keep their own heights.
+            var raised = Rect(0, 0, 60, 30);
+            raised.Translate(new Vector3d(0, 0, 10));
+            var heights = new RhinoNestList { TextSize = 5, ListType = ListType.TextDot, TextPosition = TextPosition.Top, InputGeometry = new List<GeometryBase> { new TextDot("x", new Point3d(0, 0, 30)), Parts[0], raised } };
+            heights.Compute(Vector3d.ZAxis);
+            Assert.Equal(new[] { 0.0, 10.0 }, heights.OutPut.Select(label => ((TextDot)label.Single()).Point.Z));
         }
 
         [Fact]

@@ -132,6 +132,9 @@ namespace RhinoNestKernel.List {
                     // Labels are paired with curves by position, so strings and textPlanes must
                     // have one entry per input curve, in the same order.
                     int index = count++;
+                    if (curve == null) {
+                        continue;
+                    }
                     string str = strings[index];
                     Plane plane = textPlanes[index];
                     List<GeometryBase> outPutBases = null;
@@ -230,6 +233,7 @@ namespace RhinoNestKernel.List {
             if (!textPositionByCurves) {
                 // Planar placement stores only a Z height per input. In this case the XY point is
                 // derived from the curve later on.
+                TextLocations = null;
                 SetTextPositions();
             } else {
                 SetTextLocations(direction);
@@ -265,6 +269,8 @@ namespace RhinoNestKernel.List {
                 if (crv == null) {
                     // An empty entry keeps OutPut indices aligned with InputCurves.
                     OutPut.Add(new List<GeometryBase>()); // Null
+                    strings.Add(null);
+                    textPlanes.Add(Plane.Unset);
                     continue;
                 }
                 // Prepare the main plane
@@ -738,24 +744,29 @@ namespace RhinoNestKernel.List {
             }
             // Prepare
             TextPositions = new double[InputGeometry.Count];
+            int k = 0;
             // Set the points
             for (int i = 0; i < InputGeometry.Count; i++) {
                 var geo = InputGeometry[i];
                 if (geo == null) {
                     continue;
                 }
+                if (geo.ObjectType != ObjectType.Brep && !GeometryHelpers.TryGetSingleCurve(geo, out Curve _, out List<Curve> _)) {
+                    continue;
+                }
                 var box = geo.GetBoundingBox(true);
                 switch (TextPosition) {
                     case TextPosition.Top:
-                        TextPositions[i] = box.Max.Z;
+                        TextPositions[k] = box.Max.Z;
                         break;
                     case TextPosition.Mid:
-                        TextPositions[i] = box.Center.Z;
+                        TextPositions[k] = box.Center.Z;
                         break;
                     case TextPosition.Bottom:
-                        TextPositions[i] = box.Min.Z;
+                        TextPositions[k] = box.Min.Z;
                         break;
                 }
+                k++;
             }
         }
         private void SetTextLocations(Vector3d direction) {
