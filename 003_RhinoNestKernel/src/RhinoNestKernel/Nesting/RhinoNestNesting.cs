@@ -167,7 +167,7 @@ namespace RhinoNestKernel.Nesting
                     return false;
                 }
             }
-            list = null;
+            list = new List<RhinoNestKernel.Kernel.Nesting.ResultKernel>();
             // The solver runs only when copies remain beyond those placed in holes. For example,
             // 12 remaining and 5 in holes leaves 7 for the sheet.
             if (l > num)
