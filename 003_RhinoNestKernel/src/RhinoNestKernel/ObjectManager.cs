@@ -258,21 +258,19 @@ namespace RhinoNestKernel
         }
 
         /// <summary>
-        /// The other manager's parts are renumbered after this one's last id. Their links are
-        /// shifted by the same offset; this matches only if the other manager's ids ran 1..n in
-        /// dictionary order. For example, with previousLastUsedId 5, a link to part 2 becomes a
-        /// link to part 7.
+        /// The other manager's parts are renumbered after this one's last id. Their links follow
+        /// each part to its new id; links to parts the other manager no longer holds are skipped.
         /// </summary>
         public void Join(ObjectManager objectsToNest)
         {
-            int previousLastUsedId = _lastUsedId;
             AddRange(objectsToNest.Objects.Values.ToList());
 
             foreach (var oIdPair in objectsToNest.GuidInternalRootIdMap)
             {
-                if (!GuidInternalRootIdMap.ContainsKey(oIdPair.Key))
+                RhinoNestObject joinedObject;
+                if (!GuidInternalRootIdMap.ContainsKey(oIdPair.Key) && objectsToNest.Objects.TryGetValue(oIdPair.Value, out joinedObject))
                 {
-                    GuidInternalRootIdMap.Add(oIdPair.Key, oIdPair.Value + previousLastUsedId);
+                    GuidInternalRootIdMap.Add(oIdPair.Key, joinedObject.Id);
                 }
             }
         }
@@ -285,7 +283,11 @@ namespace RhinoNestKernel
             }
 
             // The counter is not lowered, so later parts never reuse the removed id. Links in
-            // GuidInternalRootIdMap to the removed part stay in place.
+            // GuidInternalRootIdMap to the removed part are dropped as well.
+            foreach (Guid linkedId in GetRhinoObjectIds(index))
+            {
+                GuidInternalRootIdMap.Remove(linkedId);
+            }
             Objects.Remove(index);
         }
 
