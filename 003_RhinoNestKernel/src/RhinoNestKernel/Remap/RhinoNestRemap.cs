@@ -171,7 +171,7 @@ namespace RhinoNestKernel.Remap
 
                     for (var i = 0; i < geometries.Count; i++)
                     {
-                        subGeometries.Add(geometries[i]);
+                        subGeometries.Add(geometries[i].Duplicate());
                     }
                 }
 
@@ -179,8 +179,8 @@ namespace RhinoNestKernel.Remap
                 var subgeometriesTransform = new Transform[subGeometries.Count];
                 for (var i = 0; i < subGeometries.Count; i++)
                 {
-                    // Before the Z drop, sub-curves get exactly the part's transform. The
-                    // ContainedCurves objects are transformed in place, and the copy that follows
+                    // Before the Z drop, sub-curves get exactly the part's transform. Copies of
+                    // the ContainedCurves objects are transformed, and the copy that follows
                     // is what goes to the output.
                     subgeometriesTransform[i] = totalTransformation;
 
@@ -218,9 +218,9 @@ namespace RhinoNestKernel.Remap
 
                         for (var i = 0; i < subGeometries.Count; i++)
                         {
-                            // Each sub-curve is flipped about its own bounding box center, not the
-                            // part's center, so a sub-curve stays at its own place in X and Y.
-                            array[i] = Transform.Rotation(Math.PI, Vector3d.XAxis, subgeometriesBbox[i].Center);
+                            // Each sub-curve is flipped about the part's bounding box center, so
+                            // it keeps its place on the flipped part.
+                            array[i] = Transform.Rotation(Math.PI, Vector3d.XAxis, bbox.Center);
                             var subRes = subGeometries[i].Transform(array[i]);
 
                             // The chain uses this sub-curve's own Z drop, so the stored transform
