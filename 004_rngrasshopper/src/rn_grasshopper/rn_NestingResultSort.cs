@@ -129,7 +129,7 @@ namespace rn_grasshopper
                 // top left of the first sheet.
                 var __minPoint = new Point3d(__bb.Min.X, __bb.Max.Y, 0);
                 var __trans = Transform.Translation(__curPoint - __minPoint);
-                __result.Add(__iterator.Current.Transform(__trans));
+                __result.Add(__iterator.Current.DuplicateGeometry().Transform(__trans));
 
                 // Row height is the tallest sheet of the current row; it is reset when a row ends.
                 __yMax = Math.Max(__yMax, __bb.Max.Y - __bb.Min.Y);
