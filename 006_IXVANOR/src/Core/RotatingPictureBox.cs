@@ -21,6 +21,8 @@ namespace Core
         private float turnsPerSecond = 1f;
 
         private DateTime lastPaintTime;
+
+        private Image rotatedImage;
         
         // Definitions
         [Category("Spinner")]
@@ -103,7 +105,13 @@ namespace Core
                 // At 1 turn per second, a 50 ms gap adds 0.001 * 50 * 360 = 18 degrees.
                 this.currentAngle += num * 360f;
                 this.currentAngle %= 360f;
-                this.BackgroundImage = RotatingPictureBox.RotateImage(this.originalImage, this.currentAngle);
+                Image previousRotated = this.rotatedImage;
+                this.rotatedImage = RotatingPictureBox.RotateImage(this.originalImage, this.currentAngle);
+                this.BackgroundImage = this.rotatedImage;
+                if (previousRotated != null)
+                {
+                    previousRotated.Dispose();
+                }
                 Console.WriteLine(this.currentAngle);
             }
             base.OnPaintBackground(pevent);
