@@ -117,6 +117,10 @@ namespace IXVANOR.NetUtils
             {
                 response = new Response(false, 0, ex3.Message);
             }
+            catch (TaskCanceledException ex4)
+            {
+                response = new Response(false, 0, ex4.Message);
+            }
             if (callback != null)
             {
                 callback(response);
