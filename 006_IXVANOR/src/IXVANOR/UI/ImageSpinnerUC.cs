@@ -20,6 +20,8 @@ namespace IXVANOR.UI
 
         private DateTime lastPaintTime;
 
+        private Image rotatedImage;
+
         // Definitions
         [Category("Spinner")]
         [Description("Number of turns per second of the spinner")]
@@ -94,6 +96,8 @@ namespace IXVANOR.UI
             // A clone is kept as the rotation source so every frame rotates the unrotated image;
             // image must not be null.
             originalImage = (Image)image.Clone();
+            lastPaintTime = DateTime.UtcNow;
+            turnsPerMillisecond = turnsPerSecond / 1000f;
             BackgroundImage = image;
         }
 
@@ -122,7 +126,13 @@ namespace IXVANOR.UI
                     float num = this.turnsPerMillisecond * (float)timeSpan.Milliseconds;
                     this.currentAngle += num * 360f;
                     this.currentAngle %= 360f;
-                    BackgroundImage = RotateImage(originalImage, this.currentAngle);
+                    Image previousRotated = this.rotatedImage;
+                    this.rotatedImage = RotateImage(originalImage, this.currentAngle);
+                    BackgroundImage = this.rotatedImage;
+                    if (previousRotated != null)
+                    {
+                        previousRotated.Dispose();
+                    }
                 }
             }
             base.OnPaintBackground(pevent);
