@@ -345,7 +345,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
             OptimizePolylines.Checked = nestingSetting.OptimizePolylines;
         }
 
-#if false // the fuller StartNestingAsync is in NestingDlg.6.cs
+#if false // the fuller StartNestingAsync is in NestingDlg.Preview.cs
         private async void StartNestingAsync()
         {
             // Progress<int> captures the current synchronization context, so ReportProgress
