@@ -198,7 +198,7 @@ namespace Tests
                 Assert.Equal(property.GetValue(set), property.GetValue(read));
 
             var formats = ReportTarget.SVG | ReportTarget.HPGL | ReportTarget.JPG;
-            Call(dialog, "_SetReportCheckboxes", formats);
+            Call(dialog, "SetReportCheckboxes", formats);
             Assert.Equal(formats, (ReportTarget)Call(dialog, "GetSelectedReportTargets"));
             dialog.Dispose();
         });

@@ -82,7 +82,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
             criterionPanel.Visible = show;
         }
 
-        private void _SetReportCheckboxes(ReportTarget reportTarget)
+        private void SetReportCheckboxes(ReportTarget reportTarget)
         {
             report3dmCheck.Checked = reportTarget.HasFlag(ReportTarget.Rhino);
             reportDxfCheck.Checked = reportTarget.HasFlag(ReportTarget.DXF);

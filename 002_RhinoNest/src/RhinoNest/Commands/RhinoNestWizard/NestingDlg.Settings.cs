@@ -107,7 +107,7 @@ namespace RhinoNest.Commands.RhinoNestWizard
                 RhinoNestPlugin.ThePlugin.Settings.GetDouble("NestingOpt_PolylineDistanceTolerance", 0.00001);
 
             // Report formats are stored as one flags value and applied straight to the checkboxes.
-            _SetReportCheckboxes(RhinoNestPlugin.ThePlugin.Settings.GetEnumValue("NestingOpt_Reports", ReportTarget.Unset));
+            SetReportCheckboxes(RhinoNestPlugin.ThePlugin.Settings.GetEnumValue("NestingOpt_Reports", ReportTarget.Unset));
         }
 
         private void LoadSheetPreviews()

@@ -168,7 +168,7 @@ namespace RhinoNest.Commands.Slice3D
 
         #region Event handlers
 
-        private void OnCancelClicked2(object sender, EventArgs e)
+        private void OnCancelClicked(object sender, EventArgs e)
         {
             KillControl(false);
         }

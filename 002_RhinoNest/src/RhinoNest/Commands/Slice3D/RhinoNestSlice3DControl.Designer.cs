@@ -152,10 +152,10 @@ namespace RhinoNest.Commands.Slice3D
             reverseSwitch.ValueChanged += OnSliceOptionChanged;
             oneByOneSwitch.ValueChanged += OnRefreshRequested;
             listOneByOneLabel.Click += OnOutputNamesReset;
-            progressBar.Click += OnCancelClicked;
+            progressBar.Click += OnProgressBarClicked;
             runButton.Click += OnApplyClicked;
             closeButton.Click += OnOkClicked;
-            cancelButton.Click += OnCancelClicked2;
+            cancelButton.Click += OnCancelClicked;
             applyButton.Click += OnHelpClicked;
 
             Controls.Add(contentPanel);

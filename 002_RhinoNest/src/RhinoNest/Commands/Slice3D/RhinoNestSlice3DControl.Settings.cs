@@ -176,7 +176,7 @@ namespace RhinoNest.Commands.Slice3D {
         /// <summary>
         /// Every worker is cancelled before its outputs are cleared.
         /// </summary>
-        private void OnCancelClicked(object sender, EventArgs e) {
+        private void OnProgressBarClicked(object sender, EventArgs e) {
             isCancelled = true;
             slicer.Cancel();
             remapper.Cancel();
