@@ -82,11 +82,11 @@ namespace Geometry
 			});
 			// The same record object is reused and changed for every sheet, so WriteSheet sees the
 			// values for the current sheet.
-			foreach (SheetResult current in this.layout)
+			foreach (SheetResult sheetResult in this.layout)
 			{
-				record.Copies = current.ReportData.ObjectCount;
-				record.Weight = current.ReportData.Optimization;
-				reportResult = this.WriteSheet(current, record);
+				record.Copies = sheetResult.ReportData.ObjectCount;
+				record.Weight = sheetResult.ReportData.Optimization;
+				reportResult = this.WriteSheet(sheetResult, record);
 				record.Sheet++;
 				// Every sheet is still written after a failure. The result is the last failure
 				// seen, or Success if none failed.
@@ -107,64 +107,64 @@ namespace Geometry
 		{
 			// This is the base path plus the sheet number, with no separator. Each format appends
 			// its own suffix to it.
-			string text = this.basePath + this.sheetIndex;
+			string sheetBasePath = this.basePath + this.sheetIndex;
 			RhinoNestKernel.Report.ReportResult result = RhinoNestKernel.Report.ReportResult.Success;
-			List<Guid> list = new List<Guid>();
-			List<Rhino.Geometry.NurbsCurve> list2 = new List<Rhino.Geometry.NurbsCurve>();
+			List<Guid> tempCurveIds = new List<Guid>();
+			List<Rhino.Geometry.NurbsCurve> nurbsCurves = new List<Rhino.Geometry.NurbsCurve>();
 			// Redraw stays off while temporary curves are added to the document and exported. It
 			// is only turned back on at the end of the method.
 			Rhino.RhinoDoc.ActiveDoc.Views.RedrawEnabled = false;
-			Rhino.Geometry.NurbsCurve nurbsCurve = sheetResult.Sheet.OriginalCurve.ToNurbsCurve();
-			list2.Add(nurbsCurve);
+			Rhino.Geometry.NurbsCurve sheetOutline = sheetResult.Sheet.OriginalCurve.ToNurbsCurve();
+			nurbsCurves.Add(sheetOutline);
 			// The sheet outline and every transformed part curve are added to the document as
 			// temporary objects. They are selected so the script-driven exports act on them, and
 			// they are deleted afterwards.
-			list.Add(this.doc.Objects.AddCurve(nurbsCurve));
-			foreach (RhinoNestKernel.Kernel.Nesting.ResultKernel current in sheetResult.ObjectResults)
+			tempCurveIds.Add(this.doc.Objects.AddCurve(sheetOutline));
+			foreach (RhinoNestKernel.Kernel.Nesting.ResultKernel objectResult in sheetResult.ObjectResults)
 			{
-				RhinoNestKernel.Kernel.Items.RhinoNestObject rhinoNestObject = this.objectManager.Objects[current.ItemIdent];
-				Rhino.Geometry.Curve curve = rhinoNestObject.ExternalCurve.DuplicateCurve();
+				RhinoNestKernel.Kernel.Items.RhinoNestObject rhinoNestObject = this.objectManager.Objects[objectResult.ItemIdent];
+				Rhino.Geometry.Curve outline = rhinoNestObject.ExternalCurve.DuplicateCurve();
 				// Each part's outline and inner curves are duplicated before the placement
 				// transform is applied, so the stored object geometry is left unchanged.
-				curve.Transform(current.ToTransform());
-				Rhino.Geometry.NurbsCurve nurbsCurve2 = curve.ToNurbsCurve();
-				list2.Add(nurbsCurve2);
-				list.Add(this.doc.Objects.AddCurve(nurbsCurve2));
-				foreach (Rhino.Geometry.Curve current2 in rhinoNestObject.ContainedCurves)
+				outline.Transform(objectResult.ToTransform());
+				Rhino.Geometry.NurbsCurve outlineNurbs = outline.ToNurbsCurve();
+				nurbsCurves.Add(outlineNurbs);
+				tempCurveIds.Add(this.doc.Objects.AddCurve(outlineNurbs));
+				foreach (Rhino.Geometry.Curve containedCurve in rhinoNestObject.ContainedCurves)
 				{
-					Rhino.Geometry.Curve curve2 = current2.DuplicateCurve();
-					curve2.Transform(current.ToTransform());
-					Rhino.Geometry.NurbsCurve nurbsCurve3 = curve2.ToNurbsCurve();
-					list2.Add(nurbsCurve3);
-					list.Add(this.doc.Objects.AddCurve(nurbsCurve3));
+					Rhino.Geometry.Curve innerCurve = containedCurve.DuplicateCurve();
+					innerCurve.Transform(objectResult.ToTransform());
+					Rhino.Geometry.NurbsCurve innerNurbs = innerCurve.ToNurbsCurve();
+					nurbsCurves.Add(innerNurbs);
+					tempCurveIds.Add(this.doc.Objects.AddCurve(innerNurbs));
 				}
 			}
 			if (this.target.HasFlag(RhinoNestKernel.Report.ReportTarget.JPG))
 			{
-				PolylinePreview.RenderSheet(sheetResult, list2, Path.GetFileName(this.basePath), record).Save(text + StringTable.ReadString(277), ImageFormat.Jpeg);
+				PolylinePreview.RenderSheet(sheetResult, nurbsCurves, Path.GetFileName(this.basePath), record).Save(sheetBasePath + StringTable.ReadString(277), ImageFormat.Jpeg);
 			}
 			this.doc.Objects.UnselectAll();
 			// The script exports below work on the current selection, so only this sheet's curves
 			// are selected.
-			this.doc.Objects.Select(list);
-			List<Rhino.DocObjects.ObjRef> list3 = new List<Rhino.DocObjects.ObjRef>();
-			foreach (Guid current3 in list)
+			this.doc.Objects.Select(tempCurveIds);
+			List<Rhino.DocObjects.ObjRef> tempObjRefs = new List<Rhino.DocObjects.ObjRef>();
+			foreach (Guid curveId in tempCurveIds)
 			{
-				list3.Add(new Rhino.DocObjects.ObjRef(current3));
+				tempObjRefs.Add(new Rhino.DocObjects.ObjRef(curveId));
 			}
 			if (this.target.HasFlag(RhinoNestKernel.Report.ReportTarget.Rhino))
 			{
-				string text2 = text + StringTable.ReadString(286);
+				string rhinoPath = sheetBasePath + StringTable.ReadString(286);
 				// Each format is tried even if an earlier one failed. The reported result is the
 				// last format that failed.
-				if (!Rhino.RhinoApp.RunScript(string.Format(StringTable.ReadString(295), text2), false))
+				if (!Rhino.RhinoApp.RunScript(string.Format(StringTable.ReadString(295), rhinoPath), false))
 				{
 					result = RhinoNestKernel.Report.ReportResult.Rhino;
 				}
 			}
 			if (this.target.HasFlag(RhinoNestKernel.Report.ReportTarget.DXF))
 			{
-				string dxfPath = text + StringTable.ReadString(338);
+				string dxfPath = sheetBasePath + StringTable.ReadString(338);
 				if (!Rhino.RhinoApp.RunScript(string.Format(StringTable.ReadString(295), dxfPath), false))
 				{
 					result = RhinoNestKernel.Report.ReportResult.DXF;
@@ -172,18 +172,18 @@ namespace Geometry
 			}
 			if (this.target.HasFlag(RhinoNestKernel.Report.ReportTarget.SVG))
 			{
-				string text3 = text + StringTable.ReadString(347);
-				if (!SvgExporter.ExportCurves(list3, text3))
+				string svgPath = sheetBasePath + StringTable.ReadString(347);
+				if (!SvgExporter.ExportCurves(tempObjRefs, svgPath))
 				{
 					result = RhinoNestKernel.Report.ReportResult.SVG;
 				}
 			}
 			if (this.target.HasFlag(RhinoNestKernel.Report.ReportTarget.HPGL))
 			{
-				string hpglPath = text + StringTable.ReadString(356);
+				string hpglPath = sheetBasePath + StringTable.ReadString(356);
 				// The HPGL offset shifts the sheet's minimum corner to the configured offset.
-				System.Drawing.PointF pf = new System.Drawing.PointF(this.offset.X - sheetResult.Sheet.Min.X, this.offset.Y - sheetResult.Sheet.Min.Y);
-				Rhino.Geometry.Curve[] content = this.BuildHpglCurves(sheetResult, pf);
+				System.Drawing.PointF hpglOffset = new System.Drawing.PointF(this.offset.X - sheetResult.Sheet.Min.X, this.offset.Y - sheetResult.Sheet.Min.Y);
+				Rhino.Geometry.Curve[] content = this.BuildHpglCurves(sheetResult, hpglOffset);
 				if (!HpglWriter.WriteHpglFile(hpglPath, content, 0.1f))
 				{
 					result = RhinoNestKernel.Report.ReportResult.HPGL;
@@ -191,7 +191,7 @@ namespace Geometry
 			}
 			if (this.target.HasFlag(RhinoNestKernel.Report.ReportTarget.PDF))
 			{
-				string pdfPath = text + StringTable.ReadString(367);
+				string pdfPath = sheetBasePath + StringTable.ReadString(367);
 				if (!Rhino.RhinoApp.RunScript(string.Format(StringTable.ReadString(376), pdfPath), false))
 				{
 					result = RhinoNestKernel.Report.ReportResult.PDF;
@@ -199,16 +199,16 @@ namespace Geometry
 			}
 			if (this.target.HasFlag(RhinoNestKernel.Report.ReportTarget.DWG))
 			{
-				string text4 = text + StringTable.ReadString(421);
-				if (!Rhino.RhinoApp.RunScript(string.Format(StringTable.ReadString(430), text4), false))
+				string dwgPath = sheetBasePath + StringTable.ReadString(421);
+				if (!Rhino.RhinoApp.RunScript(string.Format(StringTable.ReadString(430), dwgPath), false))
 				{
 					result = RhinoNestKernel.Report.ReportResult.DWG;
 				}
 			}
 			// The temporary curves are deleted even when an export has failed.
-			foreach (Rhino.DocObjects.ObjRef current4 in list3)
+			foreach (Rhino.DocObjects.ObjRef objRef in tempObjRefs)
 			{
-				this.doc.Objects.Delete(current4, true);
+				this.doc.Objects.Delete(objRef, true);
 			}
 			Rhino.RhinoDoc.ActiveDoc.Views.RedrawEnabled = true;
 			this.sheetIndex++;
@@ -219,49 +219,49 @@ namespace Geometry
 		{
 			// One entry per placed part, in result order, followed by the sheet bounds as the last
 			// entry, which goes through the last-element branch.
-			List<List<Rhino.Geometry.Polyline>> list = new List<List<Rhino.Geometry.Polyline>>(sheetResult.ReportData.ObjectCount);
-			foreach (RhinoNestKernel.Kernel.Nesting.ResultKernel current in sheetResult.ObjectResults)
+			List<List<Rhino.Geometry.Polyline>> polylineGroups = new List<List<Rhino.Geometry.Polyline>>(sheetResult.ReportData.ObjectCount);
+			foreach (RhinoNestKernel.Kernel.Nesting.ResultKernel objectResult in sheetResult.ObjectResults)
 			{
-				RhinoNestKernel.Kernel.Items.RhinoNestObject rhinoNestObject = this.objectManager.Objects[current.ItemIdent];
+				RhinoNestKernel.Kernel.Items.RhinoNestObject rhinoNestObject = this.objectManager.Objects[objectResult.ItemIdent];
 				List<Rhino.Geometry.Polyline> partLines = new List<Rhino.Geometry.Polyline>();
 				partLines.Add(CurveGrouper.ToPolyline(rhinoNestObject.ExternalCurve));
-				foreach (Rhino.Geometry.Curve current2 in rhinoNestObject.ContainedCurves)
+				foreach (Rhino.Geometry.Curve containedCurve in rhinoNestObject.ContainedCurves)
 				{
-					partLines.Add(CurveGrouper.ToPolyline(current2));
+					partLines.Add(CurveGrouper.ToPolyline(containedCurve));
 				}
-				list.Add(partLines);
+				polylineGroups.Add(partLines);
 			}
-			List<Rhino.Geometry.Polyline>[] array = new List<Rhino.Geometry.Polyline>[1];
-			array[0] = new List<Rhino.Geometry.Polyline>();
-			array[0].Add(sheetResult.Sheet.GetBounds());
-			list.Add(array[0]);
-			int num = 0;
-			int num2 = 0;
-			for (int i = 0; i < list.Count; i++)
+			List<Rhino.Geometry.Polyline>[] sheetGroup = new List<Rhino.Geometry.Polyline>[1];
+			sheetGroup[0] = new List<Rhino.Geometry.Polyline>();
+			sheetGroup[0].Add(sheetResult.Sheet.GetBounds());
+			polylineGroups.Add(sheetGroup[0]);
+			int curveCount = 0;
+			int curveIndex = 0;
+			for (int i = 0; i < polylineGroups.Count; i++)
 			{
-				num += list[i].Count;
+				curveCount += polylineGroups[i].Count;
 			}
-			Rhino.Geometry.Curve[] array2 = new Rhino.Geometry.Curve[num];
-			for (int i = 0; i < list.Count; i++)
+			Rhino.Geometry.Curve[] curves = new Rhino.Geometry.Curve[curveCount];
+			for (int i = 0; i < polylineGroups.Count; i++)
 			{
-				if (i < list.Count - 1)
+				if (i < polylineGroups.Count - 1)
 				{
-					for (int j = 0; j < list[i].Count; j++)
+					for (int j = 0; j < polylineGroups[i].Count; j++)
 					{
-						array2[num2] = list[i][j].ToNurbsCurve();
-						array2[num2].Transform(sheetResult.ObjectResults[i].ToTransform());
-						array2[num2].Translate(new Rhino.Geometry.Vector3d((double)translation.X, (double)translation.Y, 0.0));
-						num2++;
+						curves[curveIndex] = polylineGroups[i][j].ToNurbsCurve();
+						curves[curveIndex].Transform(sheetResult.ObjectResults[i].ToTransform());
+						curves[curveIndex].Translate(new Rhino.Geometry.Vector3d(translation.X, translation.Y, 0.0));
+						curveIndex++;
 					}
 				}
 				else
 				{
 					// The sheet outline only gets the translation, with no placement transform.
-					array2[num2] = list[i][0].ToNurbsCurve();
-					array2[num2].Translate(new Rhino.Geometry.Vector3d((double)translation.X, (double)translation.Y, 0.0));
+					curves[curveIndex] = polylineGroups[i][0].ToNurbsCurve();
+					curves[curveIndex].Translate(new Rhino.Geometry.Vector3d(translation.X, translation.Y, 0.0));
 				}
 			}
-			return array2;
+			return curves;
 		}
 	}
 }
