@@ -122,17 +122,17 @@ namespace RhinoNestKernel.Nesting
             Geometry.current.Trace(Geometry.StringTable.ReadString(2816));
             results = null;
             // Total remaining coppies.
-            int l = this.ObjectManager.TotalRemainingCopies();
+            int remainingCopies = this.ObjectManager.TotalRemainingCopies();
 
             // No copies left means there is nothing to nest, so no results are produced.
-            if (l == 0)
+            if (remainingCopies == 0)
             {
                 return false;
             }
             // Number of copies already placed inside holes; it stays 0 when hole filling is off or
             // the sheet is unchanged.
-            int num = 0;
-            List<RhinoNestKernel.Kernel.Nesting.ResultKernel> list;
+            int holeNestedCount = 0;
+            List<RhinoNestKernel.Kernel.Nesting.ResultKernel> nestResults;
 
             // Nest to new sheet?
             if (nestingValues.SheetIndex != Sheet.Id)
@@ -142,57 +142,57 @@ namespace RhinoNestKernel.Nesting
 
                 // The smallest part length is shared by hole detection and allocation so both use
                 // the same size threshold.
-                double num3 = RhinoNestObject.GetMinLength(this.ObjectManager.Objects);
+                double minLength = RhinoNestObject.GetMinLength(this.ObjectManager.Objects);
                 if (Parameters.FillHoles)
                 {
                     // Holes are filled first so that copies placed there are counted before the
                     // main sheet allocation.
-                    if (!this.NestInHoles(nestingValues, l, num3, out num))
+                    if (!this.NestInHoles(nestingValues, remainingCopies, minLength, out holeNestedCount))
                     {
                         return false;
                     }
                 }
                 // Allocation gets copies of the parts that still have copies left, so the
                 // manager's own objects are not handed to it.
-                List<RhinoNestObject> list2 = new List<RhinoNestObject>();
-                foreach (RhinoNestObject current in this.ObjectManager.Objects.Values)
+                List<RhinoNestObject> objectsToAllocate = new List<RhinoNestObject>();
+                foreach (RhinoNestObject part in this.ObjectManager.Objects.Values)
                 {
-                    if (current.Parameters.RemainingCopies > 0)
+                    if (part.Parameters.RemainingCopies > 0)
                     {
-                        list2.Add(new RhinoNestObject(current));
+                        objectsToAllocate.Add(new RhinoNestObject(part));
                     }
                 }
-                if (!Allocate.TryAllocate(this.Sheet, this.Parameters, ref list2, num3, nestingValues, false))
+                if (!Allocate.TryAllocate(this.Sheet, this.Parameters, ref objectsToAllocate, minLength, nestingValues, false))
                 {
                     return false;
                 }
             }
-            list = new List<RhinoNestKernel.Kernel.Nesting.ResultKernel>();
+            nestResults = new List<RhinoNestKernel.Kernel.Nesting.ResultKernel>();
             // The solver runs only when copies remain beyond those placed in holes. For example,
             // 12 remaining and 5 in holes leaves 7 for the sheet.
-            if (l > num)
+            if (remainingCopies > holeNestedCount)
             {
                 if (nestingValues.Objects == null || nestingValues.Objects.Count == 0)
                 {
                     return false;
                 }
-                if (!Geometry.NestingSolver.TryNest(l, (int)this.Parameters.Criterion, this.ObjectManager, nestingValues, out list))
+                if (!Geometry.NestingSolver.TryNest(remainingCopies, (int)this.Parameters.Criterion, this.ObjectManager, nestingValues, out nestResults))
                 {
                     return false;
                 }
             }
             // Hole results not yet consumed; with none left and every copy already placed, the
             // loop below can stop early.
-            int num4 = this.GetRemainingHoleResultCount(this.ObjectManager);
-            if (Parameters.FillHoles && list != null)
+            int remainingHoleResults = this.GetRemainingHoleResultCount(this.ObjectManager);
+            if (Parameters.FillHoles && nestResults != null)
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < nestResults.Count; i++)
                 {
-                    if (list.Count == l && num4 == 0)
+                    if (nestResults.Count == remainingCopies && remainingHoleResults == 0)
                     {
                         break;
                     }
-                    RhinoNestKernel.Kernel.Nesting.ResultKernel resultKernel = list[i];
+                    RhinoNestKernel.Kernel.Nesting.ResultKernel resultKernel = nestResults[i];
                     // Only placed parts that carry a hole index receive hole contents; ident 0 is
                     // skipped.
                     if (resultKernel.ItemIdent != 0 && resultKernel.HoleIndex >= 0)
@@ -201,22 +201,22 @@ namespace RhinoNestKernel.Nesting
                         if (rhinoNestObject.ResultOfHoles != null && rhinoNestObject.ResultOfHoles.Count > 0 &&
                             rhinoNestObject.ResultOfHoles.Count > rhinoNestObject.Parameters.HoleIndex)
                         {
-                            List<RhinoNestKernel.Kernel.Nesting.ResultKernel> results2;
+                            List<RhinoNestKernel.Kernel.Nesting.ResultKernel> holeResults;
                             // HoleIndex is post-incremented, so each placed host consumes the next
                             // per-copy hole result in order, even when that result is empty.
-                            if ((results2 = rhinoNestObject.ResultOfHoles[rhinoNestObject.Parameters.HoleIndex++]) != null && results2.Count > 0)
+                            if ((holeResults = rhinoNestObject.ResultOfHoles[rhinoNestObject.Parameters.HoleIndex++]) != null && holeResults.Count > 0)
                             {
-                                // The hole placements are added to list through ref, so list.Count
-                                // can grow during this loop.
-                                ResultKernel.ApplyResultsRecursively(resultKernel, results2, this.ObjectManager.Objects, ref list);
+                                // The hole placements are added to nestResults through ref, so
+                                // nestResults.Count can grow during this loop.
+                                ResultKernel.ApplyResultsRecursively(resultKernel, holeResults, this.ObjectManager.Objects, ref nestResults);
                             }
                         }
                     }
                 }
                 // The item count is refreshed because hole placements may have been appended.
-                nestingValues.ItemCount = list.Count;
+                nestingValues.ItemCount = nestResults.Count;
             }
-            results = list.ToArray();
+            results = nestResults.ToArray();
             // Set sheet Values.
             // Total nested items.
             sheetResults.SetObjectResults(nestingValues.ItemCount, results);
@@ -232,21 +232,21 @@ namespace RhinoNestKernel.Nesting
         {
             // Counts only the entries from each part's HoleIndex onward, which are the hole
             // results not yet consumed by DoNest.
-            int num = 0;
-            foreach (RhinoNestKernel.Kernel.Items.RhinoNestObject current in objectManager.Objects.Values)
+            int remainingCount = 0;
+            foreach (RhinoNestKernel.Kernel.Items.RhinoNestObject part in objectManager.Objects.Values)
             {
-                if (current.ResultOfHoles != null)
+                if (part.ResultOfHoles != null)
                 {
-                    if (current.ResultOfHoles.Count != 0)
+                    if (part.ResultOfHoles.Count != 0)
                     {
-                        for (int i = current.Parameters.HoleIndex; i < current.ResultOfHoles.Count; i++)
+                        for (int i = part.Parameters.HoleIndex; i < part.ResultOfHoles.Count; i++)
                         {
-                            num += current.ResultOfHoles[i].Count;
+                            remainingCount += part.ResultOfHoles[i].Count;
                         }
                     }
                 }
             }
-            return num;
+            return remainingCount;
         }
 
         /// <summary>
@@ -266,71 +266,70 @@ namespace RhinoNestKernel.Nesting
             // Get min area.
             double minArea = RhinoNestObject.GetMinArea(this.ObjectManager.Objects);
             // For each object.
-            foreach (RhinoNestObject current in this.ObjectManager.Objects.Values)
+            foreach (RhinoNestObject part in this.ObjectManager.Objects.Values)
             {
                 // Is valid?
-                if (current.IsValid())
+                if (part.IsValid())
                 {
                     // Stops when the copies already placed (copies minus this part's remaining)
                     // are not more than nestedCount. For example, copies 10 and remaining 4 give
                     // 6, so the loop ends once 6 or more are nested in holes.
-                    int num = copies - current.Parameters.RemainingCopies;
+                    int placedCopies = copies - part.Parameters.RemainingCopies;
 
-                    if (num <= nestedCount)
+                    if (placedCopies <= nestedCount)
                     {
                         break;
                     }
                     // This is rebuilt on every pass, so results from an earlier sheet are dropped
                     // and the list index lines up with HoleIndex order.
-                    current.ResultOfHoles = new List<List<RhinoNestKernel.Kernel.Nesting.ResultKernel>>();
-                    for (int i = 0; i < current.Parameters.RemainingCopies; i++)
+                    part.ResultOfHoles = new List<List<RhinoNestKernel.Kernel.Nesting.ResultKernel>>();
+                    for (int i = 0; i < part.Parameters.RemainingCopies; i++)
                     {
 
                         // The same limit is checked again before each copy's holes are processed.
-                        num = copies - current.Parameters.RemainingCopies;
-                        if (num <= nestedCount)
+                        placedCopies = copies - part.Parameters.RemainingCopies;
+                        if (placedCopies <= nestedCount)
                         {
                             break;
                         }
                         List<Curve> holes;
-                        bool result = current.DetectHoles(this.Parameters.DistancePrecision, minLength, minArea, out holes);
-                        if (result)
+                        if (part.DetectHoles(this.Parameters.DistancePrecision, minLength, minArea, out holes))
                         {
-                            List<RhinoNestObject> list = new List<RhinoNestObject>();
+                            List<RhinoNestObject> candidates = new List<RhinoNestObject>();
 
-                            foreach (RhinoNestObject current2 in this.ObjectManager.Objects.Values)
+                            foreach (RhinoNestObject candidate in this.ObjectManager.Objects.Values)
                             {
                                 // A part is never nested into its own holes, and parts with no
                                 // copies left are excluded.
-                                if (current2.Id != current.Id)
+                                if (candidate.Id != part.Id)
                                 {
-                                    if (current2.Parameters.RemainingCopies > 0)
+                                    if (candidate.Parameters.RemainingCopies > 0)
                                     {
-                                        list.Add(current2);
+                                        candidates.Add(candidate);
                                     }
                                 }
                             }
-                            if (list.Count != 0)
+                            if (candidates.Count != 0)
                             {
-                                List<RhinoNestKernel.Kernel.Nesting.ResultKernel> list2 = new List<RhinoNestKernel.Kernel.Nesting.ResultKernel>();
+                                List<RhinoNestKernel.Kernel.Nesting.ResultKernel> holeResults = new List<RhinoNestKernel.Kernel.Nesting.ResultKernel>();
 
-                                foreach (Curve current3 in holes)
+                                foreach (Curve hole in holes)
                                 {
                                     // Each hole outline becomes a temporary unitless sheet, and
                                     // the last argument marks the allocation as a hole fill.
-                                    if (Allocate.TryAllocate(new RhinoNestSheet(current3, Rhino.UnitSystem.None, false), this.Parameters, ref list, minLength, values, true))
+                                    if (Allocate.TryAllocate(new RhinoNestSheet(hole, Rhino.UnitSystem.None, false), this.Parameters, ref candidates, minLength, values, true))
                                     {
                                         List<RhinoNestKernel.Kernel.Nesting.ResultKernel> results;
                                         if (Geometry.NestingSolver.TryNest(copies, (int)this.Parameters.Criterion, this.ObjectManager, values, out results))
                                         {
-                                            list2.AddRange(results);
+                                            holeResults.AddRange(results);
                                         }
                                     }
                                 }
                                 // The list is added even when empty, so the per-copy index in
                                 // ResultOfHoles stays aligned.
-                                nestedCount = nestedCount + list2.Count;
-                                current.ResultOfHoles.Add(list2);
+                                nestedCount = nestedCount + holeResults.Count;
+                                part.ResultOfHoles.Add(holeResults);
                             }
                         }
                     }
