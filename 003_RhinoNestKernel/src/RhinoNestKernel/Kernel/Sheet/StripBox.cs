@@ -97,10 +97,10 @@ namespace RhinoNestKernel.Kernel.Sheet
         }
         internal static int ReserveSpans(int row, int column, MObject item, int limit, int group, int margin, RhinoNestPackingValues packing)
         {
-            int[] array = new int[2];
-            int[] array2 = new int[2];
-            Strip strip2;
-            Strip strip = new Strip();
+            int[] pieceBounds = new int[2];
+            int[] widenedBounds = new int[2];
+            Strip node;
+            Strip dummyHead = new Strip();
             if (row < 0)
             {
                 row = 0;
@@ -110,22 +110,22 @@ namespace RhinoNestKernel.Kernel.Sheet
             List<Strip> range = packing.Strips.GetRange(row, packing.Strips.Count - row);
             for (int i = 0; i < item.PartCount; ++i)
             {
-                array[0] = item.Strips[i].Bounds[0] + column;
-                array[1] = item.Strips[i].Bounds[1] + column;
+                pieceBounds[0] = item.Strips[i].Bounds[0] + column;
+                pieceBounds[1] = item.Strips[i].Bounds[1] + column;
                 // For first-rank pieces, overlapping spans in the row before the piece's row are
                 // only tagged with the group. Their bounds are left unchanged.
                 if (item.Strips[i].Group + row >= 2 && (item.Strips[i].Group + row <= packing.LastIndex + 2 && item.Strips[i].Rank == 0 && item.Strips[i].Group > 0))
                 {
-                    strip2 = range[item.Strips[i].Group - 1];
-                    for (; strip2 != null; strip2 = strip2.Next)
+                    node = range[item.Strips[i].Group - 1];
+                    for (; node != null; node = node.Next)
                     {
-                        if (strip2.Bounds[1] >= array[0])
+                        if (node.Bounds[1] >= pieceBounds[0])
                         {
-                            if (strip2.Bounds[0] > array[1])
+                            if (node.Bounds[0] > pieceBounds[1])
                             {
                                 break;
                             }
-                            strip2.Group = group;
+                            node.Group = group;
                         }
                     }
                 }
@@ -133,72 +133,71 @@ namespace RhinoNestKernel.Kernel.Sheet
                 {
                     // The margin-widened interval decides whether a free span is removed whole.
                     // Trims and splits still cut at the piece's own edges.
-                    array2[0] = array[0] - margin;
-                    array2[1] = array[1] + margin;
+                    widenedBounds[0] = pieceBounds[0] - margin;
+                    widenedBounds[1] = pieceBounds[1] + margin;
                     // A throwaway head node lets the first real span be unlinked the same way as
-                    // any other, with strip3 as the trailing predecessor.
-                    strip.Next = range[item.Strips[i].Group];
-                    Strip strip3 = strip;
-                    strip2 = strip.Next;
+                    // any other, with previous as the trailing predecessor.
+                    dummyHead.Next = range[item.Strips[i].Group];
+                    Strip previous = dummyHead;
+                    node = dummyHead.Next;
                     // Scanning stops at the first span whose Group reaches limit.
-                    while (strip2 != null && strip2.Group < limit)
+                    while (node != null && node.Group < limit)
                     {
-                        if (strip2.Bounds[1] < array[0])
+                        if (node.Bounds[1] < pieceBounds[0])
                         {
-                            strip3 = strip2;
+                            previous = node;
                         }
                         else
                         {
-                            if (strip2.Bounds[0] > array[1])
+                            if (node.Bounds[0] > pieceBounds[1])
                             {
                                 break;
                             }
-                            strip2.Group = group;
-                            if (array2[0] <= strip2.Bounds[0])
+                            node.Group = group;
+                            if (widenedBounds[0] <= node.Bounds[0])
                             {
-                                if (strip2.Bounds[1] <= array2[1])
+                                if (node.Bounds[1] <= widenedBounds[1])
                                 {
                                     // A span lying entirely within the widened interval is
-                                    // unlinked, and strip3 stays in place.
-                                    strip3.Next = strip2.Next;
-                                    strip2 = null;
+                                    // unlinked, and previous stays in place.
+                                    previous.Next = node.Next;
+                                    node = null;
                                 }
                                 else
                                 {
                                     // A span starting inside the widened interval keeps only the
                                     // part after the piece.
-                                    strip2.Bounds[0] = array[1] + 1;
+                                    node.Bounds[0] = pieceBounds[1] + 1;
                                 }
                             }
                             else
                             {
-                                if (strip2.Bounds[1] >= array2[1])
+                                if (node.Bounds[1] >= widenedBounds[1])
                                 {
                                     // A span covering the widened interval on both sides is split.
                                     // The new right piece starts after the piece and inherits the
                                     // Level, Rank and Group of the original.
-                                    Strip strip4 = new Strip
+                                    Strip rightPiece = new Strip
                                     {
-                                        Next = strip2.Next,
+                                        Next = node.Next,
                                         Bounds = new int[]
                                                 {
-                                                    array[1] + 1,
-                                                    strip2.Bounds[1]
+                                                    pieceBounds[1] + 1,
+                                                    node.Bounds[1]
                                                 },
-                                        Level = strip2.Level,
-                                        Rank = strip2.Rank,
-                                        Group = strip2.Group
+                                        Level = node.Level,
+                                        Rank = node.Rank,
+                                        Group = node.Group
                                     };
-                                    Strip strip5 = strip4;
-                                    strip2.Next = strip5;
+                                    node.Next = rightPiece;
                                 }
-                                strip2.Bounds[1] = array[0] - 1;
+                                node.Bounds[1] = pieceBounds[0] - 1;
                             }
                         }
-                        strip2 = strip3.Next;
+                        node = previous.Next;
                     }
                     // The row head may have changed if its first span was removed.
-                    range[item.Strips[i].Group] = strip.Next;
+                    range[item.Strips[i].Group] = dummyHead.Next;
                 }
             }
             for (int j = row; j < packing.Strips.Count; ++j)
@@ -234,12 +233,12 @@ namespace RhinoNestKernel.Kernel.Sheet
                 for (strip = packing.Strips[first + 2]; strip != null && strip.Group < limit; strip = strip.Next)
                 {
                     // Bounds are inclusive, so a span from 3 to 7 counts 5 cells.
-                    int num = strip.Bounds[1] - strip.Bounds[0] + 1;
-                    if (packing.Evaluations[first].Max < num)
+                    int spanLength = strip.Bounds[1] - strip.Bounds[0] + 1;
+                    if (packing.Evaluations[first].Max < spanLength)
                     {
-                        packing.Evaluations[first].Max = num;
+                        packing.Evaluations[first].Max = spanLength;
                     }
-                    packing.Evaluations[first].Sum += num;
+                    packing.Evaluations[first].Sum += spanLength;
                 }
                 ++first;
             }
