@@ -117,12 +117,12 @@ namespace ButtonEffects
           DisplayMaterial xrayMaterial,
           Transform transform)
         {
-            var list1 = new List<Brep>();
-            var list2 = new List<Mesh>();
-            var list3 = new List<Curve>();
-            var list4 = new List<TextDot>();
-            var list5 = new List<TextEntity>();
-            var list6 = new List<Hatch>();
+            var breps = new List<Brep>();
+            var meshes = new List<Mesh>();
+            var curves = new List<Curve>();
+            var textDots = new List<TextDot>();
+            var texts = new List<TextEntity>();
+            var hatches = new List<Hatch>();
             if (geometries == null)
                 return;
             // Any exception while sorting or drawing ends this call quietly. Kinds that have not
@@ -134,70 +134,70 @@ namespace ButtonEffects
                         switch (geometryBase.ObjectType)
                         {
                             case ObjectType.Curve:
-                                list3.Add(geometryBase as Curve);
+                                curves.Add(geometryBase as Curve);
                                 break;
                             case ObjectType.Brep:
-                                list1.Add(geometryBase as Brep);
+                                breps.Add(geometryBase as Brep);
                                 break;
                             case ObjectType.Mesh:
-                                list2.Add(geometryBase as Mesh);
+                                meshes.Add(geometryBase as Mesh);
                                 break;
                             // Extrusions are turned into breps here so they share the brep drawing
                             // path. A new brep is built on every redraw.
                             case ObjectType.Extrusion:
-                                var obj = geometryBase as Extrusion;
+                                var extrusion = geometryBase as Extrusion;
                                 // continue moves on to the next geometry in the foreach, not out
                                 // of the switch.
-                                if (obj == null)
+                                if (extrusion == null)
                                     continue;
-                                list1.Add(obj.ToBrep());
+                                breps.Add(extrusion.ToBrep());
                                 break;
                             case ObjectType.TextDot:
-                                list4.Add(geometryBase as TextDot);
+                                textDots.Add(geometryBase as TextDot);
                                 break;
                             // Annotation covers more than plain text. Only TextEntity instances
                             // are kept, and other annotation types are not drawn.
                             case ObjectType.Annotation:
                                 if (geometryBase is TextEntity textEntity)
-                                    list5.Add(textEntity);
+                                    texts.Add(textEntity);
                                 break;
                             case ObjectType.Hatch:
-                                if (geometryBase is Hatch obj2)
-                                    list6.Add(obj2);
+                                if (geometryBase is Hatch hatch)
+                                    hatches.Add(hatch);
                                 break;
                         }
 
-                // Lists 1 and 2 pick the brep and mesh overloads by element type. Both take all
-                // four materials.
-                if (list1.Any())
-                    DrawBreps(list1, e,
+                // The breps and meshes lists pick the brep and mesh overloads by element type.
+                // Both take all four materials.
+                if (breps.Any())
+                    DrawBreps(breps, e,
                         wireColor,
                         shadedMaterial, renderedMaterial,
                         plainMaterial, xrayMaterial,
                         transform);
-                if (list2.Any())
-                    DrawBreps(list2, e,
+                if (meshes.Any())
+                    DrawBreps(meshes, e,
                         wireColor,
                         shadedMaterial, renderedMaterial,
                         plainMaterial, xrayMaterial,
                         transform);
                 // Curves use the wire colour and the viewport's own curve thickness. Curves take
                 // no material.
-                if (list3.Any())
-                    DrawCurves(list3, e,
+                if (curves.Any())
+                    DrawCurves(curves, e,
                         wireColor,
                         e.Display.DisplayPipelineAttributes
                             .CurveThickness, transform);
                 // Text dots, text and hatches use fixed styling. The wire colour and materials
                 // have no effect on them.
-                if (list4.Any())
-                    DrawBreps(list4, e,
+                if (textDots.Any())
+                    DrawBreps(textDots, e,
                         transform);
-                if (list5.Any())
-                    DrawBreps(list5, e,
+                if (texts.Any())
+                    DrawBreps(texts, e,
                         transform);
-                if (list6.Any())
-                    DrawBreps(list6, e,
+                if (hatches.Any())
+                    DrawBreps(hatches, e,
                         transform);
             }
             catch
@@ -601,11 +601,11 @@ namespace ButtonEffects
                     {
                         while (enumerator.MoveNext())
                         {
-                            var current = enumerator.Current;
+                            var transform = enumerator.Current;
                             // Every push is paired with a pop inside the same iteration, so each
                             // copy is placed only by its own transform.
                             e.Display.PushModelTransform(
-                                current);
+                                transform);
                             e.Display.DrawBrepShaded(
                                 brep,
                                 plainMaterial);
@@ -619,9 +619,9 @@ namespace ButtonEffects
                     {
                         while (enumerator.MoveNext())
                         {
-                            var current = enumerator.Current;
+                            var transform = enumerator.Current;
                             e.Display.PushModelTransform(
-                                current);
+                                transform);
                             e.Display.DrawBrepShaded(
                                 brep,
                                 shadedMaterial);
@@ -636,9 +636,9 @@ namespace ButtonEffects
                     {
                         while (enumerator.MoveNext())
                         {
-                            var current = enumerator.Current;
+                            var transform = enumerator.Current;
                             e.Display.PushModelTransform(
-                                current);
+                                transform);
                             e.Display.DrawBrepShaded(
                                 brep,
                                 renderedMaterial);
@@ -653,9 +653,9 @@ namespace ButtonEffects
                     {
                         while (enumerator.MoveNext())
                         {
-                            var current = enumerator.Current;
+                            var transform = enumerator.Current;
                             e.Display.PushModelTransform(
-                                current);
+                                transform);
                             e.Display.DrawBrepWires(brep, wireColor);
                             e.Display.PopModelTransform();
                         }
@@ -667,9 +667,9 @@ namespace ButtonEffects
                     {
                         while (enumerator.MoveNext())
                         {
-                            var current = enumerator.Current;
+                            var transform = enumerator.Current;
                             e.Display.PushModelTransform(
-                                current);
+                                transform);
                             e.Display.DrawBrepShaded(
                                 brep,
                                 xrayMaterial);
@@ -1022,13 +1022,13 @@ namespace ButtonEffects
             // The transforms must have at least as many items as the geometries.
             var geometryBaseArray = geometries as GeometryBase[] ??
                                     geometries.ToArray();
-            var array1 = transforms as Transform[] ?? transforms.ToArray();
+            var transformArray = transforms as Transform[] ?? transforms.ToArray();
             for (var index = 0; index < geometryBaseArray.Count(); ++index)
             {
                 var geometryBase = geometryBaseArray[index];
                 if (geometryBase != null)
                 {
-                    var transform = array1[index];
+                    var transform = transformArray[index];
                     try
                     {
                         var bbox = geometryBase.GetBoundingBox(false);
