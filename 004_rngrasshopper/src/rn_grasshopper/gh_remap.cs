@@ -87,31 +87,31 @@ namespace rn_grasshopper
         /// </summary>
         protected override void ExpireDownStreamObjects()
         {   
-            foreach (var item in base.Params.Output)
+            foreach (var output in base.Params.Output)
             {
-                foreach (var item2 in item.Recipients)
+                foreach (var recipient in output.Recipients)
                 {
-                    item2.ExpireSolution(true);
+                    recipient.ExpireSolution(true);
                 }
             }
         }
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {
             pManager.AddGeometryParameter(GeometryParamName, "geom", "Geometry to remap", GH_ParamAccess.list);
-            int num = pManager.AddBooleanParameter(ListInsideParamName, "list", "Enable list options", GH_ParamAccess.item, true);
+            int listInsideIndex = pManager.AddBooleanParameter(ListInsideParamName, "list", "Enable list options", GH_ParamAccess.item, true);
             // An empty default gives names made of the running number alone.
-            int index = pManager.AddTextParameter(PrefixParamName, "tag", "Text prefix for list", GH_ParamAccess.item, string.Empty);
-            int num2 = pManager.AddNumberParameter(TextSizeParamName, "TS", "Text size", GH_ParamAccess.item, 10.0);
-            Gh_param_ListTextOptions gh_param_ListTextOptions = new Gh_param_ListTextOptions();
+            int prefixIndex = pManager.AddTextParameter(PrefixParamName, "tag", "Text prefix for list", GH_ParamAccess.item, string.Empty);
+            int textSizeIndex = pManager.AddNumberParameter(TextSizeParamName, "TS", "Text size", GH_ParamAccess.item, 10.0);
+            Gh_param_ListTextOptions textTypeParam = new Gh_param_ListTextOptions();
             
-            int num3 = pManager.AddParameter(gh_param_ListTextOptions, TextTypeParamName, gh_param_ListTextOptions.NickName, gh_param_ListTextOptions.Description, GH_ParamAccess.item);
+            int textTypeIndex = pManager.AddParameter(textTypeParam, TextTypeParamName, textTypeParam.NickName, textTypeParam.Description, GH_ParamAccess.item);
             
         }
 
         protected override void RegisterOutputParams(GH_OutputParamManager pManager)
         {
             
-            int index = pManager.AddGroupParameter("out", "out", "Remaped items with annotations", GH_ParamAccess.list);
+            int outIndex = pManager.AddGroupParameter("out", "out", "Remaped items with annotations", GH_ParamAccess.list);
         }
 
         /// <summary>
@@ -155,29 +155,29 @@ namespace rn_grasshopper
                     await remap.ComputeItemsTransform(RhinoNestKernel.Remap.MinimizeCriterion.X, cancellationSource.Token, null);
                     await remap.PositionItems(cancellationSource.Token, progress);
 
-                    int num3 = 0;
-                    bool data2 = DA.GetData(TextTypeParamName, ref num3);
+                    int textType = 0;
+                    bool hasTextType = DA.GetData(TextTypeParamName, ref textType);
                     // A text type of 0 skips naming and list annotations entirely; any other value
                     // is cast to ListType.
-                    if (num3 != 0)
+                    if (textType != 0)
                     {
-                        int num4 = 0;
-                        string text = string.Empty;
-                        bool data3 = DA.GetData(PrefixParamName, ref text);
+                        int nameIndex = 0;
+                        string prefix = string.Empty;
+                        bool hasPrefix = DA.GetData(PrefixParamName, ref prefix);
                         // Names run from 0 in RemapItems order, so with prefix "P" and three items
                         // they become P0, P1 and P2.
                         remap.RemapItems.ForEach(delegate (RhinoNestKernel.Tools.RemapItem item)
                         {
-                            item.Name = string.Format("{0}{1}", text, num4++);
+                            item.Name = string.Format("{0}{1}", prefix, nameIndex++);
                         });
-                        bool flag2 = false;
-                        DA.GetData(ListInsideParamName, ref flag2);
+                        bool listInside = false;
+                        DA.GetData(ListInsideParamName, ref listInside);
                         DA.GetData(TextSizeParamName, ref textSize);
                         foreach (RemapItem remapItem in remap.RemapItems)
                         {
                             // Annotations are built only after every item is named, because each
                             // one takes the item's Name.
-                            remapItem.ListInfo = Geometry.NestingHelper.CreateListInfo(remapItem.InputObject, (ListType)num3, remapItem.Name, flag2, textSize, 1.0, 0.1, new Transform?(remapItem.TransformToCenter));
+                            remapItem.ListInfo = Geometry.NestingHelper.CreateListInfo(remapItem.InputObject, (ListType)textType, remapItem.Name, listInside, textSize, 1.0, 0.1, new Transform?(remapItem.TransformToCenter));
                         }
                     }
                     remap.RemapItems.ForEach(AddRemapItemGroup);
@@ -200,28 +200,28 @@ namespace rn_grasshopper
         /// </summary>
         private List<InputItem> ToInputItems(List<object> items)
         {
-            List<InputItem> list = new List<InputItem>();
+            List<InputItem> inputItems = new List<InputItem>();
             List<object>.Enumerator enumerator = items.GetEnumerator();
             {
                 while (enumerator.MoveNext())
                 {
-                    object current = enumerator.Current;
-                    var brep = (current as GH_Brep);
+                    object goo = enumerator.Current;
+                    var brep = (goo as GH_Brep);
                     if (brep != null)
-                        list.Add(new InputItem
+                        inputItems.Add(new InputItem
                         {
                             Id = brep.ReferenceID,
                             Geometry = brep.Value,
                         });
-                    var mesh = (current as GH_Mesh);
+                    var mesh = (goo as GH_Mesh);
                     if (mesh != null)
-                        list.Add(new InputItem
+                        inputItems.Add(new InputItem
                         {
                             Id = mesh.ReferenceID,
                             Geometry = mesh.Value
                         });
                 }
-                return list;
+                return inputItems;
             }
         }
 
@@ -237,13 +237,11 @@ namespace rn_grasshopper
             {
                 var geomDuplicate = geometry.Duplicate();
                 geomDuplicate.Transform(remapItem.EndTransform);
-                bool flag4 = geomDuplicate is Brep;
-                if (flag4)
+                if (geomDuplicate is Brep)
                 {
                     consolidated.Objects.Add(new GH_Brep(geomDuplicate as Brep));
                 }
-                bool flag5 = geomDuplicate is Mesh;
-                if (flag5)
+                if (geomDuplicate is Mesh)
                 {
                     consolidated.Objects.Add(new GH_Mesh(geomDuplicate as Mesh));
                 }
@@ -254,8 +252,8 @@ namespace rn_grasshopper
             {
                 var placed = label.Duplicate();
                 placed.Transform(remapItem.CenterToEnd);
-                var text = placed as TextEntity ?? (placed is TextDot dot ? new TextEntity { Text = dot.Text, TextHeight = textSize, Plane = new Plane(dot.Point, Vector3d.ZAxis) } : null);
-                foreach (var curve in text?.Explode() ?? new[] { (Curve)placed })
+                var textEntity = placed as TextEntity ?? (placed is TextDot dot ? new TextEntity { Text = dot.Text, TextHeight = textSize, Plane = new Plane(dot.Point, Vector3d.ZAxis) } : null);
+                foreach (var curve in textEntity?.Explode() ?? new[] { (Curve)placed })
                     consolidated.Objects.Add(new GH_Curve(curve));
             });
             resultGroups.Add(consolidated);
