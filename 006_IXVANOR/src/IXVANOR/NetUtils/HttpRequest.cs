@@ -32,21 +32,17 @@ namespace IXVANOR.NetUtils
             try
             {
                 HttpResponseMessage httpResponseMessage = await httpClient.SendAsync(new HttpRequestMessage(HttpMethod.Get, url), HttpCompletionOption.ResponseHeadersRead);
-                bool isSuccessStatusCode = httpResponseMessage.IsSuccessStatusCode;
-                if (!isSuccessStatusCode)
+                if (!httpResponseMessage.IsSuccessStatusCode)
                 {
                     response = new Response(false, 0, httpResponseMessage.ReasonPhrase);
                 }
                 else
                 {
-                    bool flag = destinationPath == "";
-                    if (flag)
+                    if (destinationPath == "")
                     {
-                        string tempFileName = System.IO.Path.GetTempFileName();
-                        destinationPath = tempFileName;
+                        destinationPath = System.IO.Path.GetTempFileName();
                     }
-                    bool flag2 = File.Exists(destinationPath);
-                    if (flag2)
+                    if (File.Exists(destinationPath))
                     {
                         File.Delete(destinationPath);
                     }
@@ -62,12 +58,11 @@ namespace IXVANOR.NetUtils
                             {
                                 byte[] buffer = new byte[buffsize];
                                 int numBytesRead = await streamToReadFrom.ReadAsync(buffer, 0, buffsize);
-                                bool flag3 = numBytesRead == 0;
-                                if (flag3)
+                                if (numBytesRead == 0)
                                 {
                                     break;
                                 }
-                                totalBytesRead += (long)numBytesRead;
+                                totalBytesRead += numBytesRead;
                                 if (iProgress != null)
                                 {
                                     iProgress.Report(totalBytesRead * 100L / totalDownloadSize);
@@ -83,9 +78,9 @@ namespace IXVANOR.NetUtils
                 }
                 httpResponseMessage = null;
             }
-            catch (Exception e2)
+            catch (Exception ex)
             {
-                response = new Response(false, 0, e2.Message);
+                response = new Response(false, 0, ex.Message);
             }
             if (callback != null)
             {
@@ -109,17 +104,17 @@ namespace IXVANOR.NetUtils
             {
                 response = new Response(false, 0, ex.Message);
             }
-            catch (HttpRequestException ex2)
+            catch (HttpRequestException ex)
             {
-                response = new Response(false, 0, ex2.Message);
+                response = new Response(false, 0, ex.Message);
             }
-            catch (AggregateException ex3)
+            catch (AggregateException ex)
             {
-                response = new Response(false, 0, ex3.Message);
+                response = new Response(false, 0, ex.Message);
             }
-            catch (TaskCanceledException ex4)
+            catch (TaskCanceledException ex)
             {
-                response = new Response(false, 0, ex4.Message);
+                response = new Response(false, 0, ex.Message);
             }
             if (callback != null)
             {
@@ -130,8 +125,8 @@ namespace IXVANOR.NetUtils
 
         private static async Task<Response> ReadResponse(HttpResponseMessage httpResponse)
         {
-            string result = httpResponse.IsSuccessStatusCode ? await httpResponse.Content.ReadAsStringAsync() : string.Concat(httpResponse.StatusCode, httpResponse.ReasonPhrase, httpResponse.RequestMessage);
-            return new Response(httpResponse.IsSuccessStatusCode, httpResponse.StatusCode, result);
+            string body = httpResponse.IsSuccessStatusCode ? await httpResponse.Content.ReadAsStringAsync() : string.Concat(httpResponse.StatusCode, httpResponse.ReasonPhrase, httpResponse.RequestMessage);
+            return new Response(httpResponse.IsSuccessStatusCode, httpResponse.StatusCode, body);
         }
     }
 }
