@@ -78,15 +78,15 @@ namespace Geometry
     /// </summary>
     internal static Point3d FindClosestPoint(IEnumerable<Point3d> points, Point3d pt)
     {
-      double num = double.MaxValue;
+      double minDistance = double.MaxValue;
       Point3d target = Point3d.Unset;
       foreach (Point3d other in points)
       {
-        double num2 = other.DistanceTo(pt);
-        if (num2 < num)
+        double distance = other.DistanceTo(pt);
+        if (distance < minDistance)
         {
           target = other;
-          num = num2;
+          minDistance = distance;
         }
       }
       return target;

@@ -200,7 +200,7 @@ namespace Geometry
             }
 
             // Invalid or null outlines are dropped; if none remain, no label is created.
-            var list2 = new List<Curve>();
+            var placed = new List<Curve>();
             foreach (var t in list)
             {
                 if (t != null && t.IsValid)
@@ -208,16 +208,14 @@ namespace Geometry
                     var t2 = t.DuplicateCurve();
                     t2.Transform(transform);
 
-                    list2.Add(t2);
+                    placed.Add(t2);
                 }
             }
-            list = list2;
+            list = placed;
 
             if (list.Any())
             {
-                var list3 = new List<GeometryBase>(list);
-
-                return new ListInfo(ListType.Curve, text, plane, list3, height);
+                return new ListInfo(ListType.Curve, text, plane, new List<GeometryBase>(list), height);
             }
             else
             {

@@ -214,18 +214,18 @@ namespace RhinoNestKernel.Remap
                     totalTransformation = transformationFlip1 * translation1 * totalTranslation * translation * transformationDirection * transformation;
                     if (subGeometries.Count > 0)
                     {
-                        var array = new Transform[subGeometries.Count];
+                        var flips = new Transform[subGeometries.Count];
 
                         for (var i = 0; i < subGeometries.Count; i++)
                         {
                             // Each sub-curve is flipped about the part's bounding box center, so
                             // it keeps its place on the flipped part.
-                            array[i] = Transform.Rotation(Math.PI, Vector3d.XAxis, bbox.Center);
-                            var subRes = subGeometries[i].Transform(array[i]);
+                            flips[i] = Transform.Rotation(Math.PI, Vector3d.XAxis, bbox.Center);
+                            var subRes = subGeometries[i].Transform(flips[i]);
 
                             // The chain uses this sub-curve's own Z drop, so the stored transform
                             // can differ from the part's transform even without a flip.
-                            subgeometriesTransform[i] = array[i] * subgeometriesTranslation[i] * totalTranslation * translation * transformationDirection * transformation;
+                            subgeometriesTransform[i] = flips[i] * subgeometriesTranslation[i] * totalTranslation * translation * transformationDirection * transformation;
                         }
                     }
                 }
