@@ -120,9 +120,8 @@ namespace Tests
                 Assert.Equal(sheet.Sheet.LenY().ToString(), svg.Attribute("height").Value);
                 Assert.Equal(1 + copies.Sum(c => 1 + c.ContainedCurves.Count()), svg.Elements().Count());
                 // The HPGL words are hidden texts: a blank line for each command (head, then each
-                // curve's commands). The curves are
-                // the sheet's outline and each copy's outline and contained curves, all on the sheet
-                // moved to the offset.
+                // curve's commands). The curves are the sheet's outline and each copy's outline and
+                // contained curves, all on the sheet moved to the offset.
                 var hpgl = (Curve[])typeof(SheetReportWriter).GetMethod("BuildHpglCurves", PluginJobTests.Any).Invoke(new SheetReportWriter(folder, ReportTarget.HPGL, doc, objects, layout),
                     new object[] { sheet, new PointF(-(float)sheet.Sheet.Min.X, -(float)sheet.Sheet.Min.Y) });
                 Assert.Equal(1 + copies.Sum(c => 1 + c.ContainedCurves.Count()), hpgl.Length);

@@ -71,27 +71,25 @@ namespace RhinoNest.Commands.CheckCurves
                 // ColorFromObject makes the red/black show whatever the layer colour is.
                 var attrBlack = new ObjectAttributes { ColorSource = ObjectColorSource.ColorFromObject, ObjectColor = Color.Black };
                 var attrRed = new ObjectAttributes { ColorSource = ObjectColorSource.ColorFromObject, ObjectColor = Color.Red };
+                // The object's own attributes are copied so that only its colour settings change.
+                Func<Guid, ObjectAttributes, bool> recolor = (element, colour) =>
+                {
+                    var attr = doc.Objects.Find(element).Attributes.Duplicate();
+                    attr.ColorSource = colour.ColorSource;
+                    attr.ObjectColor = colour.ObjectColor;
+                    return doc.Objects.ModifyAttributes(element, attr, true);
+                };
                 if (notCurvesIds != null && notCurvesIds.Count > 0)
                 {
                     foreach (Guid element in idsForSelectObjects)
                     {
                         if (notCurvesIds.Contains(element))
                         {
-                            RhinoObject ro = doc.Objects.Find(element);
-                            // The object's own attributes are copied so that only its colour
-                            // settings change.
-                            var attr = ro.Attributes.Duplicate();
-                            attr.ColorSource = attrRed.ColorSource;
-                            attr.ObjectColor = attrRed.ObjectColor;
-                            bool modAttr = doc.Objects.ModifyAttributes(element, attr, true);
+                            bool modAttr = recolor(element, attrRed);
                         }
                         else
                         {
-                            RhinoObject ro = doc.Objects.Find(element);
-                            var attr = ro.Attributes.Duplicate();
-                            attr.ColorSource = attrBlack.ColorSource;
-                            attr.ObjectColor = attrBlack.ObjectColor;
-                            bool modAttr = doc.Objects.ModifyAttributes(element, attr, true);
+                            bool modAttr = recolor(element, attrBlack);
                         }
                     }
                     RhinoApp.WriteLine(string.Format(RNLocalization.Localize.sThere_are__0__non_valid_curves_, notCurvesIds.Count));
@@ -100,11 +98,7 @@ namespace RhinoNest.Commands.CheckCurves
                 {
                     foreach (Guid element in idsForSelectObjects)
                     {
-                        RhinoObject ro = doc.Objects.Find(element);
-                        var attr = ro.Attributes.Duplicate();
-                        attr.ColorSource = attrBlack.ColorSource;
-                        attr.ObjectColor = attrBlack.ObjectColor;
-                        bool modAttr = doc.Objects.ModifyAttributes(element, attr, true);
+                        bool modAttr = recolor(element, attrBlack);
                     }
                     RhinoApp.WriteLine(RNLocalization.Localize.sThe_selected_curves_are_ready_to_nest);
                 }
