@@ -63,5 +63,20 @@ namespace Tests
             Assert.Equal(2, around.SourceIndex);
             Assert.Equal(new[] { 0, 1 }, around.Children.Select(c => c.SourceIndex).OrderBy(i => i));
         }
+
+        [Fact]
+        public void CurveGrouperSplitsAnOutlineWherePartOfItComesCloserThanTheThickness()
+        {
+            // A bump from the bottom comes within 1 of the top, which is the edge that closes the outline.
+            var outline = Poly(0, 20, 0, 0, 18, 0, 18, 19, 22, 19, 22, 0, 40, 0, 40, 20);
+            outline.TryGetPolyline(out var edges);
+            var pieces = CurveGrouper.SplitCurveAtPolylineIntersections(3, outline, edges);
+            Assert.Equal(2, pieces.Count);
+            Assert.All(pieces, piece => Assert.True(piece.IsClosed));
+            Assert.Single(pieces, piece => piece.GetBoundingBox(true).Max.X <= 18 + 1e-6);
+            // The variant that rounds the corners first takes the same outline without throwing.
+            outline.TryGetPolyline(out edges);
+            Assert.NotEmpty(CurveGrouper.SplitCurveWithPreprocessing(3, outline, edges));
+        }
     }
 }

@@ -140,6 +140,9 @@ namespace Tests
                 else
                     Assert.True(Box(curves.Geometry).Center.DistanceTo(flat[0].GetBoundingBox(true).Center) < 1e-6);
             }
+            // A label that fits nowhere above its minimum height stays at the part's centre.
+            var unfit = NestingHelper.CreateListInfo(item.InputObject, ListType.Curve, "P1", true, 100, 95, 0, item.EndTransform);
+            Assert.True(Box(unfit.Geometry).Center.DistanceTo(flat[0].GetBoundingBox(true).Center) < 1e-6);
             Assert.Null(NestingHelper.CreateListInfo(item.InputObject, ListType.None, "P1", false, 10, 1, 0, item.EndTransform));
         }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using Rhino.Geometry;
 using RhinoNestKernel;
+using RhinoNestKernel.Kernel;
 using RhinoNestKernel.Kernel.Items;
 using RhinoNestKernel.Kernel.Sheet;
 using RhinoNestKernel.Nesting;
@@ -199,6 +200,35 @@ namespace Tests
             again.OnNestingPartialResult += (s, e) => partials.Add(e);
             Assert.Equal(12, again.NestAsync(objects, Sheets(65, 65), Parameters(0, 0), cancel.Token).Result);
             Assert.Single(partials);
+        }
+
+        [Fact]
+        public void SheetEditsKeepTheObstaclesAndLeaveTheSourceSheetAsItWas()
+        {
+            var sheet = new RhinoNestSheet(Rect(0, 0, 100, 50), Rhino.UnitSystem.None, true) { FixedSheetObj = new List<Curve> { Rect(10, 10, 5, 5) } };
+            var obstacle = new BoundingBox(new Point3d(10, 10, 0), new Point3d(15, 15, 0));
+            // The same sizes keep the obstacle; scaling makes a new sheet and leaves the source's size.
+            AssertBox(obstacle, RhinoNestSheet.GetEditedSheetCurveFromLengths(sheet, 100, 50).FixedSheetObj.Single().GetBoundingBox(true));
+            Assert.Equal(200, RhinoNestSheet.ScaleSheet(sheet, 2).LenX(), 6);
+            Assert.Equal(100, sheet.OriginalCurve.GetBoundingBox(true).Max.X, 6);
+            // A cut inside the sheet becomes one more obstacle of a new sheet; the source's stays put.
+            var cut = RhinoNestSheet.SplitSheetAroundCurves(sheet, new List<Curve> { Rect(40, 20, 10, 10) }, 8, 1, Transform.Translation(10, 0, 0)).Single();
+            Assert.Equal(2, cut.FixedSheetObj.Count);
+            AssertBox(obstacle, sheet.FixedSheetObj.Single().GetBoundingBox(true));
+
+            // An obstacle that cannot be grown (a flat one) is scaled instead.
+            var flat = new RhinoNestSheet(Rect(0, 0, 100, 50), Rhino.UnitSystem.None, true) { FixedSheetObj = new List<Curve> { Poly(40, 25, 60, 25, 60, 25, 40, 25) } };
+            Assert.True(flat.GetFixedObjects(new Point3d(0, 0, 0), new Point3d(100, 50, 0), 10, 4, out var grown));
+            Assert.Single(grown);
+        }
+
+        [Fact]
+        public void APieceRunningPastTheRowEndCannotBePlaced()
+        {
+            var piece = new MObject { Width = 2, Evaluations = new List<Evaluate> { new Evaluate(), new Evaluate() } };
+            var row = new RhinoNestKernel.Kernel.Nesting.RhinoNestPackingValues(1) { Evaluations = new List<Evaluate> { new Evaluate(), new Evaluate(), new Evaluate() } };
+            Assert.True(FeasibleStrip.CanPlaceStrip(piece, 3, 0, row));
+            Assert.False(FeasibleStrip.CanPlaceStrip(piece, 4, 0, row));
         }
 
         class SyncProgress : IProgress<double>

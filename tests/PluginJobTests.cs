@@ -168,6 +168,13 @@ namespace Tests
             selection.AddObjects(ids.Select(doc.Objects.Find).ToList());
             var usable = selection.ObjectsToNest.GetObjectIds(false).ToHashSet();
             Assert.Equal(ids.Take(3), ids.Where(usable.Contains));
+
+            // Grouped curves make one part, also in a selection made with a plane.
+            var grouped = Add(Rect(200, 0, 10, 10), Rect(205, 0, 10, 10));
+            doc.Groups.Add(grouped);
+            var byPlane = new DocumentObjectSelection(Plane.WorldXY);
+            byPlane.AddObjects(grouped.Select(doc.Objects.Find).ToList());
+            Assert.Single(byPlane.ObjectsToNest.Objects);
         });
 
         [Fact]

@@ -129,6 +129,8 @@ namespace Tests
             Get<NumericUpDown>(dialog, "ItemToSheetDistance").Value = 1;
             Get<CheckBox>(dialog, "DeleteOriginal").Checked = true;
             Get<CheckBox>(dialog, "SaveSheetLeftovers").Checked = true;
+            // Without the undo record the sheets are added all the same.
+            Get<CheckBox>(dialog, "undoRecordCheck").Checked = false;
             Get<CheckBox>(dialog, "reportSvgCheck").Checked = true;
             Get<CheckBox>(dialog, "reportHpglCheck").Checked = true;
             Get<CheckBox>(dialog, "reportJpgCheck").Checked = true;

@@ -213,7 +213,7 @@ namespace ButtonEffects
             // the rendered slot and DefaultMaterialRendered the plain slot.
             DrawGeometry(geometries,
                 e, DefaultColor, DefaultMaterialShaded,
-                LayerMaterial, DefaultMaterialRendered, DefaultMaterialXRay,
+                LayerMaterial, DefaultMaterialRendered, LayerXRayMaterial,
                 Transform.Identity);
         }
 
@@ -239,7 +239,7 @@ namespace ButtonEffects
                 e,
                 RhinoDoc.ActiveDoc.Layers.CurrentLayer.Color, DefaultMaterialShaded,
                 LayerMaterial, material,
-                DefaultMaterialXRay, transform);
+                LayerXRayMaterial, transform);
         }
 
         internal static void DrawGeometry(

@@ -30,9 +30,9 @@ namespace Geometry
             {
                 Point2d A1 = new Point2d(nfpEdge[i].X, nfpEdge[i].Y);
                 Point2d A2 = new Point2d(nfpEdge[i + 1].X, nfpEdge[i + 1].Y);
-                // j stops before count - 1, so the closing edge from the last vertex back to
-                // vertex 0 is never tested against edge i.
-                for (int j = i + 2; j < count - 1; j++)
+                // The closing edge, from the last vertex back to vertex 0, is tested too, except
+                // against edge 0, which it touches at vertex 0.
+                for (int j = i + 2; j < (i == 0 ? count - 1 : count); j++)
                 {
                     Point2d B1 = new Point2d(nfpEdge[j].X, nfpEdge[j].Y);
                     Point2d B2 = new Point2d(nfpEdge[(j + 1) % count].X, nfpEdge[(j + 1) % count].Y);
@@ -86,7 +86,7 @@ namespace Geometry
                             {
                                 polyline1.Add(nfpEdge[c]);
                             }
-                            for (int c = 0; c < i + 1; c++)
+                            for (int c = System.Math.Max(0, j + 3 - count); c < i + 1; c++)
                             {
                                 polyline1.Add(nfpEdge[c]);
                             }
@@ -103,15 +103,15 @@ namespace Geometry
                             ptsA = ComputeMiterPoints(new Point3d(intersection.X, intersection.Y, 0.0), nfpEdge[i], 
                                 new Point3d(bufIntersection.X, bufIntersection.Y, 0.0), nfpEdge[(j + 1) % count],  thickness, distance);
                             polyline1.Add(ptsA[1]);
-                            if (ptsA[1] != nfpEdge[j + 1])
+                            if (ptsA[1] != nfpEdge[(j + 1) % count])
                             {
-                                polyline1.Add(nfpEdge[j + 1]);
+                                polyline1.Add(nfpEdge[(j + 1) % count]);
                             }
                             for (int c = j + 2; c < count; c++)
                             {
                                 polyline1.Add(nfpEdge[c]);
                             }
-                            for (int c = 0; c < i + 1; c++)
+                            for (int c = System.Math.Max(0, j + 2 - count); c < i + 1; c++)
                             {
                                 polyline1.Add(nfpEdge[c]);
                             }
@@ -253,7 +253,7 @@ namespace Geometry
             {
                 Point2d A1 = new Point2d(nfpEdge[i].X, nfpEdge[i].Y);
                 Point2d A2 = new Point2d(nfpEdge[i + 1].X, nfpEdge[i + 1].Y);
-                for (int j = i + 2; j < count - 1; j++)
+                for (int j = i + 2; j < (i == 0 ? count - 1 : count); j++)
                 {
                     Point2d B1 = new Point2d(nfpEdge[j].X, nfpEdge[j].Y);
                     Point2d B2 = new Point2d(nfpEdge[(j + 1) % count].X, nfpEdge[(j + 1) % count].Y);
@@ -289,7 +289,7 @@ namespace Geometry
                             {
                                 polyline1.Add(nfpEdge[c]);
                             }
-                            for (int c = 0; c < i + 1; c++)
+                            for (int c = System.Math.Max(0, j + 3 - count); c < i + 1; c++)
                             {
                                 polyline1.Add(nfpEdge[c]);
                             }
@@ -305,15 +305,15 @@ namespace Geometry
                             ptsA = ComputeMiterPoints(new Point3d(intersection.X, intersection.Y, 0.0), nfpEdge[i], 
                                 new Point3d(bufIntersection.X, bufIntersection.Y, 0.0), nfpEdge[(j + 1) % count], thickness, distance);
                             polyline1.Add(ptsA[1]);
-                            if (ptsA[1] != nfpEdge[j + 1])
+                            if (ptsA[1] != nfpEdge[(j + 1) % count])
                             {
-                                polyline1.Add(nfpEdge[j + 1]);
+                                polyline1.Add(nfpEdge[(j + 1) % count]);
                             }
                             for (int c = j + 2; c < count; c++)
                             {
                                 polyline1.Add(nfpEdge[c]);
                             }
-                            for (int c = 0; c < i + 1; c++)
+                            for (int c = System.Math.Max(0, j + 2 - count); c < i + 1; c++)
                             {
                                 polyline1.Add(nfpEdge[c]);
                             }
@@ -362,12 +362,12 @@ namespace Geometry
                         }
 
                         List<Curve> slidePieces = new List<Curve>();
-                        // Unlike the other variant, slidePieces[1] and slidePieces[3] are used
-                        // here without a null check. The pieces are split again with
+                        // As in the other variant, the split goes ahead only when both closing
+                        // segments exist. The pieces are split again with
                         // SplitCurveAtPolylineIntersections, so the corner rounding is applied
                         // only at this top level.
                         if (AppendTrimmedOffsets(new Point3d(intersection.X, intersection.Y, 0.0), new Point3d(bufIntersection.X, bufIntersection
-                            .Y, 0.0), Slider, ptsA, ptsB, A13d, B23d, A23d, B13d, ref slidePieces))
+                            .Y, 0.0), Slider, ptsA, ptsB, A13d, B23d, A23d, B13d, ref slidePieces) && !(slidePieces[1] is null) && !(slidePieces[3] is null))
                         {
 
                             var append = Rhino.Geometry.Intersect.Intersection.CurveCurve(slidePieces[1], slidePieces[3], 1e-10, 1e-9);

@@ -159,8 +159,8 @@ namespace Geometry
 
         private static Transform ComputeFitTransform(Curve outline, RhinoNestObject nestObject, double height, double minimumHeight, double distance, Point3d center, Transform orientation)
         {
-            // This translation to the centre is the result whenever the outline is unusable;
-            // otherwise the fitted transform replaces it, even when fitting fails.
+            // This translation to the centre is the result whenever the outline is unusable or
+            // fitting fails; otherwise the fitted transform replaces it.
             Transform transform = Transform.Translation(new Vector3d(center));
 
             if (outline != null && outline.IsValid && outline.IsClosed)
@@ -170,7 +170,9 @@ namespace Geometry
 
                 fitObject.TransformGeometry(orientation);
 
-                var success = TryFitCurveTransform(fitObject, outline, height, minimumHeight, distance, out transform);
+                var success = TryFitCurveTransform(fitObject, outline, height, minimumHeight, distance, out var fitted);
+                if (success)
+                    transform = fitted;
             }
 
             return transform;

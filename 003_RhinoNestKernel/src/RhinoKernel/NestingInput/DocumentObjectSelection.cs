@@ -183,8 +183,8 @@ namespace RhinoKernel.NestingInput
                 return;
             var wasInSet = _groupedObjectsGroups.Add(tbd);
             // Reads the document passed to the constructor; with the Plane or parameterless
-            // constructor this is null.
-            RhinoObject[] groupMembers = rhinoDoc.Groups.GroupMembers(tbd);
+            // constructor the active document.
+            RhinoObject[] groupMembers = (rhinoDoc ?? RhinoDoc.ActiveDoc).Groups.GroupMembers(tbd);
             if (groupMembers.ToList().Where(rhinoObject => !_objectsToAdd.Contains(rhinoObject.Id)).Count() > 0)
             {
                 return;
@@ -235,8 +235,8 @@ namespace RhinoKernel.NestingInput
         }
 
         /// <summary>
-        /// Nested instance geometry is taken from each definition as stored; transforms of the
-        /// inner references are not applied here.
+        /// Nested instance geometry is taken from each definition, placed by the inner reference's
+        /// transform; the outer instance's own transform is applied by the caller.
         /// </summary>
         List<GeometryBase> GetGeometryBaseRecursively(RhinoDoc document, InstanceObject instanceObject)
         {
@@ -248,7 +248,13 @@ namespace RhinoKernel.NestingInput
             {
                 if (item is InstanceObject)
                 {
-                    list.AddRange(GetGeometryBaseRecursively(document, item as InstanceObject));
+                    var innerTransform = ((InstanceReferenceGeometry)item.Geometry).Xform;
+                    foreach (var geometry in GetGeometryBaseRecursively(document, item as InstanceObject))
+                    {
+                        var placed = geometry.Duplicate();
+                        placed.Transform(innerTransform);
+                        list.Add(placed);
+                    }
                     continue;
                 }
                 list.Add(item.Geometry);

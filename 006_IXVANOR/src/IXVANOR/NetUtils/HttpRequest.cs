@@ -17,7 +17,7 @@ namespace IXVANOR.NetUtils
 
         public static async Task DownloadAndExecute(string url, IProgress<long> progress = null)
         {
-            string destinationPath = System.IO.Path.GetTempPath() + "IXVANORInstaller.msi";
+            string destinationPath = System.IO.Path.GetTempPath() + Guid.NewGuid().ToString("N") + ".msi";
             Response response = await DownloadAsync(url, null, progress, destinationPath);
             if (response.IsValid)
             {

@@ -364,15 +364,18 @@ namespace RhinoNest.Commands.RhinoNestWizard
 					}
 				}
 
-				// Adding the sheets sits inside one undo record, so a single undo removes the
-				// whole addition; BeginUndoRecord and EndUndoRecord must stay paired.
+				// With the undo option, adding the sheets sits inside one undo record, so a single
+				// undo removes the whole addition; BeginUndoRecord and EndUndoRecord must stay paired.
+				// The sheets are added either way.
+				uint commandUndoRecord = 0;
 				if (undoRecordCheck.Checked)
 				{
-					var commandUndoRecord =
+					commandUndoRecord =
 						Rhino.RhinoDoc.ActiveDoc.BeginUndoRecord(StringTable.GetString(8540));
-					var sheetsMovedToObjectWithResult = nestingResults.ExportToDocument(Rhino.RhinoDoc.ActiveDoc, objectManager);
-					Rhino.RhinoDoc.ActiveDoc.EndUndoRecord(commandUndoRecord);
 				}
+				var sheetsMovedToObjectWithResult = nestingResults.ExportToDocument(Rhino.RhinoDoc.ActiveDoc, objectManager);
+				if (undoRecordCheck.Checked)
+					Rhino.RhinoDoc.ActiveDoc.EndUndoRecord(commandUndoRecord);
 
 				//Если было установлено удалить оригиналы
 				if (nestingParameters.DeleteOriginal)

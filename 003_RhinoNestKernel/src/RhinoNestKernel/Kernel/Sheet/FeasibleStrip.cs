@@ -43,10 +43,10 @@ namespace RhinoNestKernel.Kernel.Sheet
             {
                 for (i = 0; i < piece.Width; i++)
                 {
-                    // A negative j fails the test, so the piece cannot be placed when its
-                    // evaluations start before the row's first entry.
+                    // A j outside the row's evaluations fails the test, so the piece cannot be
+                    // placed when its evaluations start before the row's first entry or run past it.
                     int j = i + position - 2;
-                    if (j >= 0 && ((values.Evaluations[j]).Max >= (piece.Evaluations[i]).Max)
+                    if (j >= 0 && (j < values.Evaluations.Count) && ((values.Evaluations[j]).Max >= (piece.Evaluations[i]).Max)
                         && ((values.Evaluations[j]).Sum >= (piece.Evaluations[i]).Sum))
                     {
                         continue;
@@ -108,8 +108,7 @@ namespace RhinoNestKernel.Kernel.Sheet
                     for (i = 0; i < piece.Width; i++)
                     {
                         int j = i + position - 2;
-                        // Unlike CanPlaceStrip, this also fails when j runs past the row's
-                        // evaluations, and it skips the check when the piece has none.
+                        // Unlike CanPlaceStrip, this skips the check when the piece has none.
                         if (j >= 0 && (j < values.Evaluations.Count) && ((values.Evaluations[j]).Max >= (piece.Evaluations[i]).Max)
                             && ((values.Evaluations[j]).Sum >= (piece.Evaluations[i]).Sum))
                         {

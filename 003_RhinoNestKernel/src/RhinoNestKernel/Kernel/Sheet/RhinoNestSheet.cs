@@ -261,8 +261,8 @@ namespace RhinoNestKernel.Kernel.Sheet
             double oldLenY = oldSheet.LenY();
             double scalex = lengthX / oldLenX; // коэффициент масштабирования по оси Х
             double scaley = lengthY / oldLenY; //коэффициент масштабирования по оси У
-            // Sizes within 1e-13 of the current ones skip scaling. The result then has no fixed
-            // objects, because newFixedObjects stays empty on that path.
+            // Sizes within 1e-13 of the current ones skip scaling; the fixed objects are then
+            // copied as they are.
             if (Math.Abs(scalex - 1) > 1e-13 || Math.Abs(scaley - 1) > 1e-13)
             {
                 Point3d center = oldSheet.OriginalCurve.GetBoundingBox(true).Center;
@@ -309,6 +309,10 @@ namespace RhinoNestKernel.Kernel.Sheet
                         }
                     }
                 }
+            }
+            else
+            {
+                newFixedObjects = oldSheet.FixedSheetObj.ConvertAll(curve => curve.DuplicateCurve());
             }
             var resultSheet = new RhinoNestSheet(newSheet, oldSheet.SheetUnits, true)
             {
@@ -487,15 +491,14 @@ namespace RhinoNestKernel.Kernel.Sheet
                             // Tolerances of 1e-12 count even a touching contact as a crossing, so
                             // an obstacle whose grown outline only grazes the sheet edge makes the
                             // whole check fail.
-                            if (Intersection.CurveCurve(OriginalCurve, newContour, 1e-12, 1e-12).Count > 0)
+                            if (newContour != null && Intersection.CurveCurve(OriginalCurve, newContour, 1e-12, 1e-12).Count > 0)
                             {
                                 //если смещенный объект пересекается с границей листа
                                 return false;
                             }
-                            // The containment test reads newContour before the null check below,
-                            // so a null offset result fails here and the scale fallback is not
-                            // reached on this path.
-                            if (OriginalCurve.Contains(newContour.PointAtStart, planeOld) != PointContainment.Inside)
+                            // A null offset result skips both tests and takes the scale fallback
+                            // below.
+                            if (newContour != null && OriginalCurve.Contains(newContour.PointAtStart, planeOld) != PointContainment.Inside)
                             {
                                 //если смещенный объект не помещается в границу листа
                                 return false;
@@ -521,6 +524,7 @@ namespace RhinoNestKernel.Kernel.Sheet
                                     // from one further along.
                                     newContour.Domain = new Interval(0.0, newContour.Domain.Max);
                                     OriginalCurve.Domain = new Interval(0.0, OriginalCurve.Domain.Max);
+                                    curveInteresections = Intersection.CurveCurve(OriginalCurve, newContour, 1e-12, 1e-12);
                                     for (int j = 0; j < curveInteresections.Count; j++)
                                     {
                                         Boolean isInside = false;
@@ -788,10 +792,10 @@ namespace RhinoNestKernel.Kernel.Sheet
             {
                 return sheet;
             }
-            // The source sheet's own outline is scaled in place, so the caller's sheet is changed
-            // too.
-            sheet.OriginalCurve.Scale(scale);
-            var resultSheet = new RhinoNestSheet(sheet.OriginalCurve, RhinoDoc.ActiveDoc.ModelUnitSystem, true)
+            // A copy of the outline is scaled, so the caller's sheet is left as it was.
+            var scaledCurve = sheet.OriginalCurve.DuplicateCurve();
+            scaledCurve.Scale(scale);
+            var resultSheet = new RhinoNestSheet(scaledCurve, RhinoDoc.ActiveDoc.ModelUnitSystem, true)
             {
                 PanelThickness = sheet.PanelThickness,
                 Color = sheet.Color,
@@ -899,7 +903,7 @@ namespace RhinoNestKernel.Kernel.Sheet
             // is added as one more fixed obstacle.
             if (interesection.Count == 0)
             {
-                List<Curve> sf = new List<Curve>(sourceSheet.FixedSheetObj) { splitter };
+                List<Curve> sf = new List<Curve>(sourceSheet.FixedSheetObj.ConvertAll(curve => curve.DuplicateCurve())) { splitter.DuplicateCurve() };
                 var resultSheet = new RhinoNestSheet(sheetCurve, sourceSheet.SheetUnits, true)
                 {
                     _objectsToFix = sf,
